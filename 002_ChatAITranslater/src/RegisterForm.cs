@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using LANVONEX;
+
+namespace ChatAI_Translater
+{
+    public partial class RegisterForm : System.Windows.Forms.Form
+    {
+        public RegisterForm()
+        {
+            InitializeComponent();
+        }
+
+        public event System.EventHandler StartSave;
+        public string IP {  get; set; }
+        public string Port { get; set; }
+        public bool IsSSL { get; set; }
+        public string Password2 { get => txt_Password2.Text; set => txt_Password2.Text = value; }
+        public string UserName { get => txt_UserName.Text; set => txt_UserName.Text = value; }
+        public string Password { get => txt_Password.Text; set => txt_Password.Text = value; }
+        public string Mail { get => txt_Mail.Text; set => txt_Mail.Text = value; }
+        public string Phone { get => txt_Phone.Text; set => txt_Phone.Text = value; }
+        public async Task<string> HandleGetApi(string APIName)
+        {
+            string json = string.Empty;
+            try
+            {
+                using (HttpClient _httpClient = new HttpClient())
+                {
+                    string url = IP + ':' + Port + '/' + APIName;
+                    HttpResponseMessage response = await _httpClient.GetAsync(url);
+                    json = await response.Content.ReadAsStringAsync();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
+                json = "网络连接失败，请确认连接参数是否正确";
+            }
+            return json;
+        }
+
+        public async Task<string> HandlePostApi(string APIName, string[] parameters)
+        {
+            string json = string.Empty;
+            try
+            {
+                List<string> list = new List<string>();
+                for (int i = 0; i < parameters.Length; i++)
+                    list.Add(parameters[i]);
+                StringContent content = new StringContent(LANVONEX.工.WebConvert.ListToJson(list), Encoding.UTF8, "application/json");
+                using (HttpClient _httpClient = new HttpClient())
+                {
+                    string url = IP + ':' + Port + '/' + APIName;
+                    HttpResponseMessage response = await _httpClient.PostAsync(url, content);
+                    json = await response.Content.ReadAsStringAsync();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
+                json = "网络连接失败，请确认连接参数是否正确";
+            }
+            return json;
+        }
+
+        private void btn_Register_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                System.ComponentModel.BackgroundWorker bk = new BackgroundWorker();
+                bk.DoWork += Login_DoWork;
+                bk.RunWorkerCompleted += Login_RunWorkerCompleted;
+                bk.RunWorkerAsync();
+                this.Enabled = false;
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
+                this.Enabled = true;
+            }
+        }
+
+        private async void Login_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            try
+            {
+                string ing = LANVONEX.工.转.ToString(e.Result);
+                if (string.IsNullOrEmpty(ing))
+                {
+                    string _result = await HandlePostApi("Register", new string[] { UserName, LANVONEX.工应.WebAPI.getMd5(Password), Mail, Phone });
+                    if (_result.Contains("成功"))
+                    {
+                        MessageBox.Show("注册成功");
+                        this.DialogResult = DialogResult.OK;
+                        return;
+                    }
+                    else ing = _result;
+                }
+
+                MessageBox.Show(ing);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
+                MessageBox.Show("注册失败");
+            }
+            this.Enabled = true;
+        }
+        
+        private void Login_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(UserName))
+                {
+                    e.Result = "请填写用户名";
+                    return;
+                }
+                if (string.IsNullOrEmpty(Password))
+                {
+                    e.Result = "请填写密码";
+                    return;
+                }
+
+                if (Password != Password2)
+                {
+                    e.Result = "两次输入的密码不一致";
+                    return;
+                }
+                if (string.IsNullOrEmpty(Mail))
+                {
+                    e.Result = "请填写邮箱地址";
+                    return;
+                }
+                if (string.IsNullOrEmpty(Phone))
+                {
+                    e.Result = "请填写手机/QQ号码";
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { }
+            }
+        }
+
+        private void btn_Cancel_Click(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
+        }
+    }
+}

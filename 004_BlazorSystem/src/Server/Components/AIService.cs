@@ -1,0 +1,405 @@
+using System.Data;
+using BlazorSystem.Server.Service;
+using BlazorSystem.Shared;
+using BlazorSystem.Shared.Communication;
+using BlazorSystem.Shared.Data;
+using BlazorSystem.Shared.DTO.ChatProcess;
+using BlazorSystem.Shared.Service;
+using Newtonsoft.Json;
+using System.Web;
+using LANVONEX;
+
+namespace BlazorSystem.Server.Components
+{
+    /// <summary>
+    /// Builds a provider from a stored settings row. Its AIString column holds "name=value" pairs
+    /// separated by ';'.
+    /// </summary>
+    public class AIServiceSupplier
+    {
+        private DataRow sRow;
+        public string AIServiceName { get; private set; } = "";
+        public Dictionary<string, string> Parameters = new Dictionary<string, string>();
+        public AIServiceSupplier()
+        {
+            ModelList = string.Empty;
+            AccessAddress = string.Empty;
+        }
+        public DataRow SourceRow
+        {
+            get { return sRow; }
+            set {
+                sRow = value;
+                if (sRow != null)
+                {
+                    // All spaces are removed before splitting, so no setting value can contain a
+                    // space.
+                    string []args = 工.转.ToString(sRow["AIString"]).Replace(" ", "").Split(';');
+                    // AccessAddress is reset on each assignment, but ModelList and Key keep their
+                    // previous values when the new row omits them.
+                    AccessAddress = "";
+                    foreach (string arg in args)
+                    {
+                        if (!string.IsNullOrEmpty(arg))
+                        {
+                            // Only the text after the first '=' is kept. For example, "key=ab=c"
+                            // stores "ab".
+                            var xs = arg.Trim('\r').Trim('\n').Split('=');
+                            if (xs.Length > 1)
+                            {
+                                // Keys are lower-cased, and a repeated key overwrites the earlier
+                                // value.
+                                Parameters[xs[0].ToLower()]=xs[1];
+                                switch (xs[0].ToLower())
+                                {
+                                    case "accessaddress": AccessAddress = xs[1]; break;
+                                    case "modellist": ModelList = xs[1]; break;
+                                    case "key": Key = xs[1]; break;
+                                }
+                            }
+                        }
+                    }
+                    AIServiceName=sRow["ServiceName"]?.ToString() ?? "";
+                }
+            }
+        }
+        public virtual string AIServicesSupplierName => "";
+        public virtual string AccessAddress { get; private set; }
+        public virtual string ModelList { get; private set; }
+        public virtual string Key { get; private set; }
+
+        public string ModelString => ModelList;
+        public Func<AIServiceConnection> GetMgr { get; set; } = null;
+        /// <summary>
+        /// Returns false when GetMgr is unset or no function matches AIServiceName, so a missing
+        /// setup counts as no right.
+        /// </summary>
+        protected bool CheckAIFunction(string username,string Type)
+        {
+            if (GetMgr != null)
+            {
+                var mgr=GetMgr();
+                var AIFun = mgr.GetAIFunction(this.AIServiceName ?? "");
+                if (AIFun != null)
+                {
+                    return AIFun.CheckOther(username,Type);
+                }
+
+            }
+            return false;
+        }
+        public virtual Task<AskResult> Ask(string UserName, Dictionary<string,string> UserSettings, List<string> data)
+        {
+            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+        }
+        public virtual Task<AskResult> Draw(string UserName, Dictionary<string,string> UserSettings, List<string> data)
+        {
+            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+        }
+        /// <summary>
+        /// The returned task is already started. With the "Unlimited" right, each entry is
+        /// rewritten as name/description/0, so "m1/Chat/0.002" becomes "m1/Chat/0". Without it, the
+        /// raw list is returned.
+        /// </summary>
+        public virtual Task<string> GetModelList(string username)
+        {
+            var task = new Task<string>(() => {
+                if (CheckAIFunction(username,"Unlimited"))
+                {
+                    string appendstring = "";
+                    try
+                    {
+                        foreach (var l in ModelList.Split(','))
+                        {
+                            string subvalue = "";
+                            string subsvalue = "";
+                            decimal subdvalue = 0;
+                            try
+                            {
+                                if (!string.IsNullOrEmpty(l))
+                                {
+                                    var ms = l.Split('/');
+                                    if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
+                                    if (ms.Length > 1) subsvalue = ms[1].Trim('\r').Trim('\n');
+                                }
+                            }
+                            catch { }
+                            // This value is never empty, because even an empty entry becomes
+                            // "//0". As a result, every entry after the first gets a comma.
+                            var totalvalue = $"{subvalue}/{subsvalue}/{subdvalue}";
+                            if (!string.IsNullOrEmpty(appendstring))
+                            {
+                                if (!string.IsNullOrEmpty(totalvalue))
+                                {
+                                    appendstring += ",";
+                                }
+                            }
+                            appendstring += totalvalue;
+                        }
+                    }
+                    catch { }
+                    return appendstring;
+                }
+                return ModelList;
+            });
+            task.Start();
+            return task;
+        }
+        /// <summary>
+        /// Uses the third '/'-field of the last entry whose name matches exactly. Returns 0 when no
+        /// entry matches or the field is missing.
+        /// </summary>
+        public decimal GetPriceRate(string modelName)
+        {
+            decimal PriceRate = 0;
+            try
+            {
+                foreach (var l in ModelList.Split(','))
+                {
+                    string subvalue = "";
+                    try
+                    {
+                        if (!string.IsNullOrEmpty(l))
+                        {
+                            var ms = l.Split('/');
+                            if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
+                            if (subvalue != modelName) continue;
+                            if (ms.Length > 2) PriceRate = 工.转.ToDecimal(ms[2]);
+                        }
+                    }
+                    catch { }
+                }
+            }
+            catch { }
+            return PriceRate;
+        }
+        /// <summary>
+        /// Returns the first non-empty model name, or "" when the list holds none.
+        /// </summary>
+        public string GetFirstModel()
+        {
+            string retString = "";
+            try
+            {
+                foreach (var l in ModelList.Split(','))
+                {
+                    string subvalue = "";
+                    try
+                    {
+                        if (!string.IsNullOrEmpty(l))
+                        {
+                            var ms = l.Split('/');
+                            if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
+                            if (string.IsNullOrEmpty(subvalue))
+                            {
+                                continue;
+                            }
+                            else
+                            {
+                                retString = subvalue;
+                                break;
+                            }
+                        }
+                    }
+                    catch { }
+                }
+            }
+            catch { }
+            return retString;
+        }
+    }
+
+    public class AIServiceConnectionItem
+    {
+        AIService ServiceInfo;
+        AIServiceSupplier? ServiceDetail;
+        /// <summary>
+        /// T must derive from AIServiceSupplier and have a parameterless constructor, or this
+        /// throws.
+        /// </summary>
+        public AIServiceConnectionItem(AIService serviceInfo,Func<AIServiceConnection> getMgr, Type T)
+        {
+            ServiceInfo = serviceInfo;
+            if (!工.源头一致吗(T, typeof(AIServiceSupplier)))
+            {
+                throw new Exception("类型T:" + T.ToString() + "并非派生自AIServiceSupplier");
+            }
+            var o=Activator.CreateInstance(T);
+            if (o == null)
+            {
+                throw new Exception("类型T:" + T.ToString() + "无法实例化");
+            }
+            ServiceDetail = (AIServiceSupplier)o;
+            // SourceRow is assigned before GetMgr. It parses settings only and never calls the
+            // manager.
+            ServiceDetail.SourceRow = ServiceInfo.ToDataRow();
+            ServiceDetail.GetMgr = getMgr;
+        }
+
+        public string AIServicesName { get { return ServiceInfo.ServiceName; } }
+        public string ModelString { get { return ServiceDetail.ModelString; } }
+        public Task<BlazorSystem.Shared.Communication.AskResult> Ask(string UserName, Dictionary<string, string> UserSettings, List<string> data)
+        {
+            return ServiceDetail.Ask(UserName, UserSettings, data);
+        }
+        public Task<BlazorSystem.Shared.Communication.AskResult> Draw(string UserName, Dictionary<string, string> UserSettings, List<string> data)
+        {
+            return ServiceDetail.Draw(UserName, UserSettings, data);
+        }
+        public Task<string> GetModelList(string username)
+        {
+            return ServiceDetail.GetModelList(username);
+        }
+        public decimal GetPriceRate(string modelName)
+        {
+            return ServiceDetail.GetPriceRate(modelName);
+        }
+        public string GetFirstModel()
+        {
+           return ServiceDetail.GetFirstModel();
+        }
+        public bool IsDefaultAI { get {  return ServiceInfo.DefaultPromptAI; } }
+    }
+
+
+    public class AIFunctions : ManageableFunction
+    {
+        /// <summary>
+        /// Check handlers are copied from FunctionMgr at construction. Handlers added to
+        /// FunctionMgr later are not attached to this instance.
+        /// </summary>
+        public AIFunctions(string function)
+        {
+            FunctionName = function ?? "";
+            FunctionMgr.Instance.StartFunction(this);
+        }
+        public string FunctionName { get; private set; }
+        public event FunctionCheckEvent? ReadCheck;
+        public event FunctionCheckEvent? WriteCheck;
+        public event FunctionOtherCheckEvent? OtherCheck;
+
+        /// <summary>
+        /// Denies when no handler is attached. With several handlers, the delegate returns the last
+        /// handler's result.
+        /// </summary>
+        public bool CheckRead(string UserName)
+        {
+            if (ReadCheck != null) return ReadCheck(UserName, FunctionName);
+            return false;
+        }
+        public bool CheckWrite(string UserName)
+        {
+            if (WriteCheck != null) return WriteCheck(UserName, FunctionName);
+            return false;
+        }
+        public bool CheckOther(string UserName, string TypeName)
+        {
+            if (OtherCheck != null) return OtherCheck(UserName,FunctionName, TypeName);
+            return false;
+        }
+    }
+
+    public static class AIServiceExtension
+    {
+        /// <summary>
+        /// The defaults Think 50 and Limit 2000 apply when a key is absent or empty. Keys are
+        /// case-sensitive.
+        /// </summary>
+        public static ChatInformation ToChatInfo(this Dictionary<string, string> UserSettings)
+        {
+            var chatInfo = new ChatInformation();
+            chatInfo.Think = 50;
+            chatInfo.Limit = 2000;
+            chatInfo.AskForImage=false;
+            if (UserSettings.ContainsKey("model"))
+            {
+                chatInfo.model = UserSettings["model"];
+            }
+            if (UserSettings.ContainsKey("Think") && !string.IsNullOrEmpty(UserSettings["Think"]))
+            {
+                chatInfo.Think = 工.ToInt(UserSettings["Think"]);
+            }
+            if (UserSettings.ContainsKey("Limit") && !string.IsNullOrEmpty(UserSettings["Limit"]))
+            {
+                chatInfo.Limit = 工.转.ToInt(UserSettings["Limit"]);
+            }
+            if (UserSettings.ContainsKey("AskForImage"))
+            {
+                chatInfo.AskForImage = 工.转.ToBool(UserSettings["AskForImage"]);
+            }
+            return chatInfo;
+        }
+
+        /// <summary>
+        /// A negative Think or Limit is not written, so the value already stored is kept.
+        /// AskForImage is stored as an integer string.
+        /// </summary>
+        public static Dictionary<string,string> FillChatInfo(this Dictionary<string, string> UserSettings, ChatInformation chatInfo)
+        {
+            UserSettings["model"] = chatInfo.model;
+            if (chatInfo.Think >= 0)
+            {
+                UserSettings["Think"] = chatInfo.Think.ToString();
+            }
+            if (chatInfo.Limit >= 0)
+            {
+                UserSettings["Limit"] = chatInfo.Limit.ToString();
+            }
+
+            UserSettings["AskForImage"]=工.ToInt(chatInfo.AskForImage).ToString();
+            return UserSettings;
+        }
+
+        /// <summary>
+        /// data must hold at least one item, or data[0] throws. In image mode, or when data[0] is
+        /// the marker, data[1] holds an AskPrompt JSON list. Otherwise data[0] is a URL-encoded
+        /// JSON list whose items are URL-encoded again.
+        /// </summary>
+        public static List<AskPrompt> FetchChatMessage(this List<string> data,bool AskForImage=false)
+        {
+            var result = new List<AskPrompt>();
+            var AByte = data[0];
+            if (!AskForImage)
+            {
+                if (AByte == "<Type240306/>")
+                {
+                    if (data.Count > 1)
+                    {
+                        AByte = data[1];
+                        result = JsonConvert.DeserializeObject<List<AskPrompt>>(AByte) ?? new List<AskPrompt>();
+                    }
+                }
+                else
+                {
+                    AByte = HttpUtility.UrlDecode(AByte);
+                    var jsons1 = 工.WebConvert.JsonToList(AByte);
+                    List<Dictionary<string, string>> jsons = new List<Dictionary<string, string>>();
+                    foreach (var json in jsons1)
+                    {
+                        var src = HttpUtility.UrlDecode(json);
+                        jsons.Add(工.WebConvert.JsonToDictionary(src));
+                    }
+                    for (int i = 0; i < jsons.Count; i++)
+                    {
+                        var di = jsons[i];
+                        // Each item must contain both "role" and "prompt" keys, or the indexer
+                        // throws.
+                        string role = 工.转.ToString(di["role"]);
+                        string prompt = 工.转.ToString(di["prompt"]);
+                        result.Add(new AskPrompt() { Role = role, Prompt = prompt });
+                    }
+                }
+            }
+            else
+            {
+                if (data.Count > 1)
+                {
+                    AByte = data[1];
+                    result = JsonConvert.DeserializeObject<List<AskPrompt>>(AByte) ?? new List<AskPrompt>();
+                }
+            }
+            return result;
+        }
+    }
+
+}

@@ -1,0 +1,136 @@
+using BlazorSystem.Shared.Communication;
+using Newtonsoft.Json;
+namespace BlazorSystem.Shared.Models
+{
+	/// <summary>
+	/// Day-based limit: the allowed days are counted only while the limit is enabled, tracked
+	/// through Consumpted and PlannedEndTime.
+	/// </summary>
+	public class FunctionTimeLimit : FunctionLimitTemplate
+	{
+		FunctionTimeLimit? expressInstance;
+		public FunctionTimeLimit() : base()
+		{
+		}
+		public override bool Parse(string SingleExecutionString)
+		{
+			try
+			{
+				expressInstance = JsonConvert.DeserializeObject<FunctionTimeLimit>(SingleExecutionString);
+			}
+			catch (Exception e)
+			{
+
+			}
+			if (expressInstance != null)
+			{
+				ClassName = expressInstance.ClassName;
+				PlanedDays = expressInstance.PlanedDays;
+				StartTime = expressInstance.StartTime;
+				Consumpted = expressInstance.Consumpted;
+				PlannedEndTime = expressInstance.PlannedEndTime;
+				IsEnable = expressInstance.IsEnable;
+				return true;
+			}
+
+			return false;
+		}
+		public override string ExecutionString
+		{
+			get
+			{
+				if (expressInstance == null) return string.Empty;
+				var result = "";
+				try
+				{
+					// ClassName is not copied back here, so the serialized name is the one read by
+					// Parse.
+					expressInstance.PlanedDays = PlanedDays;
+					expressInstance.StartTime = StartTime;
+					expressInstance.Consumpted = Consumpted;
+					expressInstance.PlannedEndTime = PlannedEndTime;
+					expressInstance.IsEnable = IsEnable;
+					result = JsonConvert.SerializeObject(expressInstance);
+				}
+				catch
+				{
+
+				}
+				return result;
+			}
+		}
+		public override void Consumpt(AskResult value)
+		{
+			base.Consumpt(value);
+		}
+
+		public DateTime StartTime { get; set; }
+		protected TimeSpan Consumpted { get; set; }
+		protected DateTime PlannedEndTime { get; set; }
+		/// <summary>
+		/// While enabled it expires once the end time has passed; while disabled it counts as
+		/// expired only if it was switched off after the end time.
+		/// </summary>
+		public override bool Expired
+		{
+			get
+			{
+				var now = DateTime.Now;
+				if (IsEnable && (now > PlannedEndTime)) return true;
+				if (IsEnable == false && LastDisableTime > PlannedEndTime) return true;
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Enabling sets the end from the remaining days, so 10 planned days with 3 already used
+		/// ends 7 days from now. Disabling records the time elapsed since the last disable, or
+		/// since the start.
+		/// </summary>
+		public override bool IsEnable
+		{
+			get => base.IsEnable;
+			set
+			{
+				var now = DateTime.Now;
+				if (value == true && base.IsEnable == false)
+				{
+					if (StartTime == default) StartTime = now;
+					PlannedEndTime = now + TimeSpan.FromDays(PlanedDays) - Consumpted;
+				}
+				else if (value == false && base.IsEnable == true)
+				{
+					var lastDisableTime = LastDisableTime;
+					if (lastDisableTime == default)
+						lastDisableTime = StartTime;
+					Consumpted = now - lastDisableTime;
+					LastDisableTime = now;
+				}
+				// The base flag is set last so the checks above still see the old state.
+				base.IsEnable = value;
+			}
+		}
+		public double PlanedDays { get; set; }
+		/// <summary>
+		/// Work out the days used so far, add the other limit's days, then restart the countdown
+		/// from now with the remainder.
+		/// </summary>
+		public override void Merge(FunctionLimitTemplate t)
+		{
+			base.Merge(t);
+			if (t is FunctionTimeLimit ftl)
+			{
+				var now = DateTime.Now;
+				var start = PlannedEndTime + Consumpted - TimeSpan.FromDays(PlanedDays);
+				if (Expired)
+				{
+					Consumpted = TimeSpan.FromDays(PlanedDays);
+				}else if(IsEnable)
+					Consumpted = now - start;
+				PlanedDays += ftl.PlanedDays;
+				LastDisableTime = now;
+				PlannedEndTime = now + TimeSpan.FromDays(PlanedDays) - Consumpted;
+			}
+		}
+	}
+}
