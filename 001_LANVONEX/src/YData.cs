@@ -3,7 +3,6 @@ namespace LANVONEX
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Reflection.Metadata.Ecma335;
     /// <summary>
     /// 基础数据缓存类别，用于将基本类别缓存起来，需要执行SaveConfiguration来保存，需要执行LoadConfiguration来加载
     /// 调用的方法一般为SaveConfiguration和LoadConfiguration

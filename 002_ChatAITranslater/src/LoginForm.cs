@@ -11,8 +11,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using LANVONEX;
-using LANVONEX.工;
-using LANVONEX.工应;
+using static LANVONEX.工;
+using static LANVONEX.工应;
 
 namespace ChatAI_Translater
 {

@@ -847,7 +847,7 @@ namespace LANVONEX
                         }
                     }
 
-                    LANVONEX.工.数据.安全合并表(Dt_B, ref Dt_A);
+                    LANVONEX.工应.数据.安全合并表(Dt_B, ref Dt_A);
                 }
                 catch (Exception ex)
                 {
@@ -1485,7 +1485,7 @@ namespace LANVONEX
                 {
                     if (sourceRow.Table.Columns.Contains(column.ColumnName))
                     {
-                        LANVONEX.工.数据.安全读取行(ref targetRow, column.ColumnName, sourceRow, column.ColumnName);
+                        LANVONEX.工应.数据.安全读取行(ref targetRow, column.ColumnName, sourceRow, column.ColumnName);
                     }
                 }
             }

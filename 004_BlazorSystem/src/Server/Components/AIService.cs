@@ -1,5 +1,4 @@
 using System.Data;
-using BlazorSystem.Server.Service;
 using BlazorSystem.Shared;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.Data;

@@ -1,4 +1,3 @@
-using BlazorSystem.Server.Communication;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Models;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Y_CoreLibrary;
 using LANVONEX;
 
 

@@ -6,7 +6,6 @@ using BlazorSystem.Shared.DTO.Base;
 using BlazorSystem.Shared.DTO.Login;
 using BlazorSystem.Shared.Models;
 using BlazorSystem.Shared.Communication;
-using BlazorSystem.Shared.Data.YDataLogin;
 using System.Data;
 
 namespace BlazorSystem.Server.Components

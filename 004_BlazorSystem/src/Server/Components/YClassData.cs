@@ -1,4 +1,3 @@
-using BlazorSystem.Server.Services;
 using System.Collections.Concurrent;
 using System.Data;
 using System.Net.Http;
@@ -6,7 +5,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using LANVONEX;
-using LANVONEX.Bean.Security;
 
 namespace BlazorSystem.Server.Components
 {

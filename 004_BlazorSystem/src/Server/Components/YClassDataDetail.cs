@@ -98,10 +98,10 @@ namespace BlazorSystem.Server.Components
                         }
                         else
                         {
-                            foreach (var row in rows)
+                            foreach (var row_exist in rows)
                             {
                                 // Existing rows keep their value, only turned into a bool.
-                                row["Allow"] = 工.转.ToBool(row["Allow"]);
+                                row_exist["Allow"] = 工.转.ToBool(row_exist["Allow"]);
                             }
                         }
                     }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Security;
 using System.Threading.Tasks;
-using static BlazorSystem.Shared.Service.Alloter;
 using LANVONEX;
 using BlazorSystem.Shared.Service;
 using BlazorSystem.Shared.Data;
@@ -12,9 +11,6 @@ using BlazorSystem.Shared;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.DTO.Login;
 using System.Security.AccessControl;
-using BlazorSystem.Shared.ExcelBase;
-using LANVONEX.数据;
-using BlazorSystem.Shared.APIs;
 using BlazorSystem.Shared.DTO.Base;
 
 namespace BlazorSystem.Server.Components

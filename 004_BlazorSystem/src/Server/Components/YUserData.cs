@@ -1,4 +1,3 @@
-using BlazorSystem.Server.Communication;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Models;
@@ -7,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Y_CoreLibrary;
 using LANVONEX;
 
 namespace BlazorSystem.Server.Components
@@ -21,9 +19,9 @@ namespace BlazorSystem.Server.Components
 
         public static IUserData instance { get; private set; }
         static YData_Sql? sqlInstance => instance as YData_Sql;
-        public override string DataName => "LoginData";
+        public string DataName => "LoginData";
 
-        public override string Tables => "ServiceConsumption,ActionLog,LoginUserClass";
+        public string Tables => "ServiceConsumption,ActionLog,LoginUserClass";
 
         protected DataSet? DataSets
         {
@@ -40,7 +38,7 @@ namespace BlazorSystem.Server.Components
         public EnsureTableColumnEvent EnsureTableColumn { get; set; }
         public Func<bool>? SaveConfiguration { get; set; }
         public Func<DataSet> GetDataSet { get; set; }
-        public override void EnsureFullTable(string tableName)
+        public void EnsureFullTable(string tableName)
         {
             if (EnsureTableColumn != null)
             {
@@ -76,7 +74,7 @@ namespace BlazorSystem.Server.Components
             }
 
         }
-        public override void LoadConfig(bool reload, bool isInDataSet)
+        public void LoadConfig(bool reload, bool isInDataSet)
         {
             try
             {

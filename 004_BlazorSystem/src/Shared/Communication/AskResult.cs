@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Communication
 {

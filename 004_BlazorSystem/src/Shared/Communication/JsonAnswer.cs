@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Communication
 {

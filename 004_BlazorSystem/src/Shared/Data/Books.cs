@@ -5,9 +5,8 @@ using System.Data.Common;
 using System.Linq;
 using BlazorSystem.Shared.Service;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 using Newtonsoft.Json;
-using System.Runtime.InteropServices.JavaScript;
 
 namespace BlazorSystem.Shared.Data
 {

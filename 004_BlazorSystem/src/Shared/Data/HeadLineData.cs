@@ -2,7 +2,7 @@ using System.Data;
 using System;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 using System.Data.Common;
 namespace BlazorSystem.Shared.Data
 {

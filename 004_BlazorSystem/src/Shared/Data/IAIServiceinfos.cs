@@ -1,8 +1,7 @@
-using BlazorSystem.Shared.DTO.Design;
 using BlazorSystem.Shared.Service;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data
 {

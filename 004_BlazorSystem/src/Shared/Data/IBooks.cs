@@ -1,6 +1,5 @@
-using Y_LTask;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data
 {

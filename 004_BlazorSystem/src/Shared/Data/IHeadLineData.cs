@@ -1,9 +1,8 @@
-using BlazorSystem.Shared.DTO.Design;
 using BlazorSystem.Shared.Service;
 using System;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data
 {

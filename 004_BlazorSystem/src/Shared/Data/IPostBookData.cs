@@ -1,10 +1,9 @@
 using BlazorSystem.Shared.Communication;
-using BlazorSystem.Shared.DTO.Design;
 using BlazorSystem.Shared.Models;
 using BlazorSystem.Shared.Service;
 using System.Collections.Generic;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data
 {

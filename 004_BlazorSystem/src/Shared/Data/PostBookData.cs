@@ -1,5 +1,4 @@
 using BlazorSystem.Shared.Data;
-using BlazorSystem.Shared.DTO.Design;
 using BlazorSystem.Shared.Models;
 using BlazorSystem.Shared.Service;
 using System;
@@ -7,7 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data
 {

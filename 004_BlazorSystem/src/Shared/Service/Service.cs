@@ -1,11 +1,17 @@
 using BlazorSystem.Server.Components;
-using BlazorSystem.Server.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace BlazorSystem.Shared.Service
 {
+    /// <summary>
+    /// Marks a server service: the interfaces that a data store implements for one service.
+    /// </summary>
+    public interface Service
+    {
+    }
+
     /// <summary>
     /// Lazily created single instance shared by all callers.
     /// </summary>

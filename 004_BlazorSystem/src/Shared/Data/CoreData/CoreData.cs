@@ -2,7 +2,7 @@ using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Service;
 using System;
 using LANVONEX;
-using LANVONEX.工;
+using static LANVONEX.工;
 
 namespace BlazorSystem.Shared.Data.CoreData
 {
