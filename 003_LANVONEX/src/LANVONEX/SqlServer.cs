@@ -185,8 +185,7 @@ namespace LANVONEX
             {
                 // Re-entry guard. While one lookup is running, a second caller pumps Windows
                 // messages, sleeps 50 ms and calls the getter again until the flag is cleared. The
-                // flag has to be cleared on every exit path. An exception thrown from the lookup
-                // leaves it set.
+                // flag has to be cleared on every exit path.
                 if (!IsGettingTransaction)
                 {
                     IsGettingTransaction = true;
@@ -289,7 +288,7 @@ namespace LANVONEX
                     {
                         newcon.Open();
                     }
-                    catch (Exception ex) { throw ex; }
+                    catch (Exception ex) { IsGettingTransaction = false; throw ex; }
                     _connlist.Add(newcon, DateTime.Now);
                     IsGettingTransaction = false;
                     return transaction;
