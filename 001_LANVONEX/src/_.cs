@@ -416,7 +416,7 @@ namespace LANVONEX
                 if (code.Length > targetbit)
                 {
                     if (IsOutRangeCut)
-                        return code.ToString().Substring(code.ToString().Length - targetbit - 1, targetbit);
+                        return code.ToString().Substring(code.ToString().Length - targetbit, targetbit);
                     else
                         return code.ToString();
                 }
@@ -446,7 +446,7 @@ namespace LANVONEX
 
                 if (code >= maxno)
                 {
-                    return code.ToString().Substring(code.ToString().Length - targetbit - 1, targetbit);
+                    return code.ToString().Substring(code.ToString().Length - targetbit, targetbit);
                 }
 
                 for (int i = targetbit; i > 0; i--)
@@ -471,7 +471,7 @@ namespace LANVONEX
 
                 if (code >= maxno)
                 {
-                    return code.ToString().Substring(code.ToString().Length - targetbit - 1, targetbit);
+                    return code.ToString().Substring(code.ToString().Length - targetbit, targetbit);
                 }
 
                 for (int i = targetbit; i > 0; i--)
