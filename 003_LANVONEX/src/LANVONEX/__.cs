@@ -1555,7 +1555,7 @@ namespace LANVONEX
                             {
                                 Match = false;
                             }
-                            if (!Match)
+                            if (Match)
                             {
                                 removeList.Add(_Table.Rows[i]);
                             }
