@@ -1045,7 +1045,7 @@ namespace LANVONEX
                                 goon = true;
                             }
                         }
-                        if (goon) { continue; }
+                        if (goon || item.DataType == typeof(Guid)) { continue; }
                     }
 
 
@@ -1070,8 +1070,6 @@ namespace LANVONEX
                             case "System.Decimal":
                             case "System.Double":
                                 Values += "'" + LANVONEX.工.转.ToDecimal((object)value) + "'";
-                                break;
-                            case "System.Guid":
                                 break;
                             case "System.string":
                             case "System.Byte[]":
@@ -1210,7 +1208,7 @@ namespace LANVONEX
                             tKV = key + " = '" + value?.Replace("'", "''") + "'";
                             break;
                         case "System.Guid":
-                            break;
+                            continue;
                     }
                     if (!string.IsNullOrEmpty(Values)) { Values += ","; }
                     Values += tKV;
