@@ -56,9 +56,12 @@ namespace LANVONEX
         {
             // The thread and the list are static, so every instance with the same TResult shares
             // one monitor thread and one transaction list.
-            中央后台<TResult>.thread.IsBackground = true;
-            //启动
-            中央后台<TResult>.thread.Start();
+            if (中央后台<TResult>.thread.ThreadState == ThreadState.Unstarted)
+            {
+                中央后台<TResult>.thread.IsBackground = true;
+                //启动
+                中央后台<TResult>.thread.Start();
+            }
         }
 
         //运行时的任务主干：
