@@ -141,12 +141,12 @@ namespace LANVONEX
                                     task.ErrorPost(ex, task);
                                 }
                             }
-
-                            // The monitor loop ends once the list is empty; StartTransaction
-                            // starts a new thread when the next task arrives.
-                            if (TransactionList.Count == 0)
-                                IsTerminating = true;
                         }
+
+                        // The monitor loop ends once the list is empty; StartTransaction
+                        // starts a new thread when the next task arrives.
+                        if (TransactionList.Count == 0)
+                            IsTerminating = true;
                     }
                     catch (Exception exc)
                     {
