@@ -1,0 +1,42 @@
+using LANVONEX;
+using Xunit;
+
+public class BackgroundTests
+{
+    [Fact]
+    public void Runner_calls_back_with_result_or_error()
+    {
+        var runner = new 中央后台<int>();
+        var ok = new TaskCompletionSource<int>();
+        var failed = new TaskCompletionSource<Exception>();
+        runner.StartTransaction(new() { taskToMonitor = new Task<int>(() => 42), AfterPost = (r, _) => ok.TrySetResult(r) });
+        runner.StartTransaction(new()
+        {
+            taskToMonitor = Task.Run(new Func<int>(() => throw new InvalidOperationException("no"))),
+            AfterPost = (r, _) => failed.TrySetResult(null),
+            ErrorPost = (ex, _) => failed.TrySetResult(ex),
+        });
+        Assert.Equal(42, ok.Task.Result);
+        Assert.IsType<InvalidOperationException>(failed.Task.Result.InnerException);
+    }
+
+    class Runner : 中央后台<byte>
+    {
+        public static Thread Monitor => thread;
+    }
+
+    [Fact]
+    public void Runner_rests_when_idle_and_wakes_for_new_work()
+    {
+        new Runner();
+        for (byte i = 1; i <= 2; i++)
+        {
+            var done = new TaskCompletionSource<byte>();
+            var n = i;
+            new Runner().StartTransaction(new() { taskToMonitor = new Task<byte>(() => n), AfterPost = (r, _) => done.TrySetResult(r) });
+            Assert.True(done.Task.Wait(5000));
+            Assert.Equal(n, done.Task.Result);
+            Assert.True(Runner.Monitor.Join(5000), "the monitor thread still runs with nothing to watch");
+        }
+    }
+}
