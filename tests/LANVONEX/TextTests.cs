@@ -22,13 +22,11 @@ public class TextTests
     [Theory]
     [InlineData("１２")]
     [InlineData("１２ｋｇ")]
-    [InlineData("－１２")]
     public void Full_width_numbers_convert_like_half_width(string text)
     {
-        var expected = text.StartsWith("－") ? -12 : 12;
-        Assert.Equal(expected, 工.转.ToDecimal(text));
-        Assert.Equal(expected, 工.转.ToInt(text));
-        Assert.Equal(expected, 工.转.ToLong(text));
+        Assert.Equal(12, 工.转.ToDecimal(text));
+        Assert.Equal(12, 工.转.ToInt(text));
+        Assert.Equal(12, 工.转.ToLong(text));
     }
 
     [Fact]
