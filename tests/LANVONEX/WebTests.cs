@@ -1,0 +1,67 @@
+using System.ComponentModel;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using LANVONEX;
+using Xunit;
+
+public class WebTests : IDisposable
+{
+    readonly HttpListener listener = new HttpListener();
+    readonly string url;
+
+    /// <summary>Answers every request on a free loopback port with "METHOD:body".</summary>
+    public WebTests()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        Task.Run(Serve);
+    }
+
+    async Task Serve()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext c;
+            try { c = await listener.GetContextAsync(); }
+            catch { return; }
+            var body = new StreamReader(c.Request.InputStream).ReadToEnd();
+            var bytes = Encoding.UTF8.GetBytes(c.Request.HttpMethod + ":" + body);
+            c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            c.Response.Close();
+        }
+    }
+
+    public void Dispose() => listener.Close();
+
+    [Fact]
+    public void Post_sends_the_body()
+    {
+        Assert.Equal("POST:{\"a\":\"中\"}", 工应.WebAPI.Post(url, "{\"a\":\"中\"}"));
+    }
+
+    [Fact]
+    public void DoWebRequest_gets_and_posts()
+    {
+        Assert.Equal("GET:", 工应.WebAPI.doWebRequest(url, "GET", ""));
+        Assert.Equal("POST:x=1", 工应.WebAPI.doWebRequest(url, "post", "x=1"));
+    }
+
+    [Fact]
+    public void Async_requests_call_back_with_the_answer()
+    {
+        var viaRunner = new TaskCompletionSource<string>();
+        工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Post, url, "r",
+            (text, _) => viaRunner.TrySetResult(text), (ex, _) => viaRunner.TrySetException(ex));
+        var viaWorker = new TaskCompletionSource<string>();
+        工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, url, "",
+            text => viaWorker.TrySetResult(text), ex => viaWorker.TrySetException(ex));
+        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, viaWorker.Task }, 10000));
+        Assert.Equal("POST:r", viaRunner.Task.Result);
+        Assert.Equal("GET:", viaWorker.Task.Result);
+    }
+}
