@@ -56,9 +56,12 @@ namespace LANVONEX
         {
             // The thread and the list are static, so every instance with the same TResult shares
             // one monitor thread and one transaction list.
-            中央后台<TResult>.thread.IsBackground = true;
-            //启动
-            中央后台<TResult>.thread.Start();
+            if (中央后台<TResult>.thread.ThreadState == ThreadState.Unstarted)
+            {
+                中央后台<TResult>.thread.IsBackground = true;
+                //启动
+                中央后台<TResult>.thread.Start();
+            }
         }
 
         //运行时的任务主干：
@@ -138,12 +141,12 @@ namespace LANVONEX
                                     task.ErrorPost(ex, task);
                                 }
                             }
-
-                            // The monitor loop ends once the list is empty; StartTransaction
-                            // starts a new thread when the next task arrives.
-                            if (TransactionList.Count == 0)
-                                IsTerminating = true;
                         }
+
+                        // The monitor loop ends once the list is empty; StartTransaction
+                        // starts a new thread when the next task arrives.
+                        if (TransactionList.Count == 0)
+                            IsTerminating = true;
                     }
                     catch (Exception exc)
                     {
