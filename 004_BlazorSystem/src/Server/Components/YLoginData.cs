@@ -718,8 +718,8 @@ namespace BlazorSystem.Server.Components
                         DataRow[] sets = table.Select(filter);
                         if (sets == null || sets is null || sets.Length < 10) break;
                         DataRow[]? rows = sets;
-                        DataRow lastrow = rows[rows.Length - 1];
-                        table.Rows.Remove(lastrow);
+                        DataRow oldestrow = rows[0];
+                        table.Rows.Remove(oldestrow);
                     }
                 }
                 catch (Exception ex)

@@ -1,0 +1,48 @@
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using BlazorSystem.Server;
+using Microsoft.AspNetCore.Hosting;
+using Newtonsoft.Json;
+using Xunit;
+
+/// <summary>
+/// The server as its start builds it, on a free port of 127.0.0.1 and the test MariaDB, once for
+/// every test of the collection (its services are process-wide singletons).
+/// </summary>
+public class ServerFixture : IDisposable
+{
+    public string Address { get; }
+    private readonly IWebHost host;
+
+    public ServerFixture()
+    {
+        Address = "http://127.0.0.1:" + FreePort();
+        host = Program.BuildWebHost(new[] { "--urls", Address, "--Database:Port", TestDb.Port, "--Database:Prefix", TestDb.NewPrefix() });
+        host.Start();
+    }
+
+    public void Dispose() => host.Dispose();
+
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    public string Post(string path, object body)
+    {
+        using (var client = new HttpClient())
+        {
+            var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+            return client.PostAsync(Address + path, content).Result.Content.ReadAsStringAsync().Result;
+        }
+    }
+}
+
+[CollectionDefinition("Server")]
+public class ServerCollection : ICollectionFixture<ServerFixture> { }
