@@ -19,7 +19,7 @@ namespace BlazorSystem.Shared.Models
 		{
 			try
 			{
-				expressInstance = JsonConvert.DeserializeObject<FunctionConsumptionLimit>(SingleExecutionString);
+				expressInstance = JsonConvert.DeserializeObject<FunctionConsumptionLimit>(SingleExecutionString, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
 			}
 			catch (Exception e)
 			{

@@ -105,7 +105,7 @@ namespace BlazorSystem.Shared.Models
 					foreach (var t in functionLimitTemplates)
 					{
 						var obj = Activator.CreateInstance(t) as FunctionLimitTemplate;
-						// A segment that several templates accept adds one instance per template.
+						// A template refuses JSON with members it lacks, so a segment is taken by its own template.
 						if (obj != null && obj.Parse(s))
 						{
 							functionLimits.Add(obj);

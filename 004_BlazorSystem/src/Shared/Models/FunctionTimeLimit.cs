@@ -16,7 +16,7 @@ namespace BlazorSystem.Shared.Models
 		{
 			try
 			{
-				expressInstance = JsonConvert.DeserializeObject<FunctionTimeLimit>(SingleExecutionString);
+				expressInstance = JsonConvert.DeserializeObject<FunctionTimeLimit>(SingleExecutionString, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
 			}
 			catch (Exception e)
 			{
