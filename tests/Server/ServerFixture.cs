@@ -15,15 +15,38 @@ public class ServerFixture : IDisposable
 {
     public string Address { get; }
     private readonly IWebHost host;
+    private readonly HttpListener aiApi;
+    private readonly string aiAddress = "http://127.0.0.1:" + FreePort() + "/";
+
+    /// <summary>
+    /// Each plan grants 2000 tokens, so a test can spend one.
+    /// </summary>
+    public const int Quota = 2000;
 
     public ServerFixture()
     {
+        aiApi = AIApi.Program.Start(aiAddress, "test-key");
         Address = "http://127.0.0.1:" + FreePort();
-        host = Program.BuildWebHost(new[] { "--urls", Address, "--Database:Port", TestDb.Port, "--Database:Prefix", TestDb.NewPrefix() });
+        host = Program.BuildWebHost(Arguments(Address, TestDb.NewPrefix()));
         host.Start();
     }
 
-    public void Dispose() => host.Dispose();
+    /// <summary>
+    /// The server's command line: its address, the test MariaDB under the prefix, the stand-in
+    /// of the AI API.
+    /// </summary>
+    public string[] Arguments(string address, string prefix) => new[]
+    {
+        "--urls", address, "--Database:Port", TestDb.Port, "--Database:Prefix", prefix,
+        "--AI:Address", aiAddress + "v1", "--AI:Key", "test-key",
+        "--DefaultPlan:LimitString", "{\"PlanedConsumption\":" + Quota + ",\"IsEnable\":true}",
+    };
+
+    public void Dispose()
+    {
+        host.Dispose();
+        aiApi.Stop();
+    }
 
     public static int FreePort()
     {

@@ -1,5 +1,6 @@
 using BlazorSystem.Server.Components;
 using BlazorSystem.Server.Stores;
+using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Models;
 using BlazorSystem.Shared.Service;
 using Microsoft.Extensions.Configuration;
@@ -24,19 +25,27 @@ namespace BlazorSystem.Server
             services.RegisterService<YUserData>();
             services.RegisterService<YClassData>();
             services.RegisterService<AIServiceConnection>();
+            services.RegisterService<AIServiceinfos>();
             var login = services.GetService<YLoginData>();
             var user = services.GetService<YUserData>();
             var classes = services.GetService<YClassData>();
             var ai = services.GetService<AIServiceConnection>();
+            var aiInfos = services.GetService<AIServiceinfos>();
             new YLoginDataStore(login, db);
             new YUserDataStore(user, db);
             new YClassDataStore(classes, db);
+            var aiStore = new AIServiceinfosStore(aiInfos, db);
 
             // The checks go to FunctionMgr before any AI function exists: each function takes
             // them over when it is made.
             FunctionMgr.Instance.ReadCheck += user.Available;
             FunctionMgr.Instance.WriteCheck += user.Available;
             FunctionMgr.Instance.OtherCheck += (userName, function, type) => user.Available(userName, type);
+
+            ai.RegisterAIServiceSupplier<ChatCompletionsSupplier>();
+            SeedAIService(configuration.GetSection("AI"), aiStore);
+            foreach (var service in aiInfos.GetAIServices())
+                ai.RegisterAIService(service);
 
             user.Put(new YUserDataParameters
             {
@@ -47,7 +56,45 @@ namespace BlazorSystem.Server
             });
             user.GetClasses = classes.FetchClasses;
             classes.GetFullFunctionTable += FullFunctionTable;
+            SeedDefaultPlan(configuration.GetSection("DefaultPlan"), classes);
             user.LoadConfig(false, false);
+        }
+
+        /// <summary>
+        /// The AI service of the settings, its address and key included, when none is stored yet.
+        /// </summary>
+        private static void SeedAIService(IConfiguration ai, AIServiceinfosStore store)
+        {
+            if (store["AIServices"].Rows.Count > 0)
+                return;
+            var service = ai.GetSection("Service");
+            store.PostAIService(service["ServiceName"], service["AIName"], $"accessaddress={ai["Address"]};modellist={service["ModelList"]};key={ai["Key"]}",
+                service["Description"], bool.Parse(service["PoliticalSafe"]), service["Warnning"], false);
+        }
+
+        /// <summary>
+        /// The plan every new user gets (DefPlan), granting the functions the settings name within
+        /// the settings' limit, when there is none yet: written as an administrator would, a class
+        /// row and then its functions through the class detail.
+        /// </summary>
+        private static void SeedDefaultPlan(IConfiguration plan, YClassData classes)
+        {
+            if (classes.FetchClasses().Values.Any(c => c.DefPlan))
+                return;
+            var row = classes.UserClass.NewRow();
+            row["ClassName"] = plan["ClassName"];
+            row["ClassDescription"] = plan["ClassDescription"];
+            row["LimitString"] = plan["LimitString"];
+            row["IsStop"] = 0;
+            row["PayPlan"] = 1;
+            row["DefPlan"] = 1;
+            classes.UserClass.Rows.Add(row);
+            row.AcceptChanges();
+            var detail = classes.GetDetail(row);
+            var functions = plan.GetSection("Functions").Get<string[]>() ?? new string[0];
+            foreach (System.Data.DataRow function in detail.dtFunctions.Rows)
+                function["Allow"] = functions.Contains(LANVONEX.工.转.ToString(function["FunctionName"])) ? 1 : 0;
+            classes.SetDetail(detail);
         }
 
         /// <summary>

@@ -84,6 +84,8 @@ namespace BlazorSystem.Server.Components
                     DataTable? dataTable = sqlInstance?.SqlConnect?.Fill(sql);
                     if (dataTable != null)
                     {
+                        // The store may hold the rows already: they are replaced, not doubled.
+                        LoginUserClass.Clear();
                         LoginUserClass?.Merge(dataTable);
                     }
                     var userGroups = from row in LoginUserClass.AsEnumerable()
@@ -202,6 +204,20 @@ namespace BlazorSystem.Server.Components
                 {
                     privilegeUser.First().Consumpt(ServiceName, askResult);
                 }
+                if (ServiceConsumption != null)
+                {
+                    DataRow row = ServiceConsumption.NewRow();
+                    row["UserName"] = UserName;
+                    row["ServiceName"] = ServiceName;
+                    row["ModelName"] = ModelName;
+                    row["UsingDate"] = DateTime.Now;
+                    row["Prompt"] = askResult.Prompt;
+                    row["Completion"] = askResult.Completion;
+                    row["Total"] = askResult.Total;
+                    row["Station"] = Station;
+                    ServiceConsumption.Rows.Add(row);
+                    row.AcceptChanges();
+                }
 
             }
             catch (Exception ex)
@@ -303,7 +319,7 @@ namespace BlazorSystem.Server.Components
         {
             try
             {
-                string sql = $"Update LoginuserClass Set ExecutionString = '{SqlText(ExecutionString)}' Where UserName = '{SqlText(UserName)}' and ClassType = '{SqlText(ClassName)}'";
+                string sql = $"Update LoginUserClass Set ExecutionString = '{SqlText(ExecutionString)}' Where UserName = '{SqlText(UserName)}' and ClassType = '{SqlText(ClassName)}'";
                 sqlInstance?.SqlConnect?.ExecuteNonQuery(sql);
             }
             catch (Exception ex)
@@ -315,7 +331,7 @@ namespace BlazorSystem.Server.Components
         {
             try
             {
-                string sql = $"Delete from LoginuserClass Where UserName = '{SqlText(UserName)}' and ClassType = '{SqlText(ClassName)}' and InstanceGUID = '{SqlText(ClassInstanceGUID)}'";
+                string sql = $"Delete from LoginUserClass Where UserName = '{SqlText(UserName)}' and ClassType = '{SqlText(ClassName)}' and InstanceGUID = '{SqlText(ClassInstanceGUID)}'";
                 sqlInstance?.SqlConnect?.ExecuteNonQuery(sql);
             }
             catch (Exception ex)
