@@ -48,6 +48,16 @@ namespace BlazorSystem.Server
             user.GetClasses = classes.FetchClasses;
             classes.GetFullFunctionTable += FullFunctionTable;
             user.LoadConfig(false, false);
+
+            // The content services: library calls only, each on its own store.
+            services.RegisterService<Shared.Data.Books>();
+            services.RegisterService<Shared.Data.YConcepts>();
+            services.RegisterService<Shared.Data.HeadLineData>();
+            services.RegisterService<Shared.Data.PostBookData>();
+            new BooksStore(services.GetService<Shared.Data.Books>(), db);
+            new YConceptsStore(services.GetService<Shared.Data.YConcepts>(), db);
+            new HeadLineDataStore(services.GetService<Shared.Data.HeadLineData>(), db);
+            new PostBookDataStore(services.GetService<Shared.Data.PostBookData>(), db);
         }
 
         /// <summary>
