@@ -23,23 +23,9 @@ namespace BlazorSystem.Server.Stores
         public void UpdateAIService(int AIServices_YDataID, string ServiceName, string AIName, string AIString, string Description, bool PoliticalSafe, string Warnning, bool DefaultPromptAI) => service.UpdateAIService(AIServices_YDataID, ServiceName, AIName, AIString, Description, PoliticalSafe, Warnning, DefaultPromptAI);
 
         /// <summary>
-        /// The insert is the service's PutAIService; the new id is read back on its connection.
+        /// The insert is the service's PutAIService.
         /// </summary>
         public int PostAIService(string ServiceName, string AIName, string AIString, string Description, bool PoliticalSafe, string Warnning, bool DefaultPromptAI)
-        {
-            var cmd = service.PutAIService(ServiceName, AIName, AIString, Description, PoliticalSafe, Warnning, DefaultPromptAI);
-            if (cmd == null)
-                return -1;
-            try
-            {
-                cmd.Parameters.Clear();
-                cmd.CommandText = "SELECT LAST_INSERT_ID()";
-                return LANVONEX.工.转.ToInt(cmd.ExecuteScalar());
-            }
-            finally
-            {
-                SqlConnect.DisposeCommand(cmd);
-            }
-        }
+            => InsertedId(service.PutAIService(ServiceName, AIName, AIString, Description, PoliticalSafe, Warnning, DefaultPromptAI));
     }
 }

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Data.Common;
 using BlazorSystem.Shared.Data;
 using LANVONEX;
 
@@ -51,6 +52,27 @@ namespace BlazorSystem.Server.Stores
         {
             SaveConfiguration();
             return true;
+        }
+
+        /// <summary>
+        /// The id of the row that a service's insert made: the service hands back its command,
+        /// whose connection is still open, the id is read there and the command released. -1
+        /// when nothing ran.
+        /// </summary>
+        protected int InsertedId(DbCommand cmd)
+        {
+            if (cmd == null)
+                return -1;
+            try
+            {
+                cmd.Parameters.Clear();
+                cmd.CommandText = "SELECT LAST_INSERT_ID()";
+                return 工.转.ToInt(cmd.ExecuteScalar());
+            }
+            finally
+            {
+                SqlConnect.DisposeCommand(cmd);
+            }
         }
     }
 }

@@ -1,5 +1,4 @@
 using BlazorSystem.Shared.Data;
-using static LANVONEX.工;
 
 namespace BlazorSystem.Server.Stores
 {
@@ -32,23 +31,8 @@ namespace BlazorSystem.Server.Stores
         public string GetConceptContent(string ConceptName) => service.GetConcepts().FirstOrDefault(c => c.ConceptName == ConceptName)?.ConceptContent ?? "";
 
         /// <summary>
-        /// The service runs the insert and hands back its command, whose connection is still open:
-        /// the new row's id is read there, then the command is released. -1 when nothing ran.
+        /// The insert is the service's PostConcept.
         /// </summary>
-        public int PostConcept(string ConceptName, string ConceptContent, DateTime ExpireTime)
-        {
-            var cmd = service.PostConcept(ConceptName, ConceptContent, ExpireTime);
-            if (cmd == null) return -1;
-            try
-            {
-                cmd.Parameters.Clear();
-                cmd.CommandText = "SELECT LAST_INSERT_ID()";
-                return 转.ToInt(cmd.ExecuteScalar());
-            }
-            finally
-            {
-                SqlConnect.DisposeCommand(cmd);
-            }
-        }
+        public int PostConcept(string ConceptName, string ConceptContent, DateTime ExpireTime) => InsertedId(service.PostConcept(ConceptName, ConceptContent, ExpireTime));
     }
 }
