@@ -771,8 +771,7 @@ namespace ChatAI_Translater
                             try
                             {
                                 // One character in this CJK range is enough for the text to count
-                                // as Chinese. OnlyLatin then skips the text and OnlyChinese keeps
-                                // it.
+                                // as Chinese. f2c then skips the text and c2f keeps it.
                                 has = System.Text.RegularExpressions.Regex.IsMatch(newMessageToTranslate, "[\u4e00-\u9fa5]");//检测是否有中文
                             }
                             catch (Exception ex)
@@ -781,16 +780,16 @@ namespace ChatAI_Translater
                             }
                             switch (TranslateType)
                             {
-                                case TranslateType.OnlyLatin:
+                                case TranslateType.f2c:
                                     if (has == true)
                                     {
                                         bg.ReportProgress(1, new KeyValuePair<string, DataRow>(item.Key, sourceRow));
                                         continue;
                                     }
                                     break;
-                                case TranslateType.BothLatinAndChinese:
+                                case TranslateType.f2f:
                                     break;
-                                case TranslateType.OnlyChinese:
+                                case TranslateType.c2f:
                                     if (has == false)
                                     {
                                         bg.ReportProgress(1, new KeyValuePair<string, DataRow>(item.Key, sourceRow));

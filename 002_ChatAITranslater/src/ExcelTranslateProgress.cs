@@ -610,14 +610,14 @@ namespace ChatAI_Translater
                                         {
                                             // Looks for at least one ideograph in U+4E00 to
                                             // U+9FA5; if the regex throws, has stays false.
-                                            // TraditionalToEnglish skips cells without one,
-                                            // EnglishToChinese skips cells with one.
+                                            // c2f skips cells without one, f2c skips cells
+                                            // with one.
                                             has = System.Text.RegularExpressions.Regex.IsMatch(msg, @"[\u4e00-\u9fa5]");
                                         }
                                         catch (Exception ex) { try { LANVONEX.Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch (Exception e2) { } }
                                         switch (msgtype)
                                         {
-                                            case TranslateType.TraditionalToEnglish:
+                                            case TranslateType.c2f:
                                                 {
                                                     // continue here leaves the switch and moves to the
                                                     // next column, skipping the report at the end of the
@@ -626,14 +626,14 @@ namespace ChatAI_Translater
                                                     if (!has) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row)); continue; }
                                                     break;
                                                 }
-                                            case TranslateType.EnglishToChinese:
+                                            case TranslateType.f2c:
                                                 {
                                                     if (has) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row)); continue; }
                                                     break;
                                                 }
-                                            // IFY and any type not listed send every cell without
+                                            // f2f and any type not listed send every cell without
                                             // this check.
-                                            case TranslateType.IFY:
+                                            case TranslateType.f2f:
                                                 {
                                                     break;
                                                 }

@@ -588,7 +588,7 @@ namespace ChatAI_Translater
                     LoginRequest request = new LoginRequest
                     {
                         UserName = this.UserName,
-                        Password = this.Password.getMd5(),
+                        Password = LANVONEX.工应.WebAPI.getMd5(this.Password),
                         Station = this.txt_Station.Text
                     };
                     var response = await PostLoginAsync(request);

@@ -7,10 +7,9 @@ namespace ChatAI_Translater
         /// </summary>
         public static void Initialize()
         {
-            // All three calls must run before the first window is created to take effect.
+            // Both calls must run before the first window is created to take effect.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
         }
     }
 }
