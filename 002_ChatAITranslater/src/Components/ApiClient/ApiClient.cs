@@ -152,5 +152,45 @@ namespace ChatAI_Translater.Components.ApiClient
                 throw new Exception($"请求发生异常: {ex.Message}");
             }
         }
+
+        /// <summary>
+        /// 获取当前用户可用的服务与模型
+        /// </summary>
+        /// <returns>服务与模型字典（服务信息字符串，模型字符串）</returns>
+        /// <exception cref="Exception">引发的错误</exception>
+        public async Task<Dictionary<string, string>> GetServiceModelsAsync()
+        {
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    client.BaseAddress = new Uri(_baseUrl);
+                    client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _bearerToken);
+                    client.DefaultRequestHeaders.Add("Y-Username", HttpUtility.UrlEncode(_username));
+                    client.DefaultRequestHeaders.Add("Y-Station", HttpUtility.UrlEncode(_station));
+
+                    HttpResponseMessage response = await client.GetAsync("/AI/v2/Services");
+                    response.EnsureSuccessStatusCode();
+
+                    string responseString = await response.Content.ReadAsStringAsync();
+                    var answer = JsonConvert.DeserializeObject<JsonAnswer<Dictionary<string, string>>>(responseString);
+
+                    if (answer == null || answer.state != 0)
+                    {
+                        throw new Exception($"API 调用失败: {answer?.message ?? "返回结果为空"}");
+                    }
+
+                    return answer.data;
+                }
+            }
+            catch (HttpRequestException ex)
+            {
+                throw new Exception($"HTTP 请求失败: {ex.Message}");
+            }
+            catch (Exception ex)
+            {
+                throw new Exception($"请求发生异常: {ex.Message}");
+            }
+        }
     }
 }
