@@ -696,6 +696,7 @@ namespace ChatAI_Translater
                 if (TableToTranslate != null && translateColumns != null && translateEvent != null)
                 {
                     int countTrans = 0;
+                    Action closeBatch = null;
                     int count = translateColumns.Count;
                     count *= TableToTranslate.Rows.Count;
                     bg.ReportProgress(0, new Action(() =>
@@ -813,7 +814,7 @@ namespace ChatAI_Translater
                             // wait in sessions until there are SessionsCount of them, so with the
                             // defaults 8 and 4 each round sends up to 32 texts as 4 concurrent
                             // requests.
-                            if (bathPoints.Count >= GroupCountInOneSession || countTrans == count)
+                            closeBatch = () =>
                             {
                                 sessions.Add(bathPoints);
                                 // All queued sessions start together and Task.WaitAll blocks the
@@ -884,6 +885,9 @@ namespace ChatAI_Translater
                                                     };
                                                     requestList.Add(mission);
                                                 }
+                                                // A batch of only empty texts is not sent: the server
+                                                // cannot size an empty request and would end the run.
+                                                if (requestList.Count == 0) { return Task.CompletedTask; }
 
                                                 // If translateEvent faults, .Result throws inside
                                                 // this continuation. Task.WaitAll then rethrows it,
@@ -994,11 +998,22 @@ namespace ChatAI_Translater
                                     //构建下一个点
                                     bathPoints = new List<PromptMessage>();
                                 }
+                            };
+                            if (bathPoints.Count >= GroupCountInOneSession || countTrans == count)
+                            {
+                                closeBatch();
                             }
 
                             //转一下进度条
                             bg.ReportProgress(1, new KeyValuePair<string, DataRow>(item.Key, sourceRow));
                         }
+                    }
+                    // Prompts still queued when the rows run out (the last cells were skipped or
+                    // already done) go out as a last round.
+                    if (!Terminal && (bathPoints.Count > 0 || sessions.Count > 0))
+                    {
+                        countTrans = count;
+                        closeBatch();
                     }
                 }
                 //等待其他线程的动作
@@ -1211,7 +1226,7 @@ namespace ChatAI_Translater
                         // skips holds column names joined by commas; a name is appended only when
                         // not already listed.
                         string cols = LANVONEX.工.转.ToString(currentTranslate["skips"]);
-                        if (chk_Skip.Checked == true)
+                        if (chk_Skip.Checked == false)
                         {
                             var newlist = cols.Split(',').Where(x => { return x.Trim() != newColumn; }).ToArray();
                             cols = String.Join(",", newlist);

@@ -149,8 +149,7 @@ namespace ChatAI_Translater
         public Func<RequestMission[], TranslateType, string, string, Task<BlazorSystem.Shared.Communication.AskResult<ResponseMission[]>>> translateEvent { get; internal set; }
         /// <summary>
         /// Random per instance ("c" plus 32 hex digits) so it is unlikely to match a spreadsheet
-        /// column name. ReadTranslated reads it from source rows, so TableToTranslate must carry
-        /// this column too.
+        /// column name. It holds the source row's index in TableToTranslate.
         /// </summary>
         private string KeyColumnName = "c" + Guid.NewGuid().ToString().Replace("-", "");
         public Func<List<string>, Task<string>> takeATimeEvent { get; internal set; }
@@ -315,7 +314,7 @@ namespace ChatAI_Translater
 
 
         /// <summary>
-        /// Finds the record by the KeyColumnName value of a source row. Returns null when
+        /// Finds the record by the index of a source row in its table. Returns null when
         /// translated is null, no record exists, or the lookup throws, which is logged.
         /// </summary>
         public System.Data.DataRow ReadTranslated(System.Data.DataRow dr)
@@ -328,7 +327,7 @@ namespace ChatAI_Translater
                     // lookups here.
                     lock (translated)
                     {
-                        var r = translated.Rows.Find(new object[] { dr[KeyColumnName] });
+                        var r = translated.Rows.Find(new object[] { dr.Table.Rows.IndexOf(dr) });
                         if (r != null)
                         {
                             return r;
@@ -541,6 +540,7 @@ namespace ChatAI_Translater
                             var messagecount = translateColumns.Count;
                             messagecount *= TableToTranslate.Rows.Count;
                             var k = 0;
+                            Action closeGroup = null;
                             bg.ReportProgress(0, (Action)(() =>
                             {
                                 try
@@ -654,8 +654,9 @@ namespace ChatAI_Translater
                                         // round at SessionsCount groups; with 8 and 4 a round
                                         // sends 4 parallel requests of 8 cells, 32 in all. k ==
                                         // messagecount flushes a partial group and round at the
-                                        // last counted cell.
-                                        if (messages.Count >= GroupCountInOneSession || k == messagecount)
+                                        // last counted cell; whatever is still queued when the
+                                        // rows run out is flushed after the loop.
+                                        closeGroup = () =>
                                         {
                                             requests.Add(messages);
                                             if (requests.Count >= SessionsCount || k == messagecount)
@@ -719,6 +720,9 @@ namespace ChatAI_Translater
                                                                 };
                                                                 Missions.Add(newMission);
                                                             }
+                                                            // A group of only empty cells is not sent: the server
+                                                            // cannot size an empty request and would end the run.
+                                                            if (Missions.Count == 0) { return Task.CompletedTask; }
                                                             // tTranslate.Result rethrows a fault of
                                                             // translateEvent as an AggregateException; that
                                                             // faults this continuation, Task.WaitAll below then
@@ -852,10 +856,19 @@ namespace ChatAI_Translater
                                                 // sent.
                                                 messages = new List<Models.DTO.PromptMessage>();
                                             }
+                                        };
+                                        if (messages.Count >= GroupCountInOneSession || k == messagecount)
+                                        {
+                                            closeGroup();
                                         }
                                         bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row));
                                     }
                                 }
+                            }
+                            if (!Terminal && (messages.Count > 0 || requests.Count > 0))
+                            {
+                                k = messagecount;
+                                closeGroup();
                             }
                         }
                     }
@@ -1072,7 +1085,7 @@ namespace ChatAI_Translater
                         string currentCol = TableToTranslate.Columns[ColIndex].ColumnName;
                         // skips is a comma-separated list of source column names for this row.
                         string skipsStr = LANVONEX.工.转.ToString(r["skips"]);
-                        if (chk_Skip.Checked)
+                        if (!chk_Skip.Checked)
                         {
                             var apart = skipsStr.Split(',').Where(x => x.Trim() != currentCol).ToArray();
                             skipsStr = string.Join(",", apart);
