@@ -1,6 +1,4 @@
 using System.Data;
-using System.Net;
-using System.Net.Sockets;
 using LANVONEX;
 using Xunit;
 
@@ -83,19 +81,10 @@ public class StoreTests
         Assert.Equal(new[] { "a", "b" }, table.AsEnumerable().Select(r => r.Field<string>("name")));
     }
 
-    static string ClosedPort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port.ToString();
-    }
-
     [Fact]
     public void ClosedPortGivesEmptyResultsNotExceptions()
     {
-        var closed = new MySql连接("127.0.0.1", ClosedPort(), "root", "", "", 2);
+        var closed = new MySql连接("127.0.0.1", ServerFixture.FreePort().ToString(), "root", "", "", 2);
         Assert.Null(closed.Scalar("SELECT 1"));
         Assert.Equal(-1, closed.ExecuteNonQuery("SELECT 1"));
         Assert.Equal(0, closed.Fill("SELECT 1").Rows.Count);
@@ -104,7 +93,7 @@ public class StoreTests
     [Fact]
     public void SqlServerOnClosedPortReportsTheFailureEachTime()
     {
-        var closed = new SqlServer连接("127.0.0.1", ClosedPort(), "sa", "x", "", 2);
+        var closed = new SqlServer连接("127.0.0.1", ServerFixture.FreePort().ToString(), "sa", "x", "", 2);
         for (var i = 0; i < 2; i++)
         {
             var call = Task.Run(() => Record.Exception(() => closed.Scalar("SELECT 1")));

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using LANVONEX;
 using Xunit;
@@ -13,10 +12,7 @@ public class WebTests : IDisposable
     /// <summary>Answers every request on a free loopback port with "METHOD:body".</summary>
     public WebTests()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        url = $"http://127.0.0.1:{ServerFixture.FreePort()}/";
         listener.Prefixes.Add(url);
         listener.Start();
         Task.Run(Serve);

@@ -26,8 +26,8 @@ public class AITests
     static HttpClient SignIn(string address, string user, string token = null)
     {
         var password = 工应.WebAPI.getMd5("pw");
-        Post(address, "/Register", new[] { user, password, user + "@mail", "1" });
-        var login = JsonConvert.DeserializeObject<Response<LoginResponse>>(Post(address, "/Login/v2", new LoginRequest { UserName = user, Password = password, Station = "pc1" }));
+        ServerFixture.Post(address, "/Register", new[] { user, password, user + "@mail", "1" });
+        var login = JsonConvert.DeserializeObject<Response<LoginResponse>>(ServerFixture.Post(address, "/Login/v2", new LoginRequest { UserName = user, Password = password, Station = "pc1" }));
         var client = new HttpClient { BaseAddress = new Uri(address) };
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token ?? login.result.Token);
         client.DefaultRequestHeaders.Add("Y-Username", Uri.EscapeDataString(user));
@@ -35,12 +35,6 @@ public class AITests
         client.DefaultRequestHeaders.Add("Y-ServiceName", Uri.EscapeDataString(Service));
         client.DefaultRequestHeaders.Add("Y-Model", "chat-fast");
         return client;
-    }
-
-    static string Post(string address, string path, object body)
-    {
-        using (var client = new HttpClient())
-            return client.PostAsync(address + path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
     }
 
     static JsonAnswer<T> Call<T>(HttpClient client, string path, object body = null)

@@ -57,12 +57,14 @@ public class ServerFixture : IDisposable
         return port;
     }
 
-    public string Post(string path, object body)
+    public string Post(string path, object body) => Post(Address, path, body);
+
+    public static string Post(string address, string path, object body)
     {
         using (var client = new HttpClient())
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            return client.PostAsync(Address + path, content).Result.Content.ReadAsStringAsync().Result;
+            return client.PostAsync(address + path, content).Result.Content.ReadAsStringAsync().Result;
         }
     }
 }
