@@ -8,6 +8,8 @@
 # when the server ends.
 set -eu
 cd "$(dirname "$0")/.."
+# LANVONEX joins paths with a backslash
+export MONO_IOMAP=all
 dotnet build 004_BlazorSystem/src/Server -nologo -v q >/dev/null
 dotnet build stubs/AIApi -nologo -v q >/dev/null
 # the defaults of appsettings.json

@@ -89,6 +89,7 @@ public class AITests
         var id = infos.PostAIService("绘图", "ChatCompletions", "accessaddress=http://127.0.0.1:9/v1;modellist=painter/绘图/0/true/false", "不在套餐内", true, "", false);
         ServiceMgr.Instance.GetService<AIServiceConnection>().RegisterAIService(infos.GetAIServices().FirstOrDefault(s => s.ID == id) ?? new AIService { ID = id, ServiceName = "绘图", AIName = "ChatCompletions" });
         var client = SignIn(server.Address, "hal");
+        Assert.Single(YUserData.instance.GetAccountClasses("hal"));
         var services = Call<Dictionary<string, string>>(client, "/AI/v2/Services");
         Assert.Equal(0, services.state);
         Assert.Equal(new[] { Service }, services.data.Keys.Select(k => new BlazorSystem.Shared.Models.ServiceInfo(k).Name));
@@ -98,6 +99,7 @@ public class AITests
         var refused = Dialog(client, "你好");
         Assert.NotEqual(0, refused.state);
         Assert.Empty(Call<Dictionary<string, string>>(client, "/AI/v2/Services").data);
+        Assert.Empty(YUserData.instance.GetAccountClasses("hal"));
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using BlazorSystem.Server.Components;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Models;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Plan limits and the rights a user draws from them, built as the server builds them.</summary>
@@ -44,6 +45,22 @@ public class PlanTests
         Assert.True(limit.Parse(Days(days)));
         if (pause) limit.IsEnable = false;
         Assert.Equal(expired, limit.Expired);
+    }
+
+    /// <summary>A day plan as the server stores it keeps its end when read again, so a restart gives it no new days.</summary>
+    [Fact]
+    public void ADayPlanKeepsItsEndThroughItsString()
+    {
+        var stored = new FunctionLimit();
+        Assert.True(stored.Parse(Days(2)));
+        var again = new FunctionLimit();
+        Assert.True(again.Parse(stored.ExecutionString));
+        var end = JObject.Parse(again.ExecutionString)["PlannedEndTime"].Value<DateTime>();
+        Assert.InRange(DateTime.Now.AddDays(2) - end, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+
+        var ended = new FunctionLimit();
+        Assert.True(ended.Parse("{\"PlanedDays\":1,\"StartTime\":\"2020-01-01T00:00:00\",\"PlannedEndTime\":\"2020-01-02T00:00:00\",\"IsEnable\":true}"));
+        Assert.True(ended.Expired);
     }
 
     [Fact]

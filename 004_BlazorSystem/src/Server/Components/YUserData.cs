@@ -80,14 +80,7 @@ namespace BlazorSystem.Server.Components
             {
                 if (LoginUserClass != null)
                 {
-                    string sql = $"Select * from LoginUserClass";
-                    DataTable? dataTable = sqlInstance?.SqlConnect?.Fill(sql);
-                    if (dataTable != null)
-                    {
-                        // The store may hold the rows already: they are replaced, not doubled.
-                        LoginUserClass.Clear();
-                        LoginUserClass?.Merge(dataTable);
-                    }
+                    ReloadLoginUserClass();
                     var userGroups = from row in LoginUserClass.AsEnumerable()
                                      group row by row.Field<string>("UserName") into userGroup
                                      select new { UserName = userGroup.Key, Users = userGroup.ToList() };
@@ -315,6 +308,20 @@ namespace BlazorSystem.Server.Components
         }
 
         protected DataTable? LoginUserClass => DataSets?.Tables["LoginUserClass"];
+        /// <summary>
+        /// The plans as the database holds them now: the store may hold the rows already, so they
+        /// are replaced, not doubled, and not written back.
+        /// </summary>
+        private void ReloadLoginUserClass()
+        {
+            string sql = $"Select * from LoginUserClass";
+            DataTable? dataTable = sqlInstance?.SqlConnect?.Fill(sql);
+            if (dataTable != null && LoginUserClass != null)
+            {
+                LoginUserClass.Clear();
+                LoginUserClass.Merge(dataTable);
+            }
+        }
         private void RecordConsumption(string UserName, string ClassName, string ExecutionString)
         {
             try
@@ -333,6 +340,7 @@ namespace BlazorSystem.Server.Components
             {
                 string sql = $"Delete from LoginUserClass Where UserName = '{SqlText(UserName)}' and ClassType = '{SqlText(ClassName)}' and InstanceGUID = '{SqlText(ClassInstanceGUID)}'";
                 sqlInstance?.SqlConnect?.ExecuteNonQuery(sql);
+                ReloadLoginUserClass();
             }
             catch (Exception ex)
             {
@@ -355,6 +363,7 @@ namespace BlazorSystem.Server.Components
                     string sql = $"Insert into LoginUserClass (UserName,ClassType,ExecutionString,InstanceGUID) " +
 $"values ('{SqlText(userName)}','{SqlText(className)}','{SqlText(userClass.ExecutionString)}','{SqlText(InstanceGUID)}')";
                     sqlInstance?.SqlConnect?.ExecuteNonQuery(sql);
+                    ReloadLoginUserClass();
                 }
             }
         }

@@ -1,5 +1,6 @@
 using BlazorSystem.Shared.Communication;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 namespace BlazorSystem.Shared.Models
 {
 	/// <summary>
@@ -28,8 +29,10 @@ namespace BlazorSystem.Shared.Models
 				PlanedDays = expressInstance.PlanedDays;
 				StartTime = expressInstance.StartTime;
 				Consumpted = expressInstance.Consumpted;
-				PlannedEndTime = expressInstance.PlannedEndTime;
 				IsEnable = expressInstance.IsEnable;
+				// A stored plan keeps its end; a plan string without one has it worked out from its days.
+				var storedEnd = JObject.Parse(SingleExecutionString)[nameof(PlannedEndTime)];
+				if (storedEnd != null) PlannedEndTime = storedEnd.Value<DateTime>();
 				return true;
 			}
 
@@ -65,7 +68,9 @@ namespace BlazorSystem.Shared.Models
 		}
 
 		public DateTime StartTime { get; set; }
+		[JsonProperty]
 		protected TimeSpan Consumpted { get; set; }
+		[JsonProperty]
 		protected DateTime PlannedEndTime { get; set; }
 		/// <summary>
 		/// While enabled it expires once the end time has passed; while disabled it counts as
