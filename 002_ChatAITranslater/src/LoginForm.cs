@@ -614,7 +614,7 @@ namespace ChatAI_Translater
             catch (Exception ez)
             {
                 LANVONEX.Logger.Instance.Log(ez.Message + ":" + ez.StackTrace);
-                MessageBox.Show("保存失败");
+                MessageBox.Show("登录失败:\r\n" + ez.Message);
             }
             // The form is re-enabled on every path except a successful login.
             this.Enabled = true;
@@ -707,7 +707,7 @@ namespace ChatAI_Translater
                     .DeserializeObject<Response<LoginResponse>>(responseContent);
 
                 // Success needs both status 0 and a non-null result. Otherwise the server's
-                // message is thrown, and the caller's catch logs it and shows a generic message.
+                // message is thrown, and the caller's catch logs it and shows it.
                 if (result?.status == 0 && result!.result != null)
                 {
                     return result!.result;

@@ -46,6 +46,8 @@ namespace ChatAI_Translater
             pnl_DialogAction = new Panel();
             btn_SaveChat = new Button();
             btn_Translate = new Button();
+            cbx_ChatLog = new ComboBox();
+            lbl_ChatLog = new Label();
             gb_Source = new GroupBox();
             txt_Source = new TextBox();
             gb_Background = new GroupBox();
@@ -215,6 +217,8 @@ namespace ChatAI_Translater
             // 
             pnl_DialogAction.Controls.Add(btn_Translate);
             pnl_DialogAction.Controls.Add(btn_SaveChat);
+            pnl_DialogAction.Controls.Add(cbx_ChatLog);
+            pnl_DialogAction.Controls.Add(lbl_ChatLog);
             pnl_DialogAction.Dock = DockStyle.Top;
             pnl_DialogAction.Location = new Point(5, 175);
             pnl_DialogAction.Name = "pnl_DialogAction";
@@ -243,6 +247,26 @@ namespace ChatAI_Translater
             btn_Translate.Text = "翻译(&T)";
             btn_Translate.UseVisualStyleBackColor = true;
             btn_Translate.Click += btn_Translate_Click;
+            // 
+            // cbx_ChatLog
+            // 
+            cbx_ChatLog.Dock = DockStyle.Left;
+            cbx_ChatLog.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbx_ChatLog.Location = new Point(95, 5);
+            cbx_ChatLog.Name = "cbx_ChatLog";
+            cbx_ChatLog.Size = new Size(180, 25);
+            cbx_ChatLog.TabIndex = 3;
+            cbx_ChatLog.SelectedIndexChanged += cbx_ChatLog_SelectedIndexChanged;
+            // 
+            // lbl_ChatLog
+            // 
+            lbl_ChatLog.Dock = DockStyle.Left;
+            lbl_ChatLog.Location = new Point(5, 5);
+            lbl_ChatLog.Name = "lbl_ChatLog";
+            lbl_ChatLog.Size = new Size(90, 30);
+            lbl_ChatLog.TabIndex = 2;
+            lbl_ChatLog.Text = "保存的对话：";
+            lbl_ChatLog.TextAlign = ContentAlignment.MiddleLeft;
             // 
             // gb_Source
             // 
@@ -533,6 +557,8 @@ namespace ChatAI_Translater
         private Panel pnl_DialogAction;
         private Button btn_SaveChat;
         private Button btn_Translate;
+        internal ComboBox cbx_ChatLog;
+        private Label lbl_ChatLog;
         private GroupBox gb_Source;
         internal TextBox txt_Source;
         private GroupBox gb_Background;

@@ -69,6 +69,7 @@ namespace ChatAI_Translater
             }
             cbx_TranslateType.Items.AddRange(Enum.GetValues(typeof(TranslateType)).Cast<TranslateType>().Select(t => (object)new DBTranslateOptions { Type = t }).ToArray());
             cbx_TranslateType.SelectedIndex = 0;
+            ShowChatLogs();
             ShowState();
         }
 
@@ -140,9 +141,9 @@ namespace ChatAI_Translater
                 }
                 key["Key"] = login.AuthCode;
                 key["username"] = login.UserName;
-                key["Station"] = login.Station;
                 key["savePass"] = login.SavePass;
                 key["password"] = login.SavePass ? login.Password : "";
+                SaveServer(login.Address, login.Station);
                 Api = new ApiClient(login.Address, login.AuthCode, login.UserName, login.Station);
             }
             ShowState();
@@ -150,7 +151,7 @@ namespace ChatAI_Translater
         }
 
         /// <summary>
-        /// LoginForm 的 StartSave：服务器已通过 TryConnection 检查
+        /// 登录成功时，或 LoginForm 的 StartSave（服务器已通过 TryConnection 检查）
         /// </summary>
         public void SaveServer(string address, string station)
         {
@@ -289,13 +290,38 @@ namespace ChatAI_Translater
                 {
                     return false;
                 }
-                var row = Data.MTable.Select("ChatLogName = '" + question.textBox1.Text.Replace("'", "''") + "'").FirstOrDefault() ?? NewLogRow();
+                var row = ChatLogRow(question.textBox1.Text) ?? NewLogRow();
                 row["role"] = txt_Background.Text;
                 row["ChatLog"] = txt_Chat.Text;
                 row["ChatLogName"] = question.textBox1.Text;
                 row["LastUpdateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             }
+            ShowChatLogs();
             return true;
+        }
+
+        DataRow ChatLogRow(string name) => Data.MTable.Select("ChatLogName = '" + name.Replace("'", "''") + "'").FirstOrDefault();
+
+        /// <summary>
+        /// UserLog 中保存过的对话，按名列出
+        /// </summary>
+        void ShowChatLogs()
+        {
+            cbx_ChatLog.Items.Clear();
+            cbx_ChatLog.Items.AddRange(Data.MTable.Rows.Cast<DataRow>().Select(r => 工.转.ToString(r["ChatLogName"])).Where(name => name != "").ToArray<object>());
+        }
+
+        /// <summary>
+        /// 保存过的对话回到背景资料与对话记录；以同名再保存即更新它
+        /// </summary>
+        public void OpenChat(string name)
+        {
+            var row = ChatLogRow(name);
+            if (row != null)
+            {
+                txt_Background.Text = 工.转.ToString(row["role"]);
+                txt_Chat.Text = 工.转.ToString(row["ChatLog"]);
+            }
         }
 
         DataRow NewLogRow()
@@ -593,12 +619,13 @@ namespace ChatAI_Translater
             }
         }
 
+        /// <summary>
+        /// A cancelled sign-in leaves the window open: a new user registers from the menu, and
+        /// every action asks for a sign-in first.
+        /// </summary>
         private void MainForm_Shown(object sender, EventArgs e)
         {
-            if (!SignIn())
-            {
-                Close();
-            }
+            SignIn();
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
@@ -634,6 +661,11 @@ namespace ChatAI_Translater
         private void btn_SaveChat_Click(object sender, EventArgs e)
         {
             SaveChat();
+        }
+
+        private void cbx_ChatLog_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            OpenChat(cbx_ChatLog.Text);
         }
 
         private void btn_OpenSheet_Click(object sender, EventArgs e)

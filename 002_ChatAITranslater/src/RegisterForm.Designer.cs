@@ -225,7 +225,7 @@ namespace ChatAI_Translater
             // RegisterForm
             // 
             this.AcceptButton = this.btn_Submit;
-            this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 17F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btn_Cancel;
             this.ClientSize = new System.Drawing.Size(428, 461);

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using BlazorSystem.Server.Components;
@@ -98,27 +99,57 @@ public class ClientServerTests
         data.LoadConfiguration();
         Assert.Equal(("cli-amy", "测试站"), ((string)data.KTable.Rows[0]["username"], (string)data.KTable.Rows[0]["Station"]));
 
-        using (var form = new DrivenMainForm(server.Address, new FileGptData(Path.Combine(dir, "g.xml"))))
+        // Started without an address, the client goes to the server of the last sign-in.
+        using (var form = new DrivenMainForm(null, new FileGptData(Path.Combine(dir, "g.xml"))))
         {
-            User.Answer(form, null, Login("", "pw"), Login("cli-amy", ""), login => User.Click(login, "btn_Cancel"));
+            Assert.Equal(server.Address, form.ServerAddress);
+            User.Answer(form, null, Login("", "pw"), Login("cli-amy", ""), Login("cli-amy", "wrong"), login => User.Click(login, "btn_Cancel"));
             Assert.False(form.SignIn());
             Assert.Null(form.Api);
-            Assert.Equal(new[] { "请填写用户名", "请填写密码" }, form.Messages);
+            Assert.Equal(new[] { "请填写用户名", "请填写密码", "登录失败:\r\n用户名或密码错误" }, form.Messages);
         }
     }));
 
+    /// <summary>Whether anything dark is drawn inside the control's border (its label), as the screen shows it.</summary>
+    static bool ShowsText(Control control)
+    {
+        control.Refresh();
+        var area = control.RectangleToScreen(Rectangle.Inflate(control.ClientRectangle, -6, -4));
+        using (var shot = new Bitmap(area.Width, area.Height))
+        {
+            using (var graphics = Graphics.FromImage(shot))
+                graphics.CopyFromScreen(area.Location, Point.Empty, area.Size);
+            return Enumerable.Range(0, area.Width * area.Height).Any(i => shot.GetPixel(i % area.Width, i / area.Width).GetBrightness() < 0.4f);
+        }
+    }
+
+    /// <summary>
+    /// The sign-in offered at the start is cancelled: the window stays open, and the new user
+    /// registers (the dialog's buttons labelled) and signs in.
+    /// </summary>
     [Fact]
-    public void RegisterFormCreatesAUserWhoCanSignIn() => InTempDir(dir => Ui.Run(() =>
+    public void ANewUserRegistersFromTheOpenWindowAndSignsIn() => InTempDir(dir => Ui.Run(() =>
     {
         using (var form = new DrivenMainForm(server.Address, new FileGptData(Path.Combine(dir, "g.xml"))))
         {
+            var offered = 0;
+            form.Answer = dialog => { offered++; return DialogResult.Cancel; };
+            form.Show();
+            for (var i = 0; i < 100 && offered == 0; i++) { Application.DoEvents(); Thread.Sleep(20); }
+            Application.DoEvents();
+            Assert.Equal(1, offered);
+            Assert.True(form.Visible);
+
+            var labelled = false;
             User.Answer(form, null, register =>
             {
+                labelled = ShowsText(User.Find<Button>(register, "btn_Submit")) && ShowsText(User.Find<Button>(register, "btn_Cancel"));
                 foreach (var (field, text) in new[] { ("txt_UserName", "cli-reg"), ("txt_Password", "pw-reg"), ("txt_Password2", "pw-reg"), ("txt_Mail", "reg@mail"), ("txt_Phone", "138") })
                     User.Type(register, field, text);
                 User.Click(register, "btn_Submit");
             });
             Assert.True(form.Register());
+            Assert.True(labelled);
             Assert.Equal(new[] { "注册成功" }, form.Messages);
             User.Answer(form, null, Login("cli-reg", "pw-reg"));
             Assert.True(form.SignIn());
@@ -165,6 +196,7 @@ public class ClientServerTests
         using (var form = SignedIn(dir, "cli-chat"))
         {
             form.ServiceModel = "通用翻译的chat-fast";
+            form.txt_Background.Text = "客服对话";
             Assert.Equal("[English] 你好，世界", form.TranslateDialog("你好，世界", "English", "客服对话")?.Message);
             User.Answer(form, null, question =>
             {
@@ -174,10 +206,12 @@ public class ClientServerTests
             Assert.True(form.SaveChat());
             form.Data.SaveConfiguration();
         }
-        var data = new FileGptData(Path.Combine(dir, "g.xml"));
-        data.LoadConfiguration();
-        var log = data.MTable.Rows.Cast<DataRow>().Single(r => r["ChatLogName"] as string == "问候");
-        Assert.Equal("原文：你好，世界\r\n译文：[English] 你好，世界\r\n\r\n", log["ChatLog"]);
+        // After a restart the conversation is listed by its name and reopens.
+        using (var form = new DrivenMainForm(server.Address, new FileGptData(Path.Combine(dir, "g.xml"))))
+        {
+            form.cbx_ChatLog.SelectedItem = "问候";
+            Assert.Equal(("客服对话", "原文：你好，世界\r\n译文：[English] 你好，世界\r\n\r\n"), (form.txt_Background.Text, form.txt_Chat.Text));
+        }
     }));
 
     /// <summary>
