@@ -1557,10 +1557,10 @@ namespace LANVONEX
                 {
                     unit = string.Empty;
                     unit = Chinese2Num(str);
-                    // The set of chars trimmed next is whatever is left after stripping digits,
-                    // dots and signs from both ends. So units can be removed from either side, but
-                    // letters between digits stay and make parsing fail.
-                    unit = ToDBC(str).Trim("0123456789.+-".ToCharArray());
+                    // The set of chars trimmed next is every char but digits, dots and signs. So
+                    // units can be removed from either side, but letters between digits stay and
+                    // make parsing fail.
+                    unit = Regex.Replace(ToDBC(str), "[0-9.+-]", "");
                     str = str.Trim(unit.ToCharArray());
                     if (!decimal.TryParse(str, out re))
                     {
@@ -1647,7 +1647,7 @@ namespace LANVONEX
                 {
                     unit = string.Empty;
                     unit = Chinese2Num(str);
-                    unit = ToDBC(str).Trim("0123456789.+-".ToCharArray());
+                    unit = Regex.Replace(ToDBC(str), "[0-9.+-]", "");
                     str = str.Trim(unit.ToCharArray());
                     if (!int.TryParse(str, out re))
                     {
@@ -1913,7 +1913,7 @@ namespace LANVONEX
                 {
                     string str = string.Empty;
                     str = Chinese2Num(anything);
-                    str = ToDBC(anything).Trim("0123456789.+-".ToCharArray());
+                    str = Regex.Replace(ToDBC(anything), "[0-9.+-]", "");
                     anything = anything.Trim(str.ToCharArray());
                     if (!long.TryParse(anything, out re))
                     {

@@ -8,6 +8,9 @@ public class TextTests
     public void Converts_text_and_objects()
     {
         Assert.Equal(12.5m, "12.5kg".ToDecimal());
+        Assert.Equal(12m, 工.转.ToDecimal("¥12元"));
+        Assert.Equal(42, 工.转.ToInt(" 42 "));
+        Assert.Equal(42L, 工.转.ToLong(" 42 "));
         Assert.Equal(1, "True".ToInt());
         Assert.Equal(0, DBNull.Value.ToInt());
         Assert.Equal(1234567890123L, "1234567890123".ToLong());
