@@ -545,11 +545,9 @@ namespace LANVONEX
                 }
                 catch
                 {
-                    // Strings made only of digits that Convert rejected return false here. The
-                    // fixed-length branches below therefore only ever see strings that contain
-                    // some other character.
+                    // Only strings made of digits reach the fixed-length branches below.
                     Regex rx1 = new Regex(@"^[0-9]*$");
-                    if (rx1.IsMatch(date))
+                    if (!rx1.IsMatch(date))
                         return false;
                     if (date.Length == 8)
                     {
