@@ -56,8 +56,13 @@ public class WebTests : IDisposable
         var viaWorker = new TaskCompletionSource<string>();
         工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, url, "",
             text => viaWorker.TrySetResult(text), ex => viaWorker.TrySetException(ex));
-        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, viaWorker.Task }, 10000));
+        var failed = new TaskCompletionSource<Exception>();
+        var afterFailure = new TaskCompletionSource<string>();
+        工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, $"http://127.0.0.1:{ServerFixture.FreePort()}/", "",
+            text => afterFailure.TrySetResult(text), ex => failed.TrySetResult(ex));
+        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, viaWorker.Task, failed.Task }, 10000));
         Assert.Equal("POST:r", viaRunner.Task.Result);
         Assert.Equal("GET:", viaWorker.Task.Result);
+        Assert.False(afterFailure.Task.Wait(500));
     }
 }

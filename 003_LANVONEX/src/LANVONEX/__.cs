@@ -89,7 +89,7 @@ namespace LANVONEX
                                     return;
                                 }
                             }
-                            if (tResult.IsCompleted || tResult.IsCompletedSuccessfully)
+                            if (tResult.IsCompletedSuccessfully)
                             {
                                 using (HttpWebResponse response = (HttpWebResponse)tResult.Result)
                                 {
@@ -138,6 +138,7 @@ namespace LANVONEX
                                 if (e.Result != null && LANVONEX.工.源头一致吗(e.Result.GetType(), typeof(Exception)))
                                 {
                                     ErrorPost((e.Result as Exception));
+                                    return;
                                 }
                                 try
                                 {
