@@ -9,7 +9,10 @@ public class WebTests : IDisposable
     readonly HttpListener listener = new HttpListener();
     readonly string url;
 
-    /// <summary>Answers every request on a free loopback port with "METHOD:body".</summary>
+    /// <summary>
+    /// Answers every request on a free loopback port with "METHOD:body", the first byte a moment
+    /// before the rest, so a caller reads an answer that is still arriving.
+    /// </summary>
     public WebTests()
     {
         url = $"http://127.0.0.1:{ServerFixture.FreePort()}/";
@@ -27,7 +30,9 @@ public class WebTests : IDisposable
             catch { return; }
             var body = new StreamReader(c.Request.InputStream).ReadToEnd();
             var bytes = Encoding.UTF8.GetBytes(c.Request.HttpMethod + ":" + body);
-            c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            c.Response.OutputStream.Write(bytes, 0, 1);
+            await Task.Delay(100);
+            c.Response.OutputStream.Write(bytes, 1, bytes.Length - 1);
             c.Response.Close();
         }
     }
@@ -53,6 +58,10 @@ public class WebTests : IDisposable
         var viaRunner = new TaskCompletionSource<string>();
         工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Post, url, "r",
             (text, _) => viaRunner.TrySetResult(text), (ex, _) => viaRunner.TrySetException(ex));
+        var big = new string('b', 20000);
+        var bigViaRunner = new TaskCompletionSource<string>();
+        工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Post, url, big,
+            (text, _) => bigViaRunner.TrySetResult(text), (ex, _) => bigViaRunner.TrySetException(ex));
         var viaWorker = new TaskCompletionSource<string>();
         工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, url, "",
             text => viaWorker.TrySetResult(text), ex => viaWorker.TrySetException(ex));
@@ -60,8 +69,9 @@ public class WebTests : IDisposable
         var afterFailure = new TaskCompletionSource<string>();
         工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, $"http://127.0.0.1:{ServerFixture.FreePort()}/", "",
             text => afterFailure.TrySetResult(text), ex => failed.TrySetResult(ex));
-        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, viaWorker.Task, failed.Task }, 10000));
+        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, bigViaRunner.Task, viaWorker.Task, failed.Task }, 10000));
         Assert.Equal("POST:r", viaRunner.Task.Result);
+        Assert.Equal("POST:" + big, bigViaRunner.Task.Result);
         Assert.Equal("GET:", viaWorker.Task.Result);
         Assert.False(afterFailure.Task.Wait(500));
     }

@@ -256,7 +256,7 @@ namespace LANVONEX
                 static void PostResponsed(WebResponse response, 中央后台<WebResponse>.后台事务 obj)
                 {//返回对象处理
 
-                    using (HttpWebResponse response1 = (HttpWebResponse)response)
+                    HttpWebResponse response1 = (HttpWebResponse)response;
                     {
                         var start1 = new StreamReader(response1.GetResponseStream()).ReadToEndAsync();
 
