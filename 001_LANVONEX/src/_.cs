@@ -2131,7 +2131,7 @@ namespace LANVONEX
                     if ((!String.IsNullOrEmpty(pair.Value) && pair.Value.Substring(0, 1) == "[" && pair.Value.Substring(pair.Value.Length - 1, 1) == "]") ||
                         (!String.IsNullOrEmpty(pair.Value) && pair.Value.Substring(0, 1) == "{" && pair.Value.Substring(pair.Value.Length - 1, 1) == "}"))
                     {
-                        result += "\"" + pair.Key + "\":" + AddSlash(pair.Value);
+                        result += "\"" + pair.Key + "\":" + pair.Value;
                     }
                     else
                     {
@@ -2157,7 +2157,7 @@ namespace LANVONEX
                     if ((!String.IsNullOrEmpty(pair.Value) && pair.Value.Substring(0, 1) == "[" && pair.Value.Substring(pair.Value.Length - 1, 1) == "]") ||
                         (!String.IsNullOrEmpty(pair.Value) && pair.Value.Substring(0, 1) == "{" && pair.Value.Substring(pair.Value.Length - 1, 1) == "}"))
                     {
-                        result += "\"" + pair.Key + "\":" + AddSlash(pair.Value);
+                        result += "\"" + pair.Key + "\":" + pair.Value;
                     }
                     else
                     {
@@ -2483,7 +2483,7 @@ namespace LANVONEX
                             if ((!String.IsNullOrEmpty(value) && value.Substring(0, 1) == "[" && value.Substring(value.Length - 1, 1) == "]") ||
                                                   (!String.IsNullOrEmpty(value) && value.Substring(0, 1) == "{" && value.Substring(value.Length - 1, 1) == "}"))
                             {//是obj或者array
-                                rowresult += "\"" + key + "\":" + AddSlash(value);
+                                rowresult += "\"" + key + "\":" + value;
                             }
                             else
                             {//除此以外都是string

@@ -90,6 +90,8 @@ public class TextTests
         t.Columns.Add("n", typeof(int));
         t.Columns.Add("s", typeof(string));
         t.Rows.Add(1, "a,b:[c]");
+        t.Rows.Add(2, "{\"k\":\"v\"}");
+        Assert.Contains("\"s\":{\"k\":\"v\"}", 工.WebConvert.DataTableToJson(t));
         var back = 工.WebConvert.JsonToDataTable(工.WebConvert.DataTableToJson(t));
         Assert.Equal("T", back.TableName);
         Assert.Equal(typeof(int), back.Columns["n"].DataType);
@@ -99,6 +101,10 @@ public class TextTests
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
         Assert.Equal("v", dict["k"]);
         Assert.Equal("[1,{}]", dict["o"]);
+        var json = 工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["name"] = "amy", ["list"] = "[1,2,3]", ["obj"] = "{\"k\":\"v\"}" });
+        Assert.Equal("{\"name\":\"amy\",\"list\":[1,2,3],\"obj\":{\"k\":\"v\"}}", json);
+        Assert.Equal("{\"k\":\"v\"}", 工.WebConvert.JsonToDictionary(json)["obj"]);
+        Assert.Equal("{\"1\":{\"k\":\"v\"}}", 工.WebConvert.DictionaryToJson(new Dictionary<int, string> { [1] = "{\"k\":\"v\"}" }));
     }
 
     [Fact]
