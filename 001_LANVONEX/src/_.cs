@@ -2220,7 +2220,7 @@ namespace LANVONEX
                             {//如果是带引号的形式，去掉引号，不然就不用去
                                 keyStr = temp;
                             }
-                            temp = 串.读引用(valueStr, "\"", "\"");
+                            temp = 串.读引用(valueStr, "\"", "\"", true);
                             if ("\"" + temp + "\"" == valueStr)
                             {//如果是带引号的形式，去掉引号，不然就不用去
                                 valueStr = temp;
@@ -2289,7 +2289,7 @@ namespace LANVONEX
                         {//如果是带引号的形式，去掉引号，不然就不用去
                             keyStr = temp;
                         }
-                        temp = 串.读引用(valueStr, "\"", "\"");
+                        temp = 串.读引用(valueStr, "\"", "\"", true);
                         if ("\"" + temp + "\"" == valueStr)
                         {//如果是带引号的形式，去掉引号，不然就不用去
                             valueStr = temp;
@@ -2346,14 +2346,14 @@ namespace LANVONEX
                 {
                     foreach (var idx in idxs)
                     {
-                        string temp = 串.读引用(idx, "\"", "\"");
+                        string temp = 串.读引用(idx, "\"", "\"", true);
                         if (串.加引号(temp, "\"", "\"") == idx)
                         {
                             _ResultList.Add(RemoveSlash(temp));
                         }
                         else
                         {
-                            _ResultList.Add(RemoveSlash(idx));
+                            _ResultList.Add(idx);
                         }
                     }
 

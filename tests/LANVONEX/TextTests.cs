@@ -90,13 +90,15 @@ public class TextTests
         t.Columns.Add("n", typeof(int));
         t.Columns.Add("s", typeof(string));
         t.Rows.Add(1, "a,b:[c]");
-        t.Rows.Add(2, "{\"k\":\"v\"}");
+        t.Rows.Add(2, "he said \"hi\"");
+        t.Rows.Add(3, "{\"k\":\"v\"}");
         Assert.Contains("\"s\":{\"k\":\"v\"}", 工.WebConvert.DataTableToJson(t));
         var back = 工.WebConvert.JsonToDataTable(工.WebConvert.DataTableToJson(t));
         Assert.Equal("T", back.TableName);
         Assert.Equal(typeof(int), back.Columns["n"].DataType);
         Assert.Equal(t.Rows[0].ItemArray, back.Rows[0].ItemArray);
-        var list = new List<string> { "a", "b,[c]" };
+        Assert.Equal(t.Rows[1].ItemArray, back.Rows[1].ItemArray);
+        var list = new List<string> { "a", "b,[c]", "he said \"hi\"" };
         Assert.Equal(list, 工.WebConvert.JsonToList(工.WebConvert.ListToJson(list)));
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
         Assert.Equal("v", dict["k"]);
@@ -105,6 +107,9 @@ public class TextTests
         Assert.Equal("{\"name\":\"amy\",\"list\":[1,2,3],\"obj\":{\"k\":\"v\"}}", json);
         Assert.Equal("{\"k\":\"v\"}", 工.WebConvert.JsonToDictionary(json)["obj"]);
         Assert.Equal("{\"1\":{\"k\":\"v\"}}", 工.WebConvert.DictionaryToJson(new Dictionary<int, string> { [1] = "{\"k\":\"v\"}" }));
+        var say = 工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["1"] = "he said \"hi\"" });
+        Assert.Equal("he said \\\"hi\\\"", 工.WebConvert.JsonToDictionary(say)["1"]);
+        Assert.Equal("he said \"hi\"", 工.WebConvert.JsonToiDictionary(say)[1]);
     }
 
     [Fact]
