@@ -119,11 +119,14 @@ public class TextTests
         对接模块.添加或修改字段的值(ref s, "name", "a/b,c");
         对接模块.添加或修改字段的值(ref s, "age", "3");
         对接模块.添加或修改字段的值(ref s, "AGE", 2, "x");
+        对接模块.添加或修改字段的值(ref s, "name", 2, "Amy Li");
         Assert.Equal("a/b,c", 对接模块.读取字段值(s, "name"));
         Assert.Equal("x", 对接模块.读取字段值(s, "age", 2));
         对接模块.修改字段名称(ref s, "name", "title");
+        Assert.Equal("x", 对接模块.读取字段值(s, "age", 2));
+        Assert.Equal("Amy Li", 对接模块.读取字段值(s, "title", 2));
         对接模块.删除字段(ref s, "age");
-        Assert.Equal("title/a【斜杠】b【逗号】c", s);
+        Assert.Equal("title/a【斜杠】b【逗号】c/Amy Li", s);
         var row = 对接模块.对接字符串生成DataRow(对接模块.合并对接字符串(s, "n/1"));
         Assert.Equal("a/b,c", row["title"]);
         Assert.Equal("1", row["n"]);

@@ -146,14 +146,14 @@ namespace LANVONEX
                     if (ar[0].ToLower().Trim() != 旧字段名.ToLower().Trim())
                     {
                         if (string.IsNullOrEmpty(s) == false) s += ",";
-                        s += ar[0] + "/" + ar[1];
+                        s += f;
                     }
                     else
                     {
                         if (string.IsNullOrEmpty(新字段名) == false && l.IndexOf(新字段名.ToLower()) < 0)
                         {
                             if (string.IsNullOrEmpty(s) == false) s += ",";
-                            s += 新字段名 + "/" + ar[1];
+                            s += 新字段名 + f.Substring(ar[0].Length);
                         }
                     }
 
@@ -225,7 +225,7 @@ namespace LANVONEX
                 if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2 && ar[0].ToLower().Trim() != 新字段名.ToLower().Trim())
                 {
                     if (string.IsNullOrEmpty(s) == false) s += ",";
-                    s += ar[0] + "/" + ar[1];
+                    s += f;
                 }
             }
             对接字符串 = s;
