@@ -43,6 +43,12 @@ public class DataTests
         工应.数据.安全合并表(text, ref a);
         Assert.Equal(new[] { 1, 4, 5 }, IdsOf(a));
         Assert.Equal(2, 工应.数据.安全获得序号(Ids(5).Rows[0], a));
+        var d = new DataTable();
+        d.Columns.Add("x", typeof(double));
+        d.Columns.Add("y", typeof(float));
+        var copy = d.NewRow();
+        工应.数据.安全复制行(d.Rows.Add(3.75, 3.75f), ref copy);
+        Assert.Equal(new object[] { 3.75, 3.75f }, copy.ItemArray);
     }
 
     [Fact]

@@ -1505,13 +1505,13 @@ namespace LANVONEX
                         case "System.Boolean":
                             newRow[newRowColumnName] = LANVONEX.工.转.ToDouble(row[rowColumnName]) > 0;
                             break;
+                        case "System.Double":
+                        case "System.Single":
                         case "System.Decimal":
                             newRow[newRowColumnName] = LANVONEX.工.转.ToDecimal(LANVONEX.工.转.ToDouble(row[rowColumnName]));
                             break;
                         case "System.Int32":
                         case "System.Int16":
-                        case "System.Double":
-                        case "System.Single":
                             newRow[newRowColumnName] = LANVONEX.工.转.ToInt(row[rowColumnName]);
                             break;
                         case "System.Byte[]":
