@@ -347,7 +347,7 @@ namespace ChatAI_Translater
             }
             if (!translated.Columns.Contains("skips"))
             {
-                translated.Columns.Add("skips", typeof(int));
+                translated.Columns.Add("skips", typeof(string));
             }
         }
 
@@ -485,7 +485,7 @@ namespace ChatAI_Translater
             foreach (DataRow row in translated.Rows)
             {
                 // Rows whose skips or rework equals 1 produce no statement.
-                if (工.转.ToInt(row["skips"]) != 1)
+                if (工.转.ToString(row["skips"]) != "1")
                 {
                     if (工.转.ToInt(row["rework"]) != 1)
                     {
@@ -494,9 +494,9 @@ namespace ChatAI_Translater
                         foreach (var item in translateColumns)
                         {
                             var handleKey = item.Value.ToColumn;
-                            // NOWORK, the two failure markers and empty text are left out of the
-                            // SET list.
-                            if (工.转.ToString(row[handleKey + "_translated"]) != NOWORK && 工.转.ToString(row[handleKey + "_translated"]) != "翻译被终止" && 工.转.ToString(row[handleKey + "_translated"]) != "服务器访问 异常。翻译失败" && !string.IsNullOrEmpty(工.转.ToString(row[handleKey + "_translated"])))
+                            // NOWORK, the two failure markers, empty text and the columns listed
+                            // in the row's skips are left out of the SET list.
+                            if (!工.转.ToString(row["skips"]).Split(',').Contains(item.Key) && 工.转.ToString(row[handleKey + "_translated"]) != NOWORK && 工.转.ToString(row[handleKey + "_translated"]) != "翻译被终止" && 工.转.ToString(row[handleKey + "_translated"]) != "服务器访问 异常。翻译失败" && !string.IsNullOrEmpty(工.转.ToString(row[handleKey + "_translated"])))
                             {
                                 subQuery.AppendFormat("{0} = '{1}',", handleKey, EscapeSqlValue(工.转.ToString(row[handleKey + "_translated"])));
                             }

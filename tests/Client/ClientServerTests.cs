@@ -275,13 +275,31 @@ public class ClientServerTests
                     form.dgv_Columns.Rows[1].Cells[form.col_Translate.Index].Value = true;
                     form.dgv_Columns.Rows[2].Cells[form.col_Translate.Index].Value = true;
                     User.Answer(form, script);
+                    var answer = form.Answer;
+                    form.Answer = dialog =>
+                    {
+                        // As the rows go out, the user steps back to the first row and marks its note as needing no work.
+                        var progress = (DataBaseTranslateProgress)dialog;
+                        var translate = progress.translateEvent;
+                        progress.translateEvent = (missions, type, moreInfo, language) =>
+                        {
+                            progress.Invoke((Action)(() =>
+                            {
+                                User.Click(progress, "btn_PrevRow");
+                                User.Click(progress, "btn_PrevRow");
+                                User.Find<CheckBox>(progress, "chk_Skip").Checked = true;
+                            }));
+                            return translate(missions, type, moreInfo, language);
+                        };
+                        return answer(dialog);
+                    };
                     Assert.True(form.StartTranslate());
                 }
             });
             // Run against the table, the statements must reach the rows of their keys.
             conn.ExecuteNonQuery(File.ReadAllText(script));
             var rows = conn.Fill("SELECT * FROM goods ORDER BY id").Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray));
-            Assert.Equal(new[] { "7,[English] apple,[English] red", "8,[English] pear,", "9,苹果,水果" }, rows);
+            Assert.Equal(new[] { "7,[English] apple,red", "8,[English] pear,", "9,苹果,水果" }, rows);
         }
         finally { root.ExecuteNonQuery($"DROP DATABASE {db}"); }
     });
