@@ -432,15 +432,16 @@ namespace ChatAI_Translater
                     {
                         return checkrow;
                     }
+                    // The new row is built and added under the lock, as the UI thread writes
+                    // the table while the worker runs.
+                    newRow = translated.NewRow();
+                    for (int i = 0; i < whereColumns.Count; i++)
+                    {
+                        var item = whereColumns[i];
+                        newRow[item] = dr[item];
+                    }
+                    translated.Rows.Add(newRow);
                 }
-                // The new row is built outside the lock.
-                newRow = translated.NewRow();
-                for (int i = 0; i < whereColumns.Count; i++)
-                {
-                    var item = whereColumns[i];
-                    newRow[item] = dr[item];
-                }
-                translated.Rows.Add(newRow);
             }
             else
             {
@@ -482,6 +483,7 @@ namespace ChatAI_Translater
                 tableName = strs[2];
             }
 
+            lock (translated)
             foreach (DataRow row in translated.Rows)
             {
                 // Rows whose skips or rework equals 1 produce no statement.
@@ -634,8 +636,9 @@ namespace ChatAI_Translater
             bg.CancelAsync();
             bg.DoWork -= Bg_DoWork;
             // The history file name is relative, so it lands in the current working directory. The
-            // write holds the TranslateRecords lock and is started before the SQL export dialog.
-            FunnelHelper.RunAsync(() => { return Task.Run(() => { try { lock (TranslateRecords) { TranslateRecords.WriteXml("TranslatedData.xml"); } } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在保存历史数据");
+            // write holds the TranslateRecords and translated locks and is started before the SQL
+            // export dialog.
+            FunnelHelper.RunAsync(() => { return Task.Run(() => { try { lock (TranslateRecords) { lock (translated) { TranslateRecords.WriteXml("TranslatedData.xml"); } } } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在保存历史数据");
             SaveRecords();
             base.OnClosing(e);
         }
@@ -1059,6 +1062,7 @@ namespace ChatAI_Translater
                                 {
                                     foreach (var prm in prms)
                                     {
+                                        lock (translated)
                                         if (prm.TargetRow != null)
                                         {
                                             // ColHandle is the column index in translated taken
@@ -1202,7 +1206,7 @@ namespace ChatAI_Translater
                     var currentTranslate = ReadTranslated(nowRow);
                     if (currentTranslate != null)
                     {
-                        currentTranslate["rework"] = 工.转.ToInt(chk_Rework.Checked);
+                        lock (translated) { currentTranslate["rework"] = 工.转.ToInt(chk_Rework.Checked); }
                     }
                 }
             }
@@ -1238,7 +1242,7 @@ namespace ChatAI_Translater
                                 cols += ("," + newColumn);
                             }
                         }
-                        currentTranslate["skips"] = cols;
+                        lock (translated) { currentTranslate["skips"] = cols; }
                     }
                 }
             }

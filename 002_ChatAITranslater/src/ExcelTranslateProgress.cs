@@ -371,11 +371,13 @@ namespace ChatAI_Translater
                     {
                         return r;
                     }
+                    // Added under the lock, as the UI thread writes the table while the worker
+                    // runs.
+                    day = translated.NewRow();
+                    day[KeyColumnName] = dr.Table.Rows.IndexOf(dr);
+                    day.SetData("SourceRow", dr);
+                    translated.Rows.Add(day);
                 }
-                day = translated.NewRow();
-                day[KeyColumnName] = dr.Table.Rows.IndexOf(dr);
-                day.SetData("SourceRow", dr);
-                translated.Rows.Add(day);
             }
             else
             {
@@ -410,7 +412,7 @@ namespace ChatAI_Translater
                 }
                 if (WriteExcelEvent != null)
                 {
-                    WriteExcelEvent(translated, outFile);
+                    lock (translated) { WriteExcelEvent(translated, outFile); }
                 }
             }
             catch (Exception ex) { try { LANVONEX.Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch (Exception) { } }
@@ -925,6 +927,7 @@ namespace ChatAI_Translater
                                     {
                                         foreach (Models.DTO.PromptMessage success_message in p_m_list)
                                         {
+                                            lock (translated)
                                             if (success_message.TargetRow != null)
                                             {
                                                 // ColHandle is an ordinal in translated, the table
@@ -1065,7 +1068,7 @@ namespace ChatAI_Translater
                     DataRow r = ReadTranslated(dr);
                     if (r != null)
                     {
-                        r["rework"] = LANVONEX.工.转.ToInt(chk_Rework.Checked);
+                        lock (translated) { r["rework"] = LANVONEX.工.转.ToInt(chk_Rework.Checked); }
                     }
                 }
             }
@@ -1098,7 +1101,7 @@ namespace ChatAI_Translater
                                 skipsStr += $",{currentCol}";
                             }
                         }
-                        r["skips"] = skipsStr;
+                        lock (translated) { r["skips"] = skipsStr; }
                     }
                 }
             }
