@@ -10,12 +10,13 @@ namespace FunnelAnimation
     public class FunnelHelper
     {
         /// <summary>
-        /// Static state allows one dialog at a time; a nested call replaces both fields.
+        /// A nested call replaces both static fields, so DoAction keeps the form it was started for.
         /// </summary>
         private static Form? currentForm { get; set; } = null;
         private static Func<Task>? action { get; set; } = null;
         private static async void DoAction(object sender, EventArgs e)
         {
+            var form = currentForm;
             try
             {
                 if (action != null)
@@ -24,8 +25,8 @@ namespace FunnelAnimation
             finally
             {
                 // Closes even if the work throws, so ShowDialog never stays blocked.
-                if (currentForm != null)
-                    currentForm.Close();
+                if (form != null)
+                    form.Close();
             }
             return;
         }
