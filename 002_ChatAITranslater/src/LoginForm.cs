@@ -564,7 +564,7 @@ namespace ChatAI_Translater
                 System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
                 worker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.Login_DoWork);
                 worker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.Login_RunWorkerCompleted);
-                worker.RunWorkerAsync();
+                worker.RunWorkerAsync(new string[] { this.UserName, this.Password });
                 // The form stays disabled until RunWorkerCompleted, so a second click cannot start
                 // another login.
                 this.Enabled = false;
@@ -624,14 +624,16 @@ namespace ChatAI_Translater
         {
             try
             {
-                if (string.IsNullOrEmpty(this.UserName))
+                // The text boxes are read on the UI thread, when the worker starts.
+                var fields = (string[])e.Argument;
+                if (string.IsNullOrEmpty(fields[0]))
                 {
                     e.Result = "请填写用户名";
                     // Returning here means only the first missing field is reported.
                     return;
                 }
 
-                if (string.IsNullOrEmpty(this.Password))
+                if (string.IsNullOrEmpty(fields[1]))
                 {
                     e.Result = "请填写密码";
                 }

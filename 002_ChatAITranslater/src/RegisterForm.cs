@@ -77,7 +77,7 @@ namespace ChatAI_Translater
                 System.ComponentModel.BackgroundWorker bk = new BackgroundWorker();
                 bk.DoWork += Login_DoWork;
                 bk.RunWorkerCompleted += Login_RunWorkerCompleted;
-                bk.RunWorkerAsync();
+                bk.RunWorkerAsync(new string[] { UserName, Password, Password2, Mail, Phone });
                 this.Enabled = false;
             }
             catch (Exception ex)
@@ -118,6 +118,9 @@ namespace ChatAI_Translater
         {
             try
             {
+                // The text boxes are read on the UI thread, when the worker starts.
+                var fields = (string[])e.Argument;
+                string UserName = fields[0], Password = fields[1], Password2 = fields[2], Mail = fields[3], Phone = fields[4];
                 if (string.IsNullOrEmpty(UserName))
                 {
                     e.Result = "请填写用户名";
