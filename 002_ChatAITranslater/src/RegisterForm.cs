@@ -151,6 +151,7 @@ namespace ChatAI_Translater
             catch (Exception ex)
             {
                 try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { }
+                e.Result = "注册失败";
             }
         }
 
