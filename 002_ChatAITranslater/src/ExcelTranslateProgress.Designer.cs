@@ -323,7 +323,7 @@ namespace ChatAI_Translater
             pnl_Show.Controls.Add(gb_Rework);
             pnl_Show.Controls.Add(gb_ColName);
             pnl_Show.Controls.Add(gb_RowNo);
-            pnl_Show.Dock = System.Windows.Forms.DockStyle.Bottom;
+            pnl_Show.Dock = System.Windows.Forms.DockStyle.Top;
             pnl_Show.Location = new System.Drawing.Point(0, 0);
             pnl_Show.Name = "pnl_Show";
             pnl_Show.Padding = new System.Windows.Forms.Padding(5);
