@@ -1,4 +1,5 @@
 using System.Data;
+using System.Windows.Forms;
 using BlazorSystem.Shared.Communication;
 using BlazorSystem.Shared.DTO;
 using BlazorSystem.Shared.DTO.Translate;
@@ -10,7 +11,8 @@ public class SheetProgressTests
 {
     /// <summary>
     /// Groups of two cells, one group a round. The first group holds only empty cells, and the
-    /// last counted cell (Chinese, with f2c) is skipped, so "plum" waits in a partial group.
+    /// last counted cell (Chinese, with f2c) is skipped, so "plum" waits in a partial group. As
+    /// "apple,pear" goes out, the user marks the cell shown ("pear") as needing no work.
     /// </summary>
     [Fact]
     public void SheetRunSendsTheLastPartialGroupAndNoEmptyGroup()
@@ -33,6 +35,7 @@ public class SheetProgressTests
                 WriteExcelEvent = (t, path) => { written = t.Copy(); return true; },
                 translateEvent = async (missions, type, moreInfo, language) =>
                 {
+                    form.Invoke((Action)(() => ((CheckBox)form.Controls.Find("chk_Skip", true)[0]).Checked = true));
                     await Task.Yield();
                     // The server sizes each request like this; an empty one throws.
                     _ = new DBTranslateRequest { Sources = missions }.ColumnMaxToken;
@@ -49,6 +52,7 @@ public class SheetProgressTests
         Assert.Equal(new[] { "英语:apple", "英语:pear", "英语:plum" }, written.Rows.Cast<DataRow>().Select(r => r["名称_translated"].ToString()).Where(v => v != ""));
         Assert.Equal("英语:plum", form.ReadTranslated(table.Rows[4])["名称_translated"]);
         Assert.Null(form.ReadTranslated(table.Rows[5]));
+        Assert.Equal(",名称", form.ReadTranslated(table.Rows[3])["skips"]);
         form.Dispose();
     }
 }
