@@ -605,10 +605,10 @@ namespace LANVONEX
                                     break;
                                 case SqlDbType.UniqueIdentifier:
                                 case SqlDbType.Udt:
-                                    outData = 工.ShouldHaveString(数据行[parmName].ToString(), "NULL");
+                                    outData = 工.ShouldHaveString(数据行[parmName].ToString(), "NULL", false);
                                     if (outData.ToLower() != "null")
                                     {
-                                        outData = "'{" + outData + "}'";
+                                        outData = "'{" + outData.Replace("'", "''") + "}'";
                                     }
 
                                     break;
@@ -873,10 +873,10 @@ namespace LANVONEX
                                 break;
                             case SqlDbType.UniqueIdentifier:
                             case SqlDbType.Udt:
-                                outData = 工.ShouldHaveString(数据行[设定值].ToString(), "NULL");
+                                outData = 工.ShouldHaveString(数据行[设定值].ToString(), "NULL", false);
                                 if (outData.ToLower() != "null")
                                 {
-                                    outData = "'{" + outData + "}'";
+                                    outData = "'{" + outData.Replace("'", "''") + "}'";
                                 }
 
                                 break;
