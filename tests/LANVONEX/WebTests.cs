@@ -69,7 +69,23 @@ public class WebTests : IDisposable
         var afterFailure = new TaskCompletionSource<string>();
         工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, $"http://127.0.0.1:{ServerFixture.FreePort()}/", "",
             text => afterFailure.TrySetResult(text), ex => failed.TrySetResult(ex));
-        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, bigViaRunner.Task, viaWorker.Task, failed.Task }, 10000));
+        var cut = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        cut.Start();
+        Task.Run(() =>
+        {   // the answer breaks off: two bytes of its body, then the connection is reset
+            using (var s = cut.AcceptSocket())
+            {
+                s.Receive(new byte[4096]);
+                s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100\r\n\r\nab"));
+                Thread.Sleep(200);
+                s.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+            }
+        });
+        var cutFailed = new TaskCompletionSource<Exception>();
+        工应.WebAPI.Async.Request(工应.WebAPI.Async.RequestType.Get, $"http://127.0.0.1:{((IPEndPoint)cut.LocalEndpoint).Port}/", "",
+            text => cutFailed.TrySetException(new Exception(text)), ex => cutFailed.TrySetResult(ex));
+        Assert.True(Task.WaitAll(new Task[] { viaRunner.Task, bigViaRunner.Task, viaWorker.Task, failed.Task, cutFailed.Task }, 10000));
+        cut.Stop();
         Assert.Equal("POST:r", viaRunner.Task.Result);
         Assert.Equal("POST:" + big, bigViaRunner.Task.Result);
         Assert.Equal("GET:", viaWorker.Task.Result);

@@ -113,7 +113,7 @@ namespace LANVONEX
                                             return;
                                         }
                                     }
-                                    if (start1.IsCompleted || start1.IsCompletedSuccessfully)
+                                    if (start1.IsCompletedSuccessfully)
                                     {
 
                                         e.Result = start1.Result;
