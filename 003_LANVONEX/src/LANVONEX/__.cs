@@ -863,7 +863,7 @@ namespace LANVONEX
                 if (!row.Table.Columns.Contains(Column)) { return; }
                 row[Column] = Value;
             }
-            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParametrs = true)
+            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParametrs = true, int 重试次数 = 3)
             {
                 if (cmd == null) { return null; }
                 DataTable Return = null;
@@ -887,11 +887,11 @@ namespace LANVONEX
                 catch (Exception ex)
                 {
                     Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
-                    if (!ex.Message.Contains("已有打开的与此 Command 相关联的 DataReader，必须首先将它关闭"))
+                    if (!ex.Message.Contains("已有打开的与此 Command 相关联的 DataReader，必须首先将它关闭") || 重试次数 <= 0)
                     {
                         throw ex;
                     }
-                    return 从事务中读表(cmd, sql, ClearParametrs);
+                    return 从事务中读表(cmd, sql, ClearParametrs, 重试次数 - 1);
                 }
                 return Return;
             }
