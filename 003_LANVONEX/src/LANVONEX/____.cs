@@ -795,9 +795,7 @@ namespace LANVONEX
                 string 设定值 = dr["COLUMN_NAME"].ToString().Trim("@".ToCharArray());
                 if (数据行.Table.Columns.Contains(设定值) == false)
                 {
-                    type = SqlDbType.NChar;
-                    outData = "NULL";
-                    if (string.IsNullOrEmpty(更新条件) == false) continue;
+                    continue;
                 }
                 else
                 {
