@@ -788,6 +788,9 @@ namespace LANVONEX
                         break;
                     case "98":     // SQL SERVER的字段里没有这个选项
                         break;
+                    default:
+                        if (Enum.TryParse(dr["DATA_TYPE"].ToString(), true, out SqlDbType 同名类型)) type = 同名类型;
+                        break;
                 }
 
                 string outData = null;
