@@ -412,6 +412,7 @@ namespace LANVONEX
 
             foreach (DataRow dr in 存储过程参数表.Rows)
             {
+                if (dr["name"] == DBNull.Value) continue;      // 没有参数的存储过程只有左联接出的空行
                 SqlDbType type = SqlDbType.Structured;          // 写入存储过程的时候采用的参数类型
                 string convertToType = string.Empty;                      // 仅在需要创建结构化返回值时有意义
 
