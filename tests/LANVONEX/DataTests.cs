@@ -46,9 +46,10 @@ public class DataTests
         var d = new DataTable();
         d.Columns.Add("x", typeof(double));
         d.Columns.Add("y", typeof(float));
+        d.Columns.Add("b", typeof(byte[]));
         var copy = d.NewRow();
-        工应.数据.安全复制行(d.Rows.Add(3.75, 3.75f), ref copy);
-        Assert.Equal(new object[] { 3.75, 3.75f }, copy.ItemArray);
+        工应.数据.安全复制行(d.Rows.Add(3.75, 3.75f, new byte[] { 1, 2, 3 }), ref copy);
+        Assert.Equal(new object[] { 3.75, 3.75f, new byte[] { 1, 2, 3 } }, copy.ItemArray);
     }
 
     [Fact]

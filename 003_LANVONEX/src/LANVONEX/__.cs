@@ -1392,7 +1392,7 @@ namespace LANVONEX
                                 case "System.Byte[]":
                                     int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
                                     byte[] bytes = BitConverter.GetBytes(color);
-                                    row[s_column.ColumnName] = color;
+                                    row[s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                     break;
                                 case "System.String":
                                     row[s_column.ColumnName] = frow[s_column.ColumnName].ToString();
@@ -1447,7 +1447,7 @@ namespace LANVONEX
                                     case "System.Byte[]":
                                         int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
                                         byte[] bytes = BitConverter.GetBytes(color);
-                                        r_drs[0][s_column.ColumnName] = color;
+                                        r_drs[0][s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                         break;
                                     case "System.String":
                                         r_drs[0][s_column.ColumnName] = frow[s_column.ColumnName].ToString();
@@ -1517,7 +1517,7 @@ namespace LANVONEX
                         case "System.Byte[]":
                             int color = LANVONEX.工.转.StringToInt(row[rowColumnName].ToString());
                             byte[] bytes = BitConverter.GetBytes(color);
-                            newRow[newRowColumnName] = color;
+                            newRow[newRowColumnName] = row[rowColumnName] as byte[] ?? bytes;
                             break;
                         case "System.String":
                             newRow[newRowColumnName] = row[rowColumnName].ToString();
