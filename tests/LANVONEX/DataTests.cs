@@ -65,5 +65,6 @@ public class DataTests
             工应.数据.按照DataRow生成插入语句(r, "T", "skip", "d", "1"));
         Assert.Equal("Update T Set n = 5,s = 'o''k',d = 1 where id = 1",
             工应.数据.按照DataRow生成修改语句(r, "T", "skip", "d = 1", "id = 1"));
+        Assert.Equal($"select '5' as n,'{r["g"]}' as g,'o''k' as s,'x' as skip", 工应.数据.DataRow硬造成Select语句(r));
     }
 }

@@ -1105,7 +1105,7 @@ namespace LANVONEX
                 string Columns = string.Empty;
                 foreach (System.Data.DataColumn item in row.Table.Columns)
                 {
-                    string key = string.Empty;
+                    string key = "'" + LANVONEX.工.转.ToString(row[item]).Replace("'", "''") + "'";
                     if (!string.IsNullOrEmpty(item.ColumnName))
                     {
                         if (!string.IsNullOrEmpty(Columns) && !string.IsNullOrEmpty(key)) { Columns += ","; }
