@@ -133,5 +133,8 @@ public class TextTests
         string back = null;
         对接模块.DataRow转对接字符串(row, ref back);
         Assert.Equal("n/1,title/a【斜杠】b【逗号】c", back);
+        string deep = null;
+        对接模块.添加或修改字段的值(ref deep, "a", 2, "x");
+        Assert.Equal("x", 对接模块.读取字段值(deep, "a", 2));
     }
 }

@@ -29,7 +29,7 @@ namespace LANVONEX
         {
             if (string.IsNullOrEmpty(对接字符串))
             {
-                对接字符串 = 字段 + "/" + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
+                对接字符串 = 字段 + new string('/', 深度) + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
                 return;
             }
 
