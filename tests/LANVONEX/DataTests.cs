@@ -66,5 +66,9 @@ public class DataTests
         Assert.Equal("Update T Set n = 5,s = 'o''k',d = 1 where id = 1",
             工应.数据.按照DataRow生成修改语句(r, "T", "skip", "d = 1", "id = 1"));
         Assert.Equal($"select '5' as n,'{r["g"]}' as g,'o''k' as s,'x' as skip", 工应.数据.DataRow硬造成Select语句(r));
+        var c = new DataTable("C");
+        c.Columns.Add("s");
+        c.Columns.Add("d", typeof(double));
+        Assert.Equal("CREATE TABLE C (s  NVarChar(max) ,d  Decimal(38,10) )", 对接模块.DataTable转Create语句(c));
     }
 }

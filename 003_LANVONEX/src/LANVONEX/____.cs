@@ -1145,20 +1145,20 @@ namespace LANVONEX
                     case "Decimal":
                     case "Single":
                     case "Double":
-                        strSql += "  " + SqlDbType.Decimal.ToString() + " ,";
+                        strSql += "  " + SqlDbType.Decimal.ToString() + "(38,10) ,";
                         break;
                     case "DateTime":
                     case "Date":
                         strSql += "  " + SqlDbType.DateTime2.ToString() + " ,";
                         break;
                     case "String":
-                        strSql += "  " + SqlDbType.NVarChar.ToString() + " ,";
+                        strSql += "  " + SqlDbType.NVarChar.ToString() + "(max) ,";
                         break;
                     case "Boolean":
                         strSql += "  " + SqlDbType.Bit.ToString() + " ,";
                         break;
                     default:
-                        strSql += "  " + SqlDbType.NVarChar.ToString() + " ,";
+                        strSql += "  " + SqlDbType.NVarChar.ToString() + "(max) ,";
                         break;
                 }
             }
