@@ -127,6 +127,7 @@ public class TextTests
         Assert.Equal("Amy Li", 对接模块.读取字段值(s, "title", 2));
         对接模块.删除字段(ref s, "age");
         Assert.Equal("title/a【斜杠】b【逗号】c/Amy Li", s);
+        Assert.Equal("Amy Li", 对接模块.读取字段值(对接模块.合并对接字符串(s, "n/1"), "title", 2));
         var row = 对接模块.对接字符串生成DataRow(对接模块.合并对接字符串(s, "n/1"));
         Assert.Equal("a/b,c", row["title"]);
         Assert.Equal("1", row["n"]);

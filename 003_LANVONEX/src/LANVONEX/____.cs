@@ -997,7 +997,7 @@ namespace LANVONEX
                 string[] ar = arr.Split('/');
                 if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
                 {
-                    添加或修改字段的值(ref s1, ar[0], ar[1]);
+                    for (int i = 1; i < ar.Length; i++) 添加或修改字段的值(ref s1, ar[0], i, ar[i]);
                 }
             }
             return s1;
