@@ -46,9 +46,10 @@ public class DataTests
         var d = new DataTable();
         d.Columns.Add("x", typeof(double));
         d.Columns.Add("y", typeof(float));
+        d.Columns.Add("b", typeof(byte[]));
         var copy = d.NewRow();
-        工应.数据.安全复制行(d.Rows.Add(3.75, 3.75f), ref copy);
-        Assert.Equal(new object[] { 3.75, 3.75f }, copy.ItemArray);
+        工应.数据.安全复制行(d.Rows.Add(3.75, 3.75f, new byte[] { 1, 2, 3 }), ref copy);
+        Assert.Equal(new object[] { 3.75, 3.75f, new byte[] { 1, 2, 3 } }, copy.ItemArray);
     }
 
     [Fact]
@@ -64,5 +65,10 @@ public class DataTests
             工应.数据.按照DataRow生成插入语句(r, "T", "skip", "d", "1"));
         Assert.Equal("Update T Set n = 5,s = 'o''k',d = 1 where id = 1",
             工应.数据.按照DataRow生成修改语句(r, "T", "skip", "d = 1", "id = 1"));
+        Assert.Equal($"select '5' as n,'{r["g"]}' as g,'o''k' as s,'x' as skip", 工应.数据.DataRow硬造成Select语句(r));
+        var c = new DataTable("C");
+        c.Columns.Add("s");
+        c.Columns.Add("d", typeof(double));
+        Assert.Equal("CREATE TABLE C (s  NVarChar(max) ,d  Decimal(38,10) )", 对接模块.DataTable转Create语句(c));
     }
 }

@@ -113,7 +113,7 @@ namespace LANVONEX
                                             return;
                                         }
                                     }
-                                    if (start1.IsCompleted || start1.IsCompletedSuccessfully)
+                                    if (start1.IsCompletedSuccessfully)
                                     {
 
                                         e.Result = start1.Result;
@@ -863,7 +863,7 @@ namespace LANVONEX
                 if (!row.Table.Columns.Contains(Column)) { return; }
                 row[Column] = Value;
             }
-            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParametrs = true)
+            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParametrs = true, int 重试次数 = 3)
             {
                 if (cmd == null) { return null; }
                 DataTable Return = null;
@@ -887,11 +887,11 @@ namespace LANVONEX
                 catch (Exception ex)
                 {
                     Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
-                    if (!ex.Message.Contains("已有打开的与此 Command 相关联的 DataReader，必须首先将它关闭"))
+                    if (!ex.Message.Contains("已有打开的与此 Command 相关联的 DataReader，必须首先将它关闭") || 重试次数 <= 0)
                     {
                         throw ex;
                     }
-                    return 从事务中读表(cmd, sql, ClearParametrs);
+                    return 从事务中读表(cmd, sql, ClearParametrs, 重试次数 - 1);
                 }
                 return Return;
             }
@@ -1105,7 +1105,7 @@ namespace LANVONEX
                 string Columns = string.Empty;
                 foreach (System.Data.DataColumn item in row.Table.Columns)
                 {
-                    string key = string.Empty;
+                    string key = "'" + LANVONEX.工.转.ToString(row[item]).Replace("'", "''") + "'";
                     if (!string.IsNullOrEmpty(item.ColumnName))
                     {
                         if (!string.IsNullOrEmpty(Columns) && !string.IsNullOrEmpty(key)) { Columns += ","; }
@@ -1392,7 +1392,7 @@ namespace LANVONEX
                                 case "System.Byte[]":
                                     int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
                                     byte[] bytes = BitConverter.GetBytes(color);
-                                    row[s_column.ColumnName] = color;
+                                    row[s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                     break;
                                 case "System.String":
                                     row[s_column.ColumnName] = frow[s_column.ColumnName].ToString();
@@ -1447,7 +1447,7 @@ namespace LANVONEX
                                     case "System.Byte[]":
                                         int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
                                         byte[] bytes = BitConverter.GetBytes(color);
-                                        r_drs[0][s_column.ColumnName] = color;
+                                        r_drs[0][s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                         break;
                                     case "System.String":
                                         r_drs[0][s_column.ColumnName] = frow[s_column.ColumnName].ToString();
@@ -1517,7 +1517,7 @@ namespace LANVONEX
                         case "System.Byte[]":
                             int color = LANVONEX.工.转.StringToInt(row[rowColumnName].ToString());
                             byte[] bytes = BitConverter.GetBytes(color);
-                            newRow[newRowColumnName] = color;
+                            newRow[newRowColumnName] = row[rowColumnName] as byte[] ?? bytes;
                             break;
                         case "System.String":
                             newRow[newRowColumnName] = row[rowColumnName].ToString();

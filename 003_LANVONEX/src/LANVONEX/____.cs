@@ -29,7 +29,7 @@ namespace LANVONEX
         {
             if (string.IsNullOrEmpty(对接字符串))
             {
-                对接字符串 = 字段 + "/" + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
+                对接字符串 = 字段 + new string('/', 深度) + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
                 return;
             }
 
@@ -412,6 +412,7 @@ namespace LANVONEX
 
             foreach (DataRow dr in 存储过程参数表.Rows)
             {
+                if (dr["name"] == DBNull.Value) continue;      // 没有参数的存储过程只有左联接出的空行
                 SqlDbType type = SqlDbType.Structured;          // 写入存储过程的时候采用的参数类型
                 string convertToType = string.Empty;                      // 仅在需要创建结构化返回值时有意义
 
@@ -605,10 +606,10 @@ namespace LANVONEX
                                     break;
                                 case SqlDbType.UniqueIdentifier:
                                 case SqlDbType.Udt:
-                                    outData = 工.ShouldHaveString(数据行[parmName].ToString(), "NULL");
+                                    outData = 工.ShouldHaveString(数据行[parmName].ToString(), "NULL", false);
                                     if (outData.ToLower() != "null")
                                     {
-                                        outData = "'{" + outData + "}'";
+                                        outData = "'{" + outData.Replace("'", "''") + "}'";
                                     }
 
                                     break;
@@ -788,6 +789,9 @@ namespace LANVONEX
                         break;
                     case "98":     // SQL SERVER的字段里没有这个选项
                         break;
+                    default:
+                        if (Enum.TryParse(dr["DATA_TYPE"].ToString(), true, out SqlDbType 同名类型)) type = 同名类型;
+                        break;
                 }
 
                 string outData = null;
@@ -795,9 +799,7 @@ namespace LANVONEX
                 string 设定值 = dr["COLUMN_NAME"].ToString().Trim("@".ToCharArray());
                 if (数据行.Table.Columns.Contains(设定值) == false)
                 {
-                    type = SqlDbType.NChar;
-                    outData = "NULL";
-                    if (string.IsNullOrEmpty(更新条件) == false) continue;
+                    continue;
                 }
                 else
                 {
@@ -873,10 +875,10 @@ namespace LANVONEX
                                 break;
                             case SqlDbType.UniqueIdentifier:
                             case SqlDbType.Udt:
-                                outData = 工.ShouldHaveString(数据行[设定值].ToString(), "NULL");
+                                outData = 工.ShouldHaveString(数据行[设定值].ToString(), "NULL", false);
                                 if (outData.ToLower() != "null")
                                 {
-                                    outData = "'{" + outData + "}'";
+                                    outData = "'{" + outData.Replace("'", "''") + "}'";
                                 }
 
                                 break;
@@ -995,7 +997,7 @@ namespace LANVONEX
                 string[] ar = arr.Split('/');
                 if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
                 {
-                    添加或修改字段的值(ref s1, ar[0], ar[1]);
+                    for (int i = 1; i < ar.Length; i++) 添加或修改字段的值(ref s1, ar[0], i, ar[i]);
                 }
             }
             return s1;
@@ -1143,20 +1145,20 @@ namespace LANVONEX
                     case "Decimal":
                     case "Single":
                     case "Double":
-                        strSql += "  " + SqlDbType.Decimal.ToString() + " ,";
+                        strSql += "  " + SqlDbType.Decimal.ToString() + "(38,10) ,";
                         break;
                     case "DateTime":
                     case "Date":
                         strSql += "  " + SqlDbType.DateTime2.ToString() + " ,";
                         break;
                     case "String":
-                        strSql += "  " + SqlDbType.NVarChar.ToString() + " ,";
+                        strSql += "  " + SqlDbType.NVarChar.ToString() + "(max) ,";
                         break;
                     case "Boolean":
                         strSql += "  " + SqlDbType.Bit.ToString() + " ,";
                         break;
                     default:
-                        strSql += "  " + SqlDbType.NVarChar.ToString() + " ,";
+                        strSql += "  " + SqlDbType.NVarChar.ToString() + "(max) ,";
                         break;
                 }
             }
