@@ -40,14 +40,11 @@ namespace LANVONEX
         {
             get
             {
-                // An empty DataSet counts as unloaded too, so a load that leaves no tables runs
-                // again on the next access.
-                if (_dataSets == null || _dataSets.Tables.Count == 0)
+                if (_dataSets == null)
                 {
                     _dataSets = new DataSet();
                     // _dataSets is assigned before the load, so DataSets accessed inside
-                    // LoadConfiguration returns this instance instead of recursing, as long as at
-                    // least one table gets added.
+                    // LoadConfiguration returns this instance instead of recursing.
                     LoadConfiguration(false, true);
                 }
                 return _dataSets;

@@ -21,6 +21,12 @@ public class StoreTests
         }
     }
 
+    class PlainStore : YData
+    {
+        public int Loads;
+        public override void LoadConfiguration(bool Reload = false, bool IsInDataSet = false) { Loads++; base.LoadConfiguration(Reload, IsInDataSet); }
+    }
+
     static string Dump(DataTable table) => string.Join("|", table.Rows.Cast<DataRow>()
         .OrderBy(r => r["Note_YDataID"])
         .Select(r => $"{r["Note_YDataID"]};{r["Title"]};{r["Body"]};{r["Due"]:yyyy-MM-dd HH:mm:ss};{r["Done"]};{r["Price"]:0.00}"));
@@ -28,6 +34,9 @@ public class StoreTests
     [Fact]
     public void RowsAddedChangedAndDeletedComeBackFromTheDatabase()
     {
+        var plain = new PlainStore();
+        Assert.NotNull(plain["DataTable"]);
+        Assert.Equal(1, plain.Loads);
         var prefix = TestDb.NewPrefix();
         var store = new NoteStore(prefix);
         Assert.True(store.ConnectionReady);
