@@ -166,14 +166,10 @@ namespace LANVONEX
                                 RowChangeRecord[e.Row] = sql;
                         }
                         break;
-                    // A modified row's delete is sent immediately instead of waiting for commit.
+                    // A modified row's delete is stored the same way and waits for the commit.
                     case DataRowState.Modified:
                         sql = GenerateDeleteSql(tableName, primaryKey, e.Row);
-
-                        if (SqlConnect != null)
-                        {
-                            SqlConnect.ExecuteNonQuery(sql);
-                        }
+                        RowChangeRecord[e.Row] = sql;
                         break;
                     case DataRowState.Deleted:
 
@@ -277,6 +273,10 @@ namespace LANVONEX
                                 }
                             }
                         }
+                        break;
+                    // Rejected changes send nothing, so whatever was stored for the row is dropped.
+                    case DataRowAction.Rollback:
+                        RowChangeRecord.Remove(e.Row);
                         break;
                     case DataRowAction.Add:
 

@@ -64,6 +64,15 @@ public class StoreTests
         Assert.Equal(Dump(note), Dump(reloaded));
         Assert.Contains("first, done", Dump(reloaded));
         Assert.IsType<YMediumString>(reloaded.Rows[0]["Body"]);
+
+        note.Rows[1]["Title"] = "second, edited";
+        note.Rows[1].Delete();
+        note.Rows[1].RejectChanges();
+        note.Rows[0].Delete();
+        note.Rows[0].RejectChanges();
+        note.Rows[0]["Title"] = "first, again";
+        store.SaveConfiguration();
+        Assert.Equal(Dump(note), Dump(new NoteStore(prefix).Note));
     }
 
     [Fact]
