@@ -263,8 +263,8 @@ namespace LANVONEX
         }
         /// <summary>
         /// DBNull, empty text and the text "null" in any case give the fallback. String input has
-        /// surrounding single quotes stripped before it is wrapped again, so quotes never end up
-        /// doubled.
+        /// surrounding single quotes stripped before it is wrapped again, so those never end up
+        /// doubled; quotes inside are doubled.
         /// </summary>
         public static string ShouldHaveString(object str, string UseThisIfNoNum, bool Quoted = true)
         {
@@ -275,7 +275,7 @@ namespace LANVONEX
                     str = TakeOffQuote(str.ToString(), "'");
                 }
                 if (Quoted)
-                    return "'" + str + "'";
+                    return "'" + str.ToString().Replace("'", "''") + "'";
                 else
                     return str.ToString();
             }

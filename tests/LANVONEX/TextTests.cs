@@ -41,6 +41,7 @@ public class TextTests
         Assert.Equal("a-b-", 工.串.替换("a--b--", "--", "-"));
         Assert.True(工.串.含("Hello", "LL"));
         Assert.Equal("heo", 工.串.排除("Hello", "l"));
+        Assert.Equal("'O''Brien'", 工.ShouldHaveString("O'Brien", "NULL"));
         var before = "";
         Assert.Equal("12.5", 工.串.提取数字("abc12.5kg", ref before));
         Assert.Equal("abc", before);
