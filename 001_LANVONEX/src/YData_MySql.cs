@@ -141,7 +141,7 @@ namespace LANVONEX
         protected override string GetValueString(object value)
         {
             if (value is DateTime time)
-                return base.GetValueString(time.ToString("yyyy-MM-dd HH:mm:ss"));
+                return base.GetValueString(time.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             if (value is YMediumString text)
                 return base.GetValueString(text.ToString());
             return base.GetValueString(value);

@@ -465,8 +465,8 @@ namespace LANVONEX
             if (type == typeof(string) || type == typeof(DateTime))
             {
                 // Backslashes are doubled and single quotes doubled, e.g. O'Brien\x becomes
-                // 'O''Brien\\x'.
-                var text = value.ToString().Replace("\\", "\\\\").Replace("'", "''");
+                // 'O''Brien\\x'. A date is written as yyyy-MM-ddTHH:mm:ss in any culture.
+                var text = (value is DateTime time ? time.ToString("s", System.Globalization.CultureInfo.InvariantCulture) : value.ToString()).Replace("\\", "\\\\").Replace("'", "''");
                 return $"'{text}'";
             }
             else if (type == typeof(bool))
@@ -475,8 +475,9 @@ namespace LANVONEX
             }
             else
             {
-                // Other types use ToString, so numbers follow the current culture's formatting.
-                return value?.ToString() ?? "";
+                // Other types are written in the invariant culture, so numbers keep a dot for
+                // decimals.
+                return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }

@@ -57,7 +57,10 @@ public class StoreTests
         note.Rows[0]["Done"] = true;
         note.Rows[0]["Title"] = "first, done";
         note.Rows.Remove(note.Rows[2]);
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ps-AF"); // comma decimals, Hijri calendar
         store.SaveConfiguration();
+        Thread.CurrentThread.CurrentCulture = culture;
 
         var reloaded = new NoteStore(prefix).Note;
         Assert.Equal(2, reloaded.Rows.Count);
