@@ -674,12 +674,13 @@ namespace LANVONEX
                 else
                 {
                     string realRetR = "";
-                    // Backslash-escaped markers are swapped for these time-stamped tokens before
-                    // scanning, so escaped quotes never open or close a span. They are swapped
-                    // back on the result.
+                    // Escaped backslashes and backslash-escaped markers are swapped for these
+                    // time-stamped tokens before scanning, so escaped quotes never open or close a
+                    // span. They are swapped back on the result.
+                    string slashMark = "【NewSlash" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string lastMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string thisMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
-                    string newMSG = msg.Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
+                    string newMSG = msg.Replace("\\\\", slashMark).Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
                     int lfts = -1;
                     int rts = -1;
                     int lent = 0;
@@ -734,7 +735,7 @@ namespace LANVONEX
 
                                 before = newMSG.Substring(lfts, newMSG.Length - lfts);
                             }
-                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr);
+                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
                         }
 
                     }

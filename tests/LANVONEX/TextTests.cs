@@ -93,12 +93,14 @@ public class TextTests
         t.Rows.Add(1, "a,b:[c]");
         t.Rows.Add(2, "he said \"hi\"");
         t.Rows.Add(3, "{\"k\":\"v\"}");
+        t.Rows.Add(4, "C:\\dir\\");
         Assert.Contains("\"s\":{\"k\":\"v\"}", 工.WebConvert.DataTableToJson(t));
         var back = 工.WebConvert.JsonToDataTable(工.WebConvert.DataTableToJson(t));
         Assert.Equal("T", back.TableName);
         Assert.Equal(typeof(int), back.Columns["n"].DataType);
         Assert.Equal(t.Rows[0].ItemArray, back.Rows[0].ItemArray);
         Assert.Equal(t.Rows[1].ItemArray, back.Rows[1].ItemArray);
+        Assert.Equal(t.Rows[3].ItemArray, back.Rows[3].ItemArray);
         var list = new List<string> { "a", "b,[c]", "he said \"hi\"" };
         Assert.Equal(list, 工.WebConvert.JsonToList(工.WebConvert.ListToJson(list)));
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
