@@ -40,11 +40,11 @@ namespace LANVONEX
         {
             get
             {
-                if (_dataSets == null)
+                if (_dataSets == null && System.Threading.Interlocked.CompareExchange(ref _dataSets, new DataSet(), null) == null)
                 {
-                    _dataSets = new DataSet();
-                    // _dataSets is assigned before the load, so DataSets accessed inside
-                    // LoadConfiguration returns this instance instead of recursing.
+                    // _dataSets is assigned before the load, and only by the thread that loads it,
+                    // so DataSets accessed inside LoadConfiguration returns this instance instead of
+                    // recursing.
                     LoadConfiguration(false, true);
                 }
                 return _dataSets;

@@ -58,7 +58,7 @@ namespace LANVONEX
         /// <summary>
         /// 状态锁死，防止多次执行
         /// </summary>
-        private bool SessionLock = false;
+        private int SessionLock = 0;
 
 
         /// <summary>
@@ -393,9 +393,7 @@ namespace LANVONEX
             AutoLoaded = true;
 
             //是否锁定，如果被上一级已经占用了，就不需要重复执行加载方法了
-            if (!SessionLock)
-                SessionLock = true;
-            else
+            if (System.Threading.Interlocked.Exchange(ref SessionLock, 1) == 1)
                 return;
 
             //数据库世界
@@ -439,7 +437,7 @@ namespace LANVONEX
             }
             #endregion
             //复位解锁
-            SessionLock = false;
+            SessionLock = 0;
         }
 
 
