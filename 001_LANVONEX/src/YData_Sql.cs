@@ -417,6 +417,9 @@ namespace LANVONEX
             #region 确保内嵌的数据表已经存在
             try
             {
+                // A forced reload starts from an empty set, so the tables are read again.
+                if (Reload)
+                    _dataSets = new DataSet();
                 var tables= Tables.Split(',');
                 YData_Sql_LoadTablesFromSql(tables);
             }
@@ -429,7 +432,7 @@ namespace LANVONEX
             #region 数据转移到YData域
             try
             {
-                base.LoadConfiguration(Reload,IsInDataSet);
+                base.LoadConfiguration(false,IsInDataSet);
             }
             catch(Exception e)
             {

@@ -76,6 +76,8 @@ public class StoreTests
         note.Rows[0]["Title"] = "first, again";
         store.SaveConfiguration();
         Assert.Equal(Dump(note), Dump(new NoteStore(prefix).Note));
+        store.LoadConfiguration(true);
+        Assert.Equal(Dump(note), Dump(store.Note));
     }
 
     [Fact]
