@@ -2283,6 +2283,8 @@ namespace LANVONEX
                     foreach (var kv in kvs)
                     {
                         var kvstr = 串.安全拆分(kv, ':', prs);
+                        if (kvstr.Length < 2)//{}或者末尾的逗号，没有键值
+                            continue;
                         var keyStr = kvstr[0].Trim();
                         var valueStr = kvstr[1].Trim();
                         string temp = 串.读引用(keyStr, "\"", "\"");
@@ -2332,6 +2334,8 @@ namespace LANVONEX
 
                 List<string> _ResultList = new List<string>();
                 _Json = 串.读引用(_Json, "[", "]");
+                if (String.IsNullOrWhiteSpace(_Json))//空数组
+                    return _ResultList;
 
                 var prs = new List<KeyValuePair<string, string>>();
                 prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理

@@ -103,6 +103,8 @@ public class TextTests
         Assert.Equal(t.Rows[3].ItemArray, back.Rows[3].ItemArray);
         var list = new List<string> { "a", "b,[c]", "he said \"hi\"" };
         Assert.Equal(list, 工.WebConvert.JsonToList(工.WebConvert.ListToJson(list)));
+        Assert.Empty(工.WebConvert.JsonToList("[]"));
+        Assert.Empty(工.WebConvert.JsonToiDictionary("{}"));
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
         Assert.Equal("v", dict["k"]);
         Assert.Equal("[1,{}]", dict["o"]);
