@@ -556,7 +556,7 @@ namespace LANVONEX
                         string day = date.Substring(6, 2);
                         if (Convert.ToInt32(year) < 1900 || Convert.ToInt32(year) > 2100)
                             return false;
-                        if (Convert.ToInt32(month) > 12 || Convert.ToInt32(day) > 31)
+                        if (Convert.ToInt32(month) < 1 || Convert.ToInt32(month) > 12 || Convert.ToInt32(day) < 1 || Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
                             return false;
                         date = Convert.ToDateTime(year + "-" + month + "-" + day).ToString("d");
                         return true;
@@ -567,7 +567,7 @@ namespace LANVONEX
                         string month = date.Substring(4, 2);
                         if (Convert.ToInt32(year) < 1900 || Convert.ToInt32(year) > 2100)
                             return false;
-                        if (Convert.ToInt32(month) > 12)
+                        if (Convert.ToInt32(month) < 1 || Convert.ToInt32(month) > 12)
                             return false;
                         date = Convert.ToDateTime(year + "-" + month).ToString("d");
                         return true;

@@ -49,6 +49,8 @@ public class TextTests
         Assert.True(工.串.是日期吗(ref date));
         date = "hello";
         Assert.False(工.串.是日期吗(ref date));
+        date = "20230231";
+        Assert.False(工.串.是日期吗(ref date));
     }
 
     [Theory]
