@@ -1135,8 +1135,8 @@ namespace LANVONEX
             /// Leading chars before the first digit, including dots, are appended to the caller's
             /// before; the value passed in is kept and added to. The first number is returned with
             /// at most one decimal point. For example "abc12.5kg" adds "abc" to before and returns
-            /// "12.5". Once a second dot or a non-digit follows the fraction, everything after it
-            /// is ignored.
+            /// "12.5". Once a second dot or a non-digit follows the number, everything after it is
+            /// ignored.
             /// </summary>
             public static string 提取数字(string v, ref string before)
             {
@@ -1200,7 +1200,7 @@ namespace LANVONEX
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (firstisNum && dotisEnd == false)
                     {
                         if (v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
                         {

@@ -45,6 +45,7 @@ public class TextTests
         var before = "";
         Assert.Equal("12.5", 工.串.提取数字("abc12.5kg", ref before));
         Assert.Equal("abc", before);
+        Assert.Equal("12", 工.串.提取数字("12kg34", ref before));
         var date = "20240305";
         Assert.True(工.串.是日期吗(ref date));
         date = "hello";
