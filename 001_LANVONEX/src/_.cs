@@ -1514,6 +1514,8 @@ namespace LANVONEX
                 int rs = 0;
                 if (string.IsNullOrEmpty(src) || string.IsNullOrWhiteSpace(src))
                     return 0;
+                if (arr[0] == '十')//十五即一十五
+                    arr = ("一" + new string(arr)).ToCharArray();
                 if (dic.IndexOf(arr[0]) == -1)
                     return 0;
                 for (int i = 0; i < arr.Length; i++)

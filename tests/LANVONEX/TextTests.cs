@@ -20,6 +20,7 @@ public class TextTests
         Assert.Equal("1时2分5秒", 工.转.秒转换日期时间格式(3725));
         Assert.Equal("ABC 1", 工.转.ToDBC("ＡＢＣ　１"));
         Assert.Equal("105", 工.转.Chinese2Num("一百零五"));
+        Assert.Equal("15", 工.转.Chinese2Num("十五"));
     }
 
     [Theory]
