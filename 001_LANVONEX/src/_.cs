@@ -1876,9 +1876,9 @@ namespace LANVONEX
                         var leftNum = Convert.ToInt32(left[leftRealstartIndex + i]);
                         var rightNum = Convert.ToInt32(right[rightStartIndex + i]);
                         if (leftNum < rightNum)
-                            return byteCompareResult.larger;
-                        if (leftNum > rightNum)
                             return byteCompareResult.less;
+                        if (leftNum > rightNum)
+                            return byteCompareResult.larger;
                     }
                     return byteCompareResult.equal;
                 }
