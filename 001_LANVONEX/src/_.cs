@@ -2402,12 +2402,11 @@ namespace LANVONEX
             }
 
             /// <summary>
-            /// Gives whole seconds with the fraction truncated. The epoch is shifted to local time
-            /// before it is subtracted.
+            /// Gives whole seconds since the Unix epoch of a UTC time, with the fraction truncated.
             /// </summary>
             public static long GetTimeStamp(DateTime UtcDateTime)
             {//ts精确到十位（秒级）
-                return (long)(UtcDateTime - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalSeconds;
+                return (long)(UtcDateTime - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
             }
 
             /// <summary>
