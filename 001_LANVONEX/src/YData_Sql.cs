@@ -58,7 +58,7 @@ namespace LANVONEX
         /// <summary>
         /// 状态锁死，防止多次执行
         /// </summary>
-        private bool SessionLock = false;
+        private int SessionLock = 0;
 
 
         /// <summary>
@@ -166,14 +166,10 @@ namespace LANVONEX
                                 RowChangeRecord[e.Row] = sql;
                         }
                         break;
-                    // A modified row's delete is sent immediately instead of waiting for commit.
+                    // A modified row's delete is stored the same way and waits for the commit.
                     case DataRowState.Modified:
                         sql = GenerateDeleteSql(tableName, primaryKey, e.Row);
-
-                        if (SqlConnect != null)
-                        {
-                            SqlConnect.ExecuteNonQuery(sql);
-                        }
+                        RowChangeRecord[e.Row] = sql;
                         break;
                     case DataRowState.Deleted:
 
@@ -277,6 +273,10 @@ namespace LANVONEX
                                 }
                             }
                         }
+                        break;
+                    // Rejected changes send nothing, so whatever was stored for the row is dropped.
+                    case DataRowAction.Rollback:
+                        RowChangeRecord.Remove(e.Row);
                         break;
                     case DataRowAction.Add:
 
@@ -393,9 +393,7 @@ namespace LANVONEX
             AutoLoaded = true;
 
             //是否锁定，如果被上一级已经占用了，就不需要重复执行加载方法了
-            if (!SessionLock)
-                SessionLock = true;
-            else
+            if (System.Threading.Interlocked.Exchange(ref SessionLock, 1) == 1)
                 return;
 
             //数据库世界
@@ -419,6 +417,9 @@ namespace LANVONEX
             #region 确保内嵌的数据表已经存在
             try
             {
+                // A forced reload starts from an empty set, so the tables are read again.
+                if (Reload)
+                    _dataSets = new DataSet();
                 var tables= Tables.Split(',');
                 YData_Sql_LoadTablesFromSql(tables);
             }
@@ -431,7 +432,7 @@ namespace LANVONEX
             #region 数据转移到YData域
             try
             {
-                base.LoadConfiguration(Reload,IsInDataSet);
+                base.LoadConfiguration(false,IsInDataSet);
             }
             catch(Exception e)
             {
@@ -439,7 +440,7 @@ namespace LANVONEX
             }
             #endregion
             //复位解锁
-            SessionLock = false;
+            SessionLock = 0;
         }
 
 
@@ -465,8 +466,8 @@ namespace LANVONEX
             if (type == typeof(string) || type == typeof(DateTime))
             {
                 // Backslashes are doubled and single quotes doubled, e.g. O'Brien\x becomes
-                // 'O''Brien\\x'.
-                var text = value.ToString().Replace("\\", "\\\\").Replace("'", "''");
+                // 'O''Brien\\x'. A date is written as yyyy-MM-ddTHH:mm:ss in any culture.
+                var text = (value is DateTime time ? time.ToString("s", System.Globalization.CultureInfo.InvariantCulture) : value.ToString()).Replace("\\", "\\\\").Replace("'", "''");
                 return $"'{text}'";
             }
             else if (type == typeof(bool))
@@ -475,8 +476,9 @@ namespace LANVONEX
             }
             else
             {
-                // Other types use ToString, so numbers follow the current culture's formatting.
-                return value?.ToString() ?? "";
+                // Other types are written in the invariant culture, so numbers keep a dot for
+                // decimals.
+                return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }

@@ -263,8 +263,8 @@ namespace LANVONEX
         }
         /// <summary>
         /// DBNull, empty text and the text "null" in any case give the fallback. String input has
-        /// surrounding single quotes stripped before it is wrapped again, so quotes never end up
-        /// doubled.
+        /// surrounding single quotes stripped before it is wrapped again, so those never end up
+        /// doubled; quotes inside are doubled.
         /// </summary>
         public static string ShouldHaveString(object str, string UseThisIfNoNum, bool Quoted = true)
         {
@@ -275,7 +275,7 @@ namespace LANVONEX
                     str = TakeOffQuote(str.ToString(), "'");
                 }
                 if (Quoted)
-                    return "'" + str + "'";
+                    return "'" + str.ToString().Replace("'", "''") + "'";
                 else
                     return str.ToString();
             }
@@ -556,7 +556,7 @@ namespace LANVONEX
                         string day = date.Substring(6, 2);
                         if (Convert.ToInt32(year) < 1900 || Convert.ToInt32(year) > 2100)
                             return false;
-                        if (Convert.ToInt32(month) > 12 || Convert.ToInt32(day) > 31)
+                        if (Convert.ToInt32(month) < 1 || Convert.ToInt32(month) > 12 || Convert.ToInt32(day) < 1 || Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
                             return false;
                         date = Convert.ToDateTime(year + "-" + month + "-" + day).ToString("d");
                         return true;
@@ -567,7 +567,7 @@ namespace LANVONEX
                         string month = date.Substring(4, 2);
                         if (Convert.ToInt32(year) < 1900 || Convert.ToInt32(year) > 2100)
                             return false;
-                        if (Convert.ToInt32(month) > 12)
+                        if (Convert.ToInt32(month) < 1 || Convert.ToInt32(month) > 12)
                             return false;
                         date = Convert.ToDateTime(year + "-" + month).ToString("d");
                         return true;
@@ -674,12 +674,13 @@ namespace LANVONEX
                 else
                 {
                     string realRetR = "";
-                    // Backslash-escaped markers are swapped for these time-stamped tokens before
-                    // scanning, so escaped quotes never open or close a span. They are swapped
-                    // back on the result.
+                    // Escaped backslashes and backslash-escaped markers are swapped for these
+                    // time-stamped tokens before scanning, so escaped quotes never open or close a
+                    // span. They are swapped back on the result.
+                    string slashMark = "【NewSlash" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string lastMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string thisMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
-                    string newMSG = msg.Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
+                    string newMSG = msg.Replace("\\\\", slashMark).Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
                     int lfts = -1;
                     int rts = -1;
                     int lent = 0;
@@ -734,7 +735,7 @@ namespace LANVONEX
 
                                 before = newMSG.Substring(lfts, newMSG.Length - lfts);
                             }
-                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr);
+                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
                         }
 
                     }
@@ -1134,8 +1135,8 @@ namespace LANVONEX
             /// Leading chars before the first digit, including dots, are appended to the caller's
             /// before; the value passed in is kept and added to. The first number is returned with
             /// at most one decimal point. For example "abc12.5kg" adds "abc" to before and returns
-            /// "12.5". Once a second dot or a non-digit follows the fraction, everything after it
-            /// is ignored.
+            /// "12.5". Once a second dot or a non-digit follows the number, everything after it is
+            /// ignored.
             /// </summary>
             public static string 提取数字(string v, ref string before)
             {
@@ -1199,7 +1200,7 @@ namespace LANVONEX
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (firstisNum && dotisEnd == false)
                     {
                         if (v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
                         {
@@ -1513,6 +1514,8 @@ namespace LANVONEX
                 int rs = 0;
                 if (string.IsNullOrEmpty(src) || string.IsNullOrWhiteSpace(src))
                     return 0;
+                if (arr[0] == '十')//十五即一十五
+                    arr = ("一" + new string(arr)).ToCharArray();
                 if (dic.IndexOf(arr[0]) == -1)
                     return 0;
                 for (int i = 0; i < arr.Length; i++)
@@ -1873,9 +1876,9 @@ namespace LANVONEX
                         var leftNum = Convert.ToInt32(left[leftRealstartIndex + i]);
                         var rightNum = Convert.ToInt32(right[rightStartIndex + i]);
                         if (leftNum < rightNum)
-                            return byteCompareResult.larger;
-                        if (leftNum > rightNum)
                             return byteCompareResult.less;
+                        if (leftNum > rightNum)
+                            return byteCompareResult.larger;
                     }
                     return byteCompareResult.equal;
                 }
@@ -2282,6 +2285,8 @@ namespace LANVONEX
                     foreach (var kv in kvs)
                     {
                         var kvstr = 串.安全拆分(kv, ':', prs);
+                        if (kvstr.Length < 2)//{}或者末尾的逗号，没有键值
+                            continue;
                         var keyStr = kvstr[0].Trim();
                         var valueStr = kvstr[1].Trim();
                         string temp = 串.读引用(keyStr, "\"", "\"");
@@ -2331,6 +2336,8 @@ namespace LANVONEX
 
                 List<string> _ResultList = new List<string>();
                 _Json = 串.读引用(_Json, "[", "]");
+                if (String.IsNullOrWhiteSpace(_Json))//空数组
+                    return _ResultList;
 
                 var prs = new List<KeyValuePair<string, string>>();
                 prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
@@ -2395,12 +2402,11 @@ namespace LANVONEX
             }
 
             /// <summary>
-            /// Gives whole seconds with the fraction truncated. The epoch is shifted to local time
-            /// before it is subtracted.
+            /// Gives whole seconds since the Unix epoch of a UTC time, with the fraction truncated.
             /// </summary>
             public static long GetTimeStamp(DateTime UtcDateTime)
             {//ts精确到十位（秒级）
-                return (long)(UtcDateTime - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalSeconds;
+                return (long)(UtcDateTime - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
             }
 
             /// <summary>

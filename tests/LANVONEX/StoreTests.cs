@@ -21,6 +21,12 @@ public class StoreTests
         }
     }
 
+    class PlainStore : YData
+    {
+        public int Loads;
+        public override void LoadConfiguration(bool Reload = false, bool IsInDataSet = false) { Loads++; base.LoadConfiguration(Reload, IsInDataSet); }
+    }
+
     static string Dump(DataTable table) => string.Join("|", table.Rows.Cast<DataRow>()
         .OrderBy(r => r["Note_YDataID"])
         .Select(r => $"{r["Note_YDataID"]};{r["Title"]};{r["Body"]};{r["Due"]:yyyy-MM-dd HH:mm:ss};{r["Done"]};{r["Price"]:0.00}"));
@@ -28,6 +34,9 @@ public class StoreTests
     [Fact]
     public void RowsAddedChangedAndDeletedComeBackFromTheDatabase()
     {
+        var plain = new PlainStore();
+        Assert.NotNull(plain["DataTable"]);
+        Assert.Equal(1, plain.Loads);
         var prefix = TestDb.NewPrefix();
         var store = new NoteStore(prefix);
         Assert.True(store.ConnectionReady);
@@ -48,13 +57,27 @@ public class StoreTests
         note.Rows[0]["Done"] = true;
         note.Rows[0]["Title"] = "first, done";
         note.Rows.Remove(note.Rows[2]);
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ps-AF"); // comma decimals, Hijri calendar
         store.SaveConfiguration();
+        Thread.CurrentThread.CurrentCulture = culture;
 
         var reloaded = new NoteStore(prefix).Note;
         Assert.Equal(2, reloaded.Rows.Count);
         Assert.Equal(Dump(note), Dump(reloaded));
         Assert.Contains("first, done", Dump(reloaded));
         Assert.IsType<YMediumString>(reloaded.Rows[0]["Body"]);
+
+        note.Rows[1]["Title"] = "second, edited";
+        note.Rows[1].Delete();
+        note.Rows[1].RejectChanges();
+        note.Rows[0].Delete();
+        note.Rows[0].RejectChanges();
+        note.Rows[0]["Title"] = "first, again";
+        store.SaveConfiguration();
+        Assert.Equal(Dump(note), Dump(new NoteStore(prefix).Note));
+        store.LoadConfiguration(true);
+        Assert.Equal(Dump(note), Dump(store.Note));
     }
 
     [Fact]

@@ -20,6 +20,7 @@ public class TextTests
         Assert.Equal("1时2分5秒", 工.转.秒转换日期时间格式(3725));
         Assert.Equal("ABC 1", 工.转.ToDBC("ＡＢＣ　１"));
         Assert.Equal("105", 工.转.Chinese2Num("一百零五"));
+        Assert.Equal("15", 工.转.Chinese2Num("十五"));
     }
 
     [Theory]
@@ -41,12 +42,16 @@ public class TextTests
         Assert.Equal("a-b-", 工.串.替换("a--b--", "--", "-"));
         Assert.True(工.串.含("Hello", "LL"));
         Assert.Equal("heo", 工.串.排除("Hello", "l"));
+        Assert.Equal("'O''Brien'", 工.ShouldHaveString("O'Brien", "NULL"));
         var before = "";
         Assert.Equal("12.5", 工.串.提取数字("abc12.5kg", ref before));
         Assert.Equal("abc", before);
+        Assert.Equal("12", 工.串.提取数字("12kg34", ref before));
         var date = "20240305";
         Assert.True(工.串.是日期吗(ref date));
         date = "hello";
+        Assert.False(工.串.是日期吗(ref date));
+        date = "20230231";
         Assert.False(工.串.是日期吗(ref date));
     }
 
@@ -92,14 +97,18 @@ public class TextTests
         t.Rows.Add(1, "a,b:[c]");
         t.Rows.Add(2, "he said \"hi\"");
         t.Rows.Add(3, "{\"k\":\"v\"}");
+        t.Rows.Add(4, "C:\\dir\\");
         Assert.Contains("\"s\":{\"k\":\"v\"}", 工.WebConvert.DataTableToJson(t));
         var back = 工.WebConvert.JsonToDataTable(工.WebConvert.DataTableToJson(t));
         Assert.Equal("T", back.TableName);
         Assert.Equal(typeof(int), back.Columns["n"].DataType);
         Assert.Equal(t.Rows[0].ItemArray, back.Rows[0].ItemArray);
         Assert.Equal(t.Rows[1].ItemArray, back.Rows[1].ItemArray);
+        Assert.Equal(t.Rows[3].ItemArray, back.Rows[3].ItemArray);
         var list = new List<string> { "a", "b,[c]", "he said \"hi\"" };
         Assert.Equal(list, 工.WebConvert.JsonToList(工.WebConvert.ListToJson(list)));
+        Assert.Empty(工.WebConvert.JsonToList("[]"));
+        Assert.Empty(工.WebConvert.JsonToiDictionary("{}"));
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
         Assert.Equal("v", dict["k"]);
         Assert.Equal("[1,{}]", dict["o"]);
