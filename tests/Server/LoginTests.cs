@@ -66,11 +66,14 @@ public class LoginTests
         var token = Login("dee", "pw", "desk").result.Token;
         var data = YLoginData.instance;
         Assert.Equal("登录信息已过期，请重新登录", data.SaveSettings("desk", "not-a-token", new Dictionary<string, string> { ["NickName"] = "x" }));
-        var change = data.SaveSettings("desk", token, new Dictionary<string, string> { ["NickName"] = "Dee D", ["Think"] = "70", ["Password"] = "ignored" });
+        var before = data.GetSettings("dee");
+        var change = data.SaveSettings("desk", token, new Dictionary<string, string> { ["NickName"] = "Dee D", ["Think"] = "70", ["Password"] = "ignored", ["Paid"] = "1000", ["Mail"] = "new@mail" });
         Assert.Contains("Dee D", change);
         var settings = data.GetSettings("dee");
         Assert.Equal("Dee D", settings["NickName"]);
         Assert.Equal("70", settings["Think"]);
+        // The balance is not the user's to set, nor the mail without the password.
+        Assert.Equal((before["Paid"], before["Mail"]), (settings["Paid"], settings["Mail"]));
         Assert.Equal(0, Login("dee", "pw").status);
     }
 

@@ -479,11 +479,10 @@ namespace BlazorSystem.Server.Components
                                 {
                                     switch (column.ColumnName)
                                     {
-                                        case "UserName":
-                                        case "Password":
-                                        case "CreateDate":
-                                            break;
-                                        default:
+                                        // Only the personal settings: mail and phone change with the password (ChangeSecureInfo), the balance by payment.
+                                        case "NickName":
+                                        case "Think":
+                                        case "Limit":
                                             {
                                                 if (Settings.ContainsKey(column.ColumnName))
                                                 {
@@ -505,6 +504,8 @@ namespace BlazorSystem.Server.Components
                                                     }
                                                 }
                                             }
+                                            break;
+                                        default:
                                             break;
                                     }
                                 }
