@@ -103,6 +103,14 @@ public class AITests
     }
 
     [Fact]
+    public void ASupplierWithoutItsOwnAskOrDrawAnswersAtOnce()
+    {
+        var item = new AIServiceConnectionItem(new AIService { ServiceName = Service }, null, typeof(AIServiceSupplier));
+        foreach (var task in new[] { item.Ask("joe", new Dictionary<string, string>(), new List<string>()), item.Draw("joe", new Dictionary<string, string>(), new List<string>()) })
+            Assert.True(task.Wait(5000) && !task.Result.Success);
+    }
+
+    [Fact]
     public void SpentQuotaStaysSpentAcrossARestart()
     {
         var prefix = TestDb.NewPrefix();

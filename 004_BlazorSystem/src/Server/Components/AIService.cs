@@ -89,11 +89,11 @@ namespace BlazorSystem.Server.Components
         }
         public virtual Task<AskResult> Ask(string UserName, Dictionary<string,string> UserSettings, List<string> data)
         {
-            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+            return Task.Factory.StartNew(() => { return new AskResult("", false, new Dictionary<string, string>()); });
         }
         public virtual Task<AskResult> Draw(string UserName, Dictionary<string,string> UserSettings, List<string> data)
         {
-            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+            return Task.Factory.StartNew(() => { return new AskResult("", false, new Dictionary<string, string>()); });
         }
         /// <summary>
         /// The returned task is already started. With the "Unlimited" right, each entry is
