@@ -101,20 +101,20 @@ namespace BlazorSystem.Shared.Data
                 cmd.CommandText =
                     $"Insert into {Tables.Split(',')[0]} (UserName,BooksType,BooksName,BooksContent,Remark) values (@UserName,@BooksType,@BooksName,@BooksContent,@Remark)";
 
-                // Content and Remark are passed as given, including null; a null from GetParameter
-                // leaves that parameter out.
+                // Content and Remark go as AddParameter sends values, null as ""; a null from
+                // GetParameter leaves that parameter out.
                 var para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "BooksContent";
-                    para.Value = BooksContent;
+                    para.Value = BooksContent ?? "";
                     cmd.Parameters.Add(para);
                 }
                 para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "Remark";
-                    para.Value = Remark;
+                    para.Value = Remark ?? "";
                     cmd.Parameters.Add(para);
                 }
 
@@ -138,14 +138,14 @@ namespace BlazorSystem.Shared.Data
                 if (para != null)
                 {
                     para.ParameterName = "BooksContent";
-                    para.Value = BooksContent;
+                    para.Value = BooksContent ?? "";
                     cmd.Parameters.Add(para);
                 }
                 para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "Remark";
-                    para.Value = Remark;
+                    para.Value = Remark ?? "";
                     cmd.Parameters.Add(para);
                 }
                 AddParameter(cmd, "UserName", UserName);
