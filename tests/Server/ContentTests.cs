@@ -1,3 +1,4 @@
+using System.Globalization;
 using BlazorSystem.Shared.Data;
 using BlazorSystem.Shared.Service;
 using Newtonsoft.Json;
@@ -59,10 +60,14 @@ public class ContentTests
         var headlines = service.instance;
         var id = headlines.PutHeadLine("second", 2, Expire);
         Assert.True(id > 0 && headlines.PutHeadLine("first", 1, Expire) > id);
+        // A server whose culture writes the day first and counts years in its own calendar.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         service.PutHeadLine("by the service", 3, Expire);
+        headlines.ChangeHeadLine(id, "changed", 4, Expire.AddDays(1));
+        CultureInfo.CurrentCulture = culture;
         Assert.Contains(headlines.GetHeadLines(true), l => l.Content == "by the service" && l.ExpireTime == Expire);
 
-        headlines.ChangeHeadLine(id, "changed", 4, Expire.AddDays(1));
         var line = headlines.GetHeadLines(false).Single(l => l.ID == id);
         Assert.Equal(("changed", 4, Expire.AddDays(1)), (line.Content, line.Sequence, line.ExpireTime));
 

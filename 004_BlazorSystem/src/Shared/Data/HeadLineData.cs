@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using LANVONEX;
 using static LANVONEX.工;
 using System.Data.Common;
+using System.Globalization;
 namespace BlazorSystem.Shared.Data
 {
     /// <summary>
@@ -77,9 +78,9 @@ namespace BlazorSystem.Shared.Data
 
             if (sqlInstance != null && sqlInstance.SqlConnect != null)
             {
-                // ExpireTime is inlined using the current culture's text form, unlike
-                // ChangeHeadLine, which uses the yyyy-MM-dd HH:mm:ss format.
-                var SQLSTRING = $"Insert into {Tables.Split(',')[0]} (Content,Sequence,ExpireTime) Values (@Content,{Sequence},'{ExpireTime}')";
+                // ExpireTime is inlined in the yyyy-MM-dd HH:mm:ss form, whatever the culture, as
+                // ChangeHeadLine does.
+                var SQLSTRING = $"Insert into {Tables.Split(',')[0]} (Content,Sequence,ExpireTime) Values (@Content,{Sequence},'{ExpireTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)}')";
                 try
                 {
                     using (var cmd = sqlInstance.SqlConnect.GetCommand())
@@ -106,7 +107,7 @@ namespace BlazorSystem.Shared.Data
             {
                 // Only Content is a parameter; Sequence, the date and the ID are put into the SQL
                 // text.
-                var SQLSTRING = $"Update {Tables.Split(',')[0]} Set Content = @Content, Sequence = {Sequence}, ExpireTime = '{ExpireTime.ToString("yyyy-MM-dd HH:mm:ss")}' where {sqlInstance.DB_InnerID(Tables.Split(',')[0])} = {HeadLineID}";
+                var SQLSTRING = $"Update {Tables.Split(',')[0]} Set Content = @Content, Sequence = {Sequence}, ExpireTime = '{ExpireTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)}' where {sqlInstance.DB_InnerID(Tables.Split(',')[0])} = {HeadLineID}";
                 using (var cmd = sqlInstance.SqlConnect.GetCommand())
                 {
                     cmd.CommandText = SQLSTRING;
