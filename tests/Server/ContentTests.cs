@@ -36,7 +36,11 @@ public class ContentTests
     {
         var concepts = YConcepts.instance;
         Assert.True(concepts.ConnectionReady);
+        // Written as a server whose culture counts years in its own calendar.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         var id = concepts.PostConcept("gravity", "things fall", Expire);
+        CultureInfo.CurrentCulture = culture;
         var other = concepts.PostConcept("light", "it shines", Expire);
         Assert.True(id > 0 && other > id);
         var concept = concepts.GetConcepts().Single(c => c.ID == id);
@@ -44,7 +48,10 @@ public class ContentTests
         Assert.Equal("it shines", concepts.GetConceptContent("light"));
         Assert.Equal("", concepts.GetConceptContent("nothing"));
 
-        Assert.True(concepts.UpdateConcept(id, "gravity", "things fall down", Expire.AddDays(1)));
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        var updated = concepts.UpdateConcept(id, "gravity", "things fall down", Expire.AddDays(1));
+        CultureInfo.CurrentCulture = culture;
+        Assert.True(updated);
         Assert.Equal("things fall down", concepts.GetConceptContent("gravity"));
         Assert.Equal(Expire.AddDays(1), concepts.GetConcepts().Single(c => c.ID == id).ExpireTime);
 
@@ -79,9 +86,14 @@ public class ContentTests
     public void PostBooksArePostedChangedReadAndDeleted()
     {
         var posts = PostBookData.instance;
-        Assert.True(posts.Post("", "pat@mail", "Title", "<b>Body</b>"));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        var posted = posts.Post("", "pat@mail", "Title", "<b>Body</b>");
+        CultureInfo.CurrentCulture = culture;
+        Assert.True(posted);
         var post = Assert.Single(posts.Get("", "pat@mail"));
         Assert.Equal(("Title", "<b>Body</b>", "Body", 0), (post.Title, post.Content, post.Breif, post.ReplyCount));
+        Assert.InRange(post.CreateTime, DateTime.Now.AddMinutes(-1), DateTime.Now);
 
         Assert.True(posts.Post(post.ID, "pat@mail", "New title", "New body"));
         Assert.Equal("New title", Assert.Single(posts.Get("", "pat@mail")).Title);

@@ -123,7 +123,7 @@ namespace BlazorSystem.Shared.Data
                             AddParameter(dbCmd, "Content", Content);
                             // The time is sent as text, e.g. "2024-03-07 06:45:00", and the
                             // database converts it to DateTime.
-                            AddParameter(dbCmd, "Time", TimeNow.ToString("yyyy-MM-dd HH:mm:ss"));
+                            AddParameter(dbCmd, "Time", TimeNow.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             if (!string.IsNullOrEmpty(ID)) AddParameter(dbCmd, "ID", ID);
                             dbCmd.ExecuteNonQuery();
                         }
