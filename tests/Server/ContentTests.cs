@@ -22,6 +22,11 @@ public class ContentTests
         Assert.Equal(units, books.ReadBook("ann", "text", "b1"));
 
         books.ChangeBook("ann", "text", "b1", JsonConvert.SerializeObject(new[] { new Unit { UnitName = "Unit 2" } }), "changed");
+        var shown = new ShowBooks();
+        var unit = new Unit { UnitName = "Unit 3" };
+        new Lesson(unit) { Title = "Lesson 1" };
+        shown.Units.Add(unit);
+        Assert.Contains("Lesson 1", shown.BooksContent);
         var all = JsonConvert.DeserializeObject<List<ShowBooks>>(books.GetAllBook("ann"));
         var book = Assert.Single(all);
         Assert.Equal(("text", "b1", "changed", "Unit 2"), (book.BooksType, book.BooksName, book.Remark, book.Briefing));

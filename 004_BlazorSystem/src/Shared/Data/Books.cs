@@ -299,8 +299,9 @@ namespace BlazorSystem.Shared.Data
 
         /// <summary>
         /// Not set by JSON deserialisation through the parameterless constructor, so lessons loaded
-        /// from stored JSON have an empty UnitName.
+        /// from stored JSON have an empty UnitName. Not written either: the unit lists the lesson.
         /// </summary>
+        [JsonIgnore]
         public Unit unit { get; private set; }
         public string UnitName { get => unit?.UnitName ?? ""; }
         public string Level0Words { get=>WritingWords; }
