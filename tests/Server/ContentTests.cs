@@ -104,6 +104,14 @@ public class ContentTests
         Assert.Equal("New title", Assert.Single(posts.Get("", "pat@mail")).Title);
         Assert.Empty(posts.Get(post.ID, ""));
 
+        Assert.True(posts.Post("", "pat@mail", "Reply", "Re"));
+        var reply = posts.Get("", "pat@mail").Single(p => p.Title == "Reply");
+        ((LANVONEX.YData_Sql)posts).SqlConnect.ExecuteNonQuery($"Insert into PostRelates (ParentID,ReplyID) Values ({post.ID},{reply.ID})");
+        Assert.Equal(1, posts.Get("", "pat@mail").Single(p => p.ID == post.ID).ReplyCount);
+        Assert.True(posts.Delete(reply.ID));
+        Assert.Empty(posts.Get(post.ID, ""));
+        Assert.Equal(0, Assert.Single(posts.Get("", "pat@mail")).ReplyCount);
+
         Assert.True(posts.Delete(post.ID));
         Assert.Empty(posts.Get("", "pat@mail"));
     }

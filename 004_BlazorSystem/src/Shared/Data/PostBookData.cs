@@ -140,8 +140,8 @@ namespace BlazorSystem.Shared.Data
         }
 
         /// <summary>
-        /// An empty ID does nothing and returns true. Only the PostBook row is deleted; the
-        /// PostRelates rows pointing at it are left as they are.
+        /// An empty ID does nothing and returns true. The PostBook row goes with the PostRelates
+        /// rows pointing at it.
         /// </summary>
         public bool Delete(string ID)
         {
@@ -149,7 +149,7 @@ namespace BlazorSystem.Shared.Data
             {
                 if (sqlInstance != null && sqlInstance.SqlConnect != null && !string.IsNullOrEmpty(ID))
                 {
-                    string ExecString = $"Delete from PostBook where {sqlInstance.DB_InnerID("PostBook")} = @ID ";
+                    string ExecString = $"Delete from PostBook where {sqlInstance.DB_InnerID("PostBook")} = @ID; Delete from PostRelates where ParentID = @ID or ReplyID = @ID";
                     using (var dbCmd = sqlInstance.SqlConnect.GetCommand())
                     {
                         if (dbCmd != null)
