@@ -102,6 +102,23 @@ public class AITests
         Assert.Empty(YUserData.instance.GetAccountClasses("hal"));
     }
 
+    /// <summary>A plan made and saved as the server's start makes its default plan.</summary>
+    [Fact]
+    public void APlanNamedWithAnApostropheIsSavedAndGrants()
+    {
+        var classes = ServiceMgr.Instance.GetService<YClassData>();
+        var row = classes.UserClass.NewRow();
+        row["ClassName"] = "Ann's plan";
+        classes.UserClass.Rows.Add(row);
+        row.AcceptChanges();
+        var detail = classes.GetDetail(row);
+        foreach (System.Data.DataRow function in detail.dtFunctions.Rows)
+            function["Allow"] = 1;
+        classes.SetDetail(detail);
+        Assert.True(classes.GetUserClass("Ann's plan").HasFunction(Service));
+        Assert.True(classes.FetchClasses()["Ann's plan"].Functions[Service].Allow);
+    }
+
     [Fact]
     public void ASupplierWithoutItsOwnAskOrDrawAnswersAtOnce()
     {

@@ -27,13 +27,14 @@ namespace BlazorSystem.Server.Components
             LimitString = UserClassRow["LimitString"]?.ToString() ?? "";
             PayPlan = LANVONEX.工.转.ToBool(UserClassRow["PayPlan"]);
 
-            // Only rows where Allow = 1 count, so denied functions never make HasFunction true.
-            var rows = ClassFunctionsTable.Select($"ClassName = '{ClassName}' and Allow = 1");
+            // Only rows whose Allow is set (1 or true) count, so denied functions never make HasFunction true.
+            var rows = ClassFunctionsTable.Select($"ClassName = '{ClassName.Replace("'", "''")}'");
 
             if (rows != null && rows.Length > 0)
             {
                 foreach (var row in rows)
                 {
+                    if (!LANVONEX.工.转.ToBool(row["Allow"])) continue;
                     ClassFunctions func = new ClassFunctions(row);
                     functions.Add(func);
                 }

@@ -131,7 +131,7 @@ namespace BlazorSystem.Server.Components
                                 // Pending changes are committed first, so Remove drops rows
                                 // outright instead of leaving them marked Deleted.
                                 to.AcceptChanges();
-                                var delrows = to.Select($"ClassName='{ClassName}'");
+                                var delrows = to.Select($"ClassName='{ClassName.Replace("'", "''")}'");
                                 if (delrows != null && delrows.Length > 0)
                                 {
                                     foreach (var row in delrows)
@@ -214,7 +214,7 @@ namespace BlazorSystem.Server.Components
                             {
                                 // Only the first matching group row supplies description and plan
                                 // flags.
-                                var urow = UserClass.Select($"ClassName='{ClassName}'");
+                                var urow = UserClass.Select($"ClassName='{ClassName.Replace("'", "''")}'");
                                 if (urow != null && urow.Length > 0)
                                 {
                                     ClassDescription = 工.转.ToString(urow[0]["ClassDescription"]);
@@ -304,7 +304,7 @@ namespace BlazorSystem.Server.Components
             {
                 if (ClassFunctions != null)
                 {
-                    var rows = ClassFunctions.Select($"ClassName='{ClassName}'");
+                    var rows = ClassFunctions.Select($"ClassName='{ClassName?.Replace("'", "''")}'");
                     foreach (var row in rows)
                     {
                         ClassFunctions item = new ClassFunctions(row);
@@ -355,7 +355,7 @@ namespace BlazorSystem.Server.Components
 
             try
             {
-                var tDr = UserClass.Select($"ClassName = '{ClassName}'");
+                var tDr = UserClass.Select($"ClassName = '{ClassName?.Replace("'", "''")}'");
 
                 if (tDr != null && tDr.Length > 0)
                 {

@@ -115,7 +115,7 @@ namespace BlazorSystem.Server.Components
             {
                 // This changes the shared DefaultView filter, which stays set on ClassFunctions
                 // after the copy is made.
-                ClassFunctions.DefaultView.RowFilter = $"ClassName='{工.转.ToString(coreRow["ClassName"])}'";
+                ClassFunctions.DefaultView.RowFilter = $"ClassName='{工.转.ToString(coreRow["ClassName"]).Replace("'", "''")}'";
                 // Copied so edits stay out of the shared table until SetDetail.
                 dtFunctions = ClassFunctions.DefaultView.ToTable().Copy();
             }
@@ -127,7 +127,7 @@ namespace BlazorSystem.Server.Components
             else
             {
 
-                ClassKeys.DefaultView.RowFilter = $"ClassName='{工.转.ToString(coreRow["ClassName"])}'";
+                ClassKeys.DefaultView.RowFilter = $"ClassName='{工.转.ToString(coreRow["ClassName"]).Replace("'", "''")}'";
                 dtKeys = ClassKeys.DefaultView.ToTable().Copy();
             }
         }
