@@ -45,6 +45,9 @@ public class PlanTests
         Assert.True(limit.Parse(Days(days)));
         if (pause) limit.IsEnable = false;
         Assert.Equal(expired, limit.Expired);
+        var again = new FunctionTimeLimit();
+        Assert.True(again.Parse(limit.ExecutionString));
+        Assert.Equal(expired, again.Expired);
     }
 
     /// <summary>A day plan as the server stores it keeps its end when read again, so a restart gives it no new days.</summary>
@@ -61,6 +64,15 @@ public class PlanTests
         var ended = new FunctionLimit();
         Assert.True(ended.Parse("{\"PlanedDays\":1,\"StartTime\":\"2020-01-01T00:00:00\",\"PlannedEndTime\":\"2020-01-02T00:00:00\",\"IsEnable\":true}"));
         Assert.True(ended.Expired);
+
+        // Paused and resumed, a plan keeps the days it had used.
+        var paused = new FunctionLimit();
+        Assert.True(paused.Parse("{\"PlanedDays\":10,\"Consumpted\":\"3.00:00:00\",\"IsEnable\":false}"));
+        paused.IsEnable = true;
+        paused.IsEnable = false;
+        paused.IsEnable = true;
+        end = JObject.Parse(paused.ExecutionString)["PlannedEndTime"].Value<DateTime>();
+        Assert.InRange(DateTime.Now.AddDays(7) - end, TimeSpan.Zero, TimeSpan.FromMinutes(1));
     }
 
     [Fact]

@@ -29,6 +29,7 @@ namespace BlazorSystem.Shared.Models
 				PlanedDays = expressInstance.PlanedDays;
 				StartTime = expressInstance.StartTime;
 				Consumpted = expressInstance.Consumpted;
+				LastDisableTime = expressInstance.LastDisableTime;
 				IsEnable = expressInstance.IsEnable;
 				// A stored plan keeps its end; a plan string without one has it worked out from its days.
 				var storedEnd = JObject.Parse(SingleExecutionString)[nameof(PlannedEndTime)];
@@ -53,6 +54,7 @@ namespace BlazorSystem.Shared.Models
 					expressInstance.Consumpted = Consumpted;
 					expressInstance.PlannedEndTime = PlannedEndTime;
 					expressInstance.IsEnable = IsEnable;
+					expressInstance.LastDisableTime = LastDisableTime;
 					result = JsonConvert.SerializeObject(expressInstance);
 				}
 				catch
@@ -89,8 +91,7 @@ namespace BlazorSystem.Shared.Models
 
 		/// <summary>
 		/// Enabling sets the end from the remaining days, so 10 planned days with 3 already used
-		/// ends 7 days from now. Disabling records the time elapsed since the last disable, or
-		/// since the start.
+		/// ends 7 days from now. Disabling adds the time elapsed since that enable to the days used.
 		/// </summary>
 		public override bool IsEnable
 		{
@@ -105,10 +106,9 @@ namespace BlazorSystem.Shared.Models
 				}
 				else if (value == false && base.IsEnable == true)
 				{
-					var lastDisableTime = LastDisableTime;
-					if (lastDisableTime == default)
-						lastDisableTime = StartTime;
-					Consumpted = now - lastDisableTime;
+					// The last enable is where the end it set lies back by the days left.
+					var lastEnableTime = PlannedEndTime + Consumpted - TimeSpan.FromDays(PlanedDays);
+					Consumpted += now - lastEnableTime;
 					LastDisableTime = now;
 				}
 				// The base flag is set last so the checks above still see the old state.
@@ -131,7 +131,7 @@ namespace BlazorSystem.Shared.Models
 				{
 					Consumpted = TimeSpan.FromDays(PlanedDays);
 				}else if(IsEnable)
-					Consumpted = now - start;
+					Consumpted += now - start;
 				PlanedDays += ftl.PlanedDays;
 				LastDisableTime = now;
 				PlannedEndTime = now + TimeSpan.FromDays(PlanedDays) - Consumpted;
