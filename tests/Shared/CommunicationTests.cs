@@ -41,6 +41,9 @@ public class CommunicationTests
         Assert.DoesNotContain(reply.message, c => ":\"{}[]".Contains(c));
         reply.DecodeMessage();
         Assert.Equal(text, reply.message);
+        var received = JsonConvert.DeserializeObject<JsonAnswer>(JsonConvert.SerializeObject(new JsonAnswer("ok", text, "", true)));
+        received.DecodeMessage();
+        Assert.Equal(text, received.message);
     }
 
     [Theory]

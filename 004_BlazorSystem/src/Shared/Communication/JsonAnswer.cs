@@ -35,8 +35,10 @@ namespace BlazorSystem.Shared.Communication
     {
         /// <summary>
         /// This guards against double encoding or decoding; each of EncodeMessage and DecodeMessage
-        /// only works when the state is the opposite one.
+        /// only works when the state is the opposite one. It travels with the answer, so the
+        /// receiver can decode it.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty]
         bool Encoded = false;
         public JsonAnswer(string state, string message, string data, bool EncodeMessage = false)
         {
