@@ -32,6 +32,7 @@ public class DisplayTests
         var show = new MessageRecords4Show(new MessageRecord("g", text, text, new Dictionary<string, string>()));
         Assert.Equal(shown, show.Ask);
         Assert.Equal(shown, show.Answer);
+        Assert.True(new MessageRecords4Show(new MessageRecord("g", text, "url", new Dictionary<string, string>()) { IsImage = true }).record.IsImage);
     }
 
     [Theory]

@@ -46,6 +46,7 @@ namespace BlazorSystem.Shared
             PostImageUrl = from.PostImageUrl;
             DownloadImageUrl = from.DownloadImageUrl;
             Role = from.Role;
+            IsImage = from.IsImage;
             if (info == null) info = new Dictionary<string, string>();
             foreach (KeyValuePair<string, string> kvp in from.info)
             {
