@@ -19,13 +19,18 @@ public class ServerFixture : IDisposable
     private readonly string aiAddress = "http://127.0.0.1:" + FreePort() + "/";
 
     /// <summary>
+    /// The AI API's key, padded base64 as such keys often are.
+    /// </summary>
+    const string Key = "dGVzdC1rZXk=";
+
+    /// <summary>
     /// Each plan grants 2000 tokens, so a test can spend one.
     /// </summary>
     public const int Quota = 2000;
 
     public ServerFixture()
     {
-        aiApi = AIApi.Program.Start(aiAddress, "test-key");
+        aiApi = AIApi.Program.Start(aiAddress, Key);
         Address = "http://127.0.0.1:" + FreePort();
         host = Program.BuildWebHost(Arguments(Address, TestDb.NewPrefix()));
         host.Start();
@@ -38,7 +43,7 @@ public class ServerFixture : IDisposable
     public string[] Arguments(string address, string prefix) => new[]
     {
         "--urls", address, "--Database:Port", TestDb.Port, "--Database:Prefix", prefix,
-        "--AI:Address", aiAddress + "v1", "--AI:Key", "test-key",
+        "--AI:Address", aiAddress + "v1", "--AI:Key", Key,
         "--DefaultPlan:LimitString", "{\"PlanedConsumption\":" + Quota + ",\"IsEnable\":true}",
     };
 

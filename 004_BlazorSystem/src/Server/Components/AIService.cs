@@ -41,9 +41,9 @@ namespace BlazorSystem.Server.Components
                     {
                         if (!string.IsNullOrEmpty(arg))
                         {
-                            // Only the text after the first '=' is kept. For example, "key=ab=c"
-                            // stores "ab".
-                            var xs = arg.Trim('\r').Trim('\n').Split('=');
+                            // All the text after the first '=' is the value. For example,
+                            // "key=ab==" stores "ab==".
+                            var xs = arg.Trim('\r').Trim('\n').Split(new[] { '=' }, 2);
                             if (xs.Length > 1)
                             {
                                 // Keys are lower-cased, and a repeated key overwrites the earlier
