@@ -1,6 +1,8 @@
 using System.Data;
 using System.Net.Http;
 using BlazorSystem.Server.Components;
+using BlazorSystem.Shared.Communication;
+using BlazorSystem.Shared.Service;
 using BlazorSystem.Shared.DTO.Base;
 using BlazorSystem.Shared.DTO.Login;
 using LANVONEX;
@@ -74,6 +76,8 @@ public class LoginTests
         Assert.Equal("70", settings["Think"]);
         // The balance is not the user's to set, nor the mail without the password.
         Assert.Equal((before["Paid"], before["Mail"]), (settings["Paid"], settings["Mail"]));
+        Assert.True(ServiceMgr.Instance.GetService<YLoginData>().Pay("dee", new AskResult("", true, new Dictionary<string, string>()) { Total = 100, PriceRate = 0.5m }));
+        Assert.Equal(-50m, 工.转.ToDecimal(data.GetSettings("dee")["Paid"]));
         Assert.Equal(0, Login("dee", "pw").status);
     }
 

@@ -119,6 +119,7 @@ namespace BlazorSystem.Server.Components
                             {
                                 SaveConfiguration();
                             }
+                            ret = true;
                         }
                     }
                 }
