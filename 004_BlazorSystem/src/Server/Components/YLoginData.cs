@@ -407,12 +407,16 @@ namespace BlazorSystem.Server.Components
                     filter += " AuthCode = '" + EscapeFilterValue(UserGUID) + "'";
                     try
                     {
-                        set = DataSets.Tables[Tables.Split(',')[1]].Select(filter);
-                        if (set != null && set.Length > 0)
+                        // The token table is locked as MakeNewAuthGUID locks it while a sign-in changes it.
+                        lock (DataSets.Tables[Tables.Split(',')[1]])
                         {
-                            foreach (var item in set)
+                            set = DataSets.Tables[Tables.Split(',')[1]].Select(filter);
+                            if (set != null && set.Length > 0)
                             {
-                                DataSets.Tables[Tables.Split(',')[1]].Rows.Remove(item);
+                                foreach (var item in set)
+                                {
+                                    DataSets.Tables[Tables.Split(',')[1]].Rows.Remove(item);
+                                }
                             }
                         }
                     }
