@@ -12,8 +12,7 @@ namespace BlazorSystem.Shared.Models
 		{
 		}
 		/// <summary>
-		/// Any parse failure leaves expressInstance as it was, so a failed parse after an earlier
-		/// success still copies the old values and returns true.
+		/// A failed parse returns false, also after an earlier success.
 		/// </summary>
 		public override bool Parse(string SingleExecutionString)
 		{
@@ -23,7 +22,7 @@ namespace BlazorSystem.Shared.Models
 			}
 			catch (Exception e)
 			{
-
+				expressInstance = null;
 			}
 			if (expressInstance != null)
 			{

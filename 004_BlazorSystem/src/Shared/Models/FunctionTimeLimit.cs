@@ -21,7 +21,7 @@ namespace BlazorSystem.Shared.Models
 			}
 			catch (Exception e)
 			{
-
+				expressInstance = null;
 			}
 			if (expressInstance != null)
 			{
