@@ -1,6 +1,8 @@
 using System.Data;
 using System.Net.Http;
 using BlazorSystem.Server.Components;
+using BlazorSystem.Shared.Communication;
+using BlazorSystem.Shared.Service;
 using BlazorSystem.Shared.DTO.Base;
 using BlazorSystem.Shared.DTO.Login;
 using LANVONEX;
@@ -66,11 +68,16 @@ public class LoginTests
         var token = Login("dee", "pw", "desk").result.Token;
         var data = YLoginData.instance;
         Assert.Equal("登录信息已过期，请重新登录", data.SaveSettings("desk", "not-a-token", new Dictionary<string, string> { ["NickName"] = "x" }));
-        var change = data.SaveSettings("desk", token, new Dictionary<string, string> { ["NickName"] = "Dee D", ["Think"] = "70", ["Password"] = "ignored" });
+        var before = data.GetSettings("dee");
+        var change = data.SaveSettings("desk", token, new Dictionary<string, string> { ["NickName"] = "Dee D", ["Think"] = "70", ["Password"] = "ignored", ["Paid"] = "1000", ["Mail"] = "new@mail" });
         Assert.Contains("Dee D", change);
         var settings = data.GetSettings("dee");
         Assert.Equal("Dee D", settings["NickName"]);
         Assert.Equal("70", settings["Think"]);
+        // The balance is not the user's to set, nor the mail without the password.
+        Assert.Equal((before["Paid"], before["Mail"]), (settings["Paid"], settings["Mail"]));
+        Assert.True(ServiceMgr.Instance.GetService<YLoginData>().Pay("dee", new AskResult("", true, new Dictionary<string, string>()) { Total = 100, PriceRate = 0.5m }));
+        Assert.Equal(-50m, 工.转.ToDecimal(data.GetSettings("dee")["Paid"]));
         Assert.Equal(0, Login("dee", "pw").status);
     }
 

@@ -41,9 +41,9 @@ namespace BlazorSystem.Server.Components
                     {
                         if (!string.IsNullOrEmpty(arg))
                         {
-                            // Only the text after the first '=' is kept. For example, "key=ab=c"
-                            // stores "ab".
-                            var xs = arg.Trim('\r').Trim('\n').Split('=');
+                            // All the text after the first '=' is the value. For example,
+                            // "key=ab==" stores "ab==".
+                            var xs = arg.Trim('\r').Trim('\n').Split(new[] { '=' }, 2);
                             if (xs.Length > 1)
                             {
                                 // Keys are lower-cased, and a repeated key overwrites the earlier
@@ -89,11 +89,11 @@ namespace BlazorSystem.Server.Components
         }
         public virtual Task<AskResult> Ask(string UserName, Dictionary<string,string> UserSettings, List<string> data)
         {
-            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+            return Task.Factory.StartNew(() => { return new AskResult("", false, new Dictionary<string, string>()); });
         }
         public virtual Task<AskResult> Draw(string UserName, Dictionary<string,string> UserSettings, List<string> data)
         {
-            return new Task<AskResult>(() => { return new AskResult("", false, new Dictionary<string, string>()); });
+            return Task.Factory.StartNew(() => { return new AskResult("", false, new Dictionary<string, string>()); });
         }
         /// <summary>
         /// The returned task is already started. With the "Unlimited" right, each entry is

@@ -119,6 +119,7 @@ namespace BlazorSystem.Server.Components
                             {
                                 SaveConfiguration();
                             }
+                            ret = true;
                         }
                     }
                 }
@@ -406,12 +407,16 @@ namespace BlazorSystem.Server.Components
                     filter += " AuthCode = '" + EscapeFilterValue(UserGUID) + "'";
                     try
                     {
-                        set = DataSets.Tables[Tables.Split(',')[1]].Select(filter);
-                        if (set != null && set.Length > 0)
+                        // The token table is locked as MakeNewAuthGUID locks it while a sign-in changes it.
+                        lock (DataSets.Tables[Tables.Split(',')[1]])
                         {
-                            foreach (var item in set)
+                            set = DataSets.Tables[Tables.Split(',')[1]].Select(filter);
+                            if (set != null && set.Length > 0)
                             {
-                                DataSets.Tables[Tables.Split(',')[1]].Rows.Remove(item);
+                                foreach (var item in set)
+                                {
+                                    DataSets.Tables[Tables.Split(',')[1]].Rows.Remove(item);
+                                }
                             }
                         }
                     }
@@ -479,11 +484,10 @@ namespace BlazorSystem.Server.Components
                                 {
                                     switch (column.ColumnName)
                                     {
-                                        case "UserName":
-                                        case "Password":
-                                        case "CreateDate":
-                                            break;
-                                        default:
+                                        // Only the personal settings: mail and phone change with the password (ChangeSecureInfo), the balance by payment.
+                                        case "NickName":
+                                        case "Think":
+                                        case "Limit":
                                             {
                                                 if (Settings.ContainsKey(column.ColumnName))
                                                 {
@@ -505,6 +509,8 @@ namespace BlazorSystem.Server.Components
                                                     }
                                                 }
                                             }
+                                            break;
+                                        default:
                                             break;
                                     }
                                 }

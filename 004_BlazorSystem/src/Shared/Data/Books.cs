@@ -101,20 +101,20 @@ namespace BlazorSystem.Shared.Data
                 cmd.CommandText =
                     $"Insert into {Tables.Split(',')[0]} (UserName,BooksType,BooksName,BooksContent,Remark) values (@UserName,@BooksType,@BooksName,@BooksContent,@Remark)";
 
-                // Content and Remark are passed as given, including null; a null from GetParameter
-                // leaves that parameter out.
+                // Content and Remark go as AddParameter sends values, null as ""; a null from
+                // GetParameter leaves that parameter out.
                 var para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "BooksContent";
-                    para.Value = BooksContent;
+                    para.Value = BooksContent ?? "";
                     cmd.Parameters.Add(para);
                 }
                 para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "Remark";
-                    para.Value = Remark;
+                    para.Value = Remark ?? "";
                     cmd.Parameters.Add(para);
                 }
 
@@ -138,14 +138,14 @@ namespace BlazorSystem.Shared.Data
                 if (para != null)
                 {
                     para.ParameterName = "BooksContent";
-                    para.Value = BooksContent;
+                    para.Value = BooksContent ?? "";
                     cmd.Parameters.Add(para);
                 }
                 para = sqlInstance?.SqlConnect?.GetParameter();
                 if (para != null)
                 {
                     para.ParameterName = "Remark";
-                    para.Value = Remark;
+                    para.Value = Remark ?? "";
                     cmd.Parameters.Add(para);
                 }
                 AddParameter(cmd, "UserName", UserName);
@@ -299,8 +299,9 @@ namespace BlazorSystem.Shared.Data
 
         /// <summary>
         /// Not set by JSON deserialisation through the parameterless constructor, so lessons loaded
-        /// from stored JSON have an empty UnitName.
+        /// from stored JSON have an empty UnitName. Not written either: the unit lists the lesson.
         /// </summary>
+        [JsonIgnore]
         public Unit unit { get; private set; }
         public string UnitName { get => unit?.UnitName ?? ""; }
         public string Level0Words { get=>WritingWords; }
