@@ -18,6 +18,12 @@ public class BackgroundTests
         });
         Assert.Equal(42, ok.Task.Result);
         Assert.IsType<InvalidOperationException>(failed.Task.Result.InnerException);
+
+        Record.Exception(() => runner.StartTransaction(new()));
+        var next = new TaskCompletionSource<int>();
+        Assert.True(Task.Run(() => runner.StartTransaction(new() { taskToMonitor = Task.FromResult(7), AfterPost = (r, _) => next.TrySetResult(r) })).Wait(5000), "the list stays locked");
+        Assert.True(next.Task.Wait(5000));
+        Assert.Equal(7, next.Task.Result);
     }
 
     class Runner : 中央后台<byte>

@@ -180,33 +180,37 @@ namespace LANVONEX
                 Thread.SpinWait(7);
             }
             S++; //为TransactionList上锁
-
-            // The transaction is a struct, so Contains compares field values, and an identical
-            // transaction is only added once.
-            if (!TransactionList.Contains(task))
+            try
             {
-                TransactionList.Add(task);
-            }
+                // The transaction is a struct, so Contains compares field values, and an identical
+                // transaction is only added once.
+                if (!TransactionList.Contains(task))
+                {
+                    TransactionList.Add(task);
+                }
 
-            // Only tasks not yet started are started here; tasks that are already running or
-            // finished are just watched.
-            if (task.taskToMonitor.Status == TaskStatus.Created)
+                // Only tasks not yet started are started here; tasks that are already running or
+                // finished are just watched.
+                if (task.taskToMonitor.Status == TaskStatus.Created)
+                {
+                    task.taskToMonitor.Start(); //启动任务
+                }
+
+                // This starts a new monitor thread after the loop stopped on an empty list or after
+                // Terminate.
+                if (IsTerminating)//若监控线程不存在（重新开机了），重新启动
+                {
+                    IsTerminating = false;
+
+                    thread = new Thread(中央后台<TResult>.MainLoop);
+                    thread.IsBackground = true;
+                    thread.Start();
+                }
+            }
+            finally
             {
-                task.taskToMonitor.Start(); //启动任务
+                S--;
             }
-
-            // This starts a new monitor thread after the loop stopped on an empty list or after
-            // Terminate.
-            if (IsTerminating)//若监控线程不存在（重新开机了），重新启动
-            {
-                IsTerminating = false;
-
-                thread = new Thread(中央后台<TResult>.MainLoop);
-                thread.IsBackground = true;
-                thread.Start();
-            }
-
-            S--;
         }
 
         public void Terminate()
