@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using LANVONEX;
 using Xunit;
 
@@ -25,6 +26,22 @@ public class BackgroundTests
         Assert.True(next.Task.Wait(5000));
         Assert.Equal(7, next.Task.Result);
     }
+
+    [Fact]
+    public void Runner_takes_work_from_the_form_thread_it_calls_back_on() => Ui.Run(() =>
+    {
+        using var form = new Form();
+        _ = form.Handle;
+        var runner = new 中央后台<short>();
+        var first = new TaskCompletionSource<short>();
+        var results = new List<short>();
+        runner.StartTransaction(new() { formToInvoke = form, taskToMonitor = first.Task, AfterPost = (r, _) => results.Add(r) });
+        first.SetResult(1);
+        Thread.Sleep(500);
+        runner.StartTransaction(new() { formToInvoke = form, taskToMonitor = Task.FromResult<short>(2), AfterPost = (r, _) => results.Add(r) });
+        for (var i = 0; i < 250 && results.Count < 2; i++) { Application.DoEvents(); Thread.Sleep(20); }
+        Assert.Equal(new short[] { 1, 2 }, results);
+    }, 20);
 
     class Runner : 中央后台<byte>
     {

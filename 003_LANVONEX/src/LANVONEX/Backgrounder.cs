@@ -99,9 +99,9 @@ namespace LANVONEX
                                         // its entry is still removed below.
                                         if (!task.formToInvoke.Disposing && !task.formToInvoke.IsDisposed)
                                         {
-                                            // Invoke runs the callback on the form's UI thread and
-                                            // holds the monitor thread until the callback returns.
-                                            task.formToInvoke.Invoke(() =>
+                                            // BeginInvoke queues the callback on the form's UI thread,
+                                            // so the monitor, which holds the list, never waits for it.
+                                            task.formToInvoke.BeginInvoke(() =>
                                             {
                                                 try
                                                 {
