@@ -25,6 +25,14 @@ public class BackgroundTests
         Assert.True(Task.Run(() => runner.StartTransaction(new() { taskToMonitor = Task.FromResult(7), AfterPost = (r, _) => next.TrySetResult(r) })).Wait(5000), "the list stays locked");
         Assert.True(next.Task.Wait(5000));
         Assert.Equal(7, next.Task.Result);
+
+        for (var round = 0; round < 100; round++)
+        {
+            var left = new CountdownEvent(200);
+            var starters = Enumerable.Range(0, 4).Select(_ => Task.Factory.StartNew(() => { for (var i = 0; i < 50; i++) runner.StartTransaction(new() { taskToMonitor = Task.FromResult(i), AfterPost = (r, _) => left.Signal() }); }, TaskCreationOptions.LongRunning));
+            Assert.True(Task.WaitAll(starters.ToArray(), 10000), "the list stays locked");
+            Assert.True(left.Wait(10000), $"{left.CurrentCount} callbacks lost");
+        }
     }
 
     [Fact]

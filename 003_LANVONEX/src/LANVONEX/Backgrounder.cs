@@ -71,10 +71,8 @@ namespace LANVONEX
             {
                 // S works as a flag: the list is scanned only while StartTransaction is not adding
                 // to it.
-                if (S <= 0)
+                if (Interlocked.CompareExchange(ref S, 1, 0) == 0)
                 {
-                    S++;
-
                     // Finished entries are collected here and removed after the loop, because
                     // removing inside the foreach would break the enumeration.
                     List<后台事务> dones = new List<后台事务>();
@@ -167,7 +165,7 @@ namespace LANVONEX
                     {
                         Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                     }
-                    S--;
+                    Interlocked.Decrement(ref S);
                 }
             }
         }
@@ -175,11 +173,10 @@ namespace LANVONEX
         //开启一个后台任务
         public void StartTransaction(后台事务 task)
         {
-            while (S > 0)//等待直至没有任务在操作TransactionList
+            while (Interlocked.CompareExchange(ref S, 1, 0) != 0)//等待直至没有任务在操作TransactionList，并为TransactionList上锁
             {
                 Thread.SpinWait(7);
             }
-            S++; //为TransactionList上锁
             try
             {
                 // The transaction is a struct, so Contains compares field values, and an identical
@@ -209,7 +206,7 @@ namespace LANVONEX
             }
             finally
             {
-                S--;
+                Interlocked.Decrement(ref S);
             }
         }
 
