@@ -18,7 +18,7 @@ namespace LANVONEX
     /// </summary>
     public class SqlServer连接 : 连接
     {
-        bool IsGettingTransaction = false;
+        int IsGettingTransaction = 0;
         string ConnectionString = string.Empty;
         int ConnectTimeout = 15;
         /// <summary>
@@ -186,11 +186,7 @@ namespace LANVONEX
                 // Re-entry guard. While one lookup is running, a second caller pumps Windows
                 // messages, sleeps 50 ms and calls the getter again until the flag is cleared. The
                 // flag has to be cleared on every exit path.
-                if (!IsGettingTransaction)
-                {
-                    IsGettingTransaction = true;
-                }
-                else
+                if (Interlocked.CompareExchange(ref IsGettingTransaction, 1, 0) != 0)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -288,15 +284,15 @@ namespace LANVONEX
                     {
                         newcon.Open();
                     }
-                    catch (Exception ex) { IsGettingTransaction = false; throw ex; }
+                    catch (Exception ex) { IsGettingTransaction = 0; throw ex; }
                     _connlist.Add(newcon, DateTime.Now);
-                    IsGettingTransaction = false;
+                    IsGettingTransaction = 0;
                     return transaction;
                 }
                 // The transaction is recorded with the current time. From now on its connection
                 // counts as busy, and the time starts the ConnectTimeout age.
                 _translist.Add(trans, DateTime.Now);
-                IsGettingTransaction = false;
+                IsGettingTransaction = 0;
                 return trans;
             }
             // The setter is not a plain store. It ends the given transaction. If the transaction
@@ -304,17 +300,14 @@ namespace LANVONEX
             // every case, and any exception is only logged.
             set
             {
-                if (!IsGettingTransaction)
-                {
-                    IsGettingTransaction = true;
-                }
-                else
+                if (Interlocked.CompareExchange(ref IsGettingTransaction, 1, 0) != 0)
                 {
                     // Same re-entry wait as in the getter: it pumps messages, waits 50 ms and
                     // assigns again.
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
                     transaction = value;
+                    return;
                 }
                 try
                 {
@@ -333,7 +326,7 @@ namespace LANVONEX
                 {
                     Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                 }
-                IsGettingTransaction = false;
+                IsGettingTransaction = 0;
             }
         }
         /// <summary>
