@@ -93,12 +93,15 @@ public class StoreTests
     [Fact]
     public void SqlServerOnClosedPortReportsTheFailureEachTime()
     {
-        var closed = new SqlServer连接("127.0.0.1", ServerFixture.FreePort().ToString(), "sa", "x", "", 2);
-        for (var i = 0; i < 2; i++)
+        foreach (var password in new[] { "x", "a;b" })
         {
-            var call = Task.Run(() => Record.Exception(() => closed.Scalar("SELECT 1")));
-            Assert.True(call.Wait(TimeSpan.FromSeconds(30)), "the call hangs");
-            Assert.NotNull(call.Result);
+            var closed = new SqlServer连接("127.0.0.1", ServerFixture.FreePort().ToString(), "sa", password, "", 2);
+            for (var i = 0; i < 2; i++)
+            {
+                var call = Task.Run(() => Record.Exception(() => closed.Scalar("SELECT 1")));
+                Assert.True(call.Wait(TimeSpan.FromSeconds(30)), "the call hangs");
+                Assert.NotNull(call.Result);
+            }
         }
     }
 }

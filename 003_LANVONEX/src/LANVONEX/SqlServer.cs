@@ -279,9 +279,10 @@ namespace LANVONEX
                     // becomes "App031522". Connections opened in different seconds therefore have
                     // different connection strings, and ADO.NET keeps a separate pool for each
                     // distinct string.
-                    SqlConnection newcon = new SqlConnection(ConnectionString + DateTime.Now.ToString("hhmmss"));
+                    SqlConnection newcon;
                     try
                     {
+                        newcon = new SqlConnection(ConnectionString + DateTime.Now.ToString("hhmmss"));
                         newcon.Open();
                     }
                     catch (Exception ex) { IsGettingTransaction = 0; throw ex; }
