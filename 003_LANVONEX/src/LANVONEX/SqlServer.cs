@@ -1598,8 +1598,8 @@ namespace LANVONEX
         /// </summary>
         public void DisposeCommand(DbCommand dbCommand)
         {
-            dbCommand?.Connection?.Dispose();
             dbCommand?.Dispose();
+            dbCommand?.Connection?.Dispose();
         }
         public delegate void PostException(Exception ex);
         public delegate void PostExecuteNonQuery(int Result);
