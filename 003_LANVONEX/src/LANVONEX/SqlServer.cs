@@ -358,7 +358,7 @@ namespace LANVONEX
             if (sender != null && sender.GetType() == typeof(SqlCommand) && ((SqlCommand)sender).Transaction != null)
             {
                 this.transaction = ((SqlCommand)sender).Transaction;
-                this.transaction.Dispose();
+                ((SqlCommand)sender).Transaction?.Dispose();
             }
         }
 
