@@ -68,8 +68,7 @@ namespace LANVONEX
         /// "1433", "u", "p", "db", 15) gives "Connect Timeout=15;Server=host,1433;User
         /// ID=u;Password=p;Initial Catalog=db;Application Name=" followed by the product name. With
         /// an empty port, the server is written without ",port". With an empty database, Initial
-        /// Catalog is left out. Application Name is always last, which matters because the
-        /// transaction getter appends text to the string.
+        /// Catalog is left out. Application Name is always last.
         /// </summary>
         public void MakeConnectionString(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15)
         {
@@ -220,10 +219,10 @@ namespace LANVONEX
                     ToRemoveTrans.Clear();
                 }
                 KeyValuePair<SqlConnection, DateTime> con = new KeyValuePair<SqlConnection, DateTime>();
-                // Scans the connections in dictionary order. Closed or Broken ones are disposed
-                // and queued for removal. Connecting, Executing and Fetching ones are skipped. The
-                // first Open one that is not in a transaction, and whose database matches, gets a
-                // new transaction.
+                // Scans the connections in dictionary order. Closed or Broken ones, and Open ones
+                // not in a transaction whose database does not match, are disposed and queued for
+                // removal. Connecting, Executing and Fetching ones are skipped. The first Open one
+                // that is not in a transaction, and whose database matches, gets a new transaction.
                 foreach (KeyValuePair<SqlConnection, DateTime> co in _connlist)
                 {
                     ConnectionState cs = co.Key.State;
@@ -257,6 +256,11 @@ namespace LANVONEX
                             catch (Exception ex) { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); }
 
                         }
+                        else
+                        {
+                            DisposeCon(co.Key);
+                            ToRemoveConn.Add(co.Key, co.Value);
+                        }
                     }
                 }
                 // On success, the chosen connection's last-use time is refreshed before the
@@ -274,15 +278,10 @@ namespace LANVONEX
                 }
                 else if (trans == null)
                 {
-                    // The time of day is appended to the end of the string, which is the
-                    // Application Name value. For example, a product name "App" at 03:15:22
-                    // becomes "App031522". Connections opened in different seconds therefore have
-                    // different connection strings, and ADO.NET keeps a separate pool for each
-                    // distinct string.
                     SqlConnection newcon;
                     try
                     {
-                        newcon = new SqlConnection(ConnectionString + DateTime.Now.ToString("hhmmss"));
+                        newcon = new SqlConnection(ConnectionString);
                         newcon.Open();
                     }
                     catch (Exception ex) { IsGettingTransaction = 0; throw ex; }
