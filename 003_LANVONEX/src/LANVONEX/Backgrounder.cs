@@ -71,10 +71,8 @@ namespace LANVONEX
             {
                 // S works as a flag: the list is scanned only while StartTransaction is not adding
                 // to it.
-                if (S <= 0)
+                if (Interlocked.CompareExchange(ref S, 1, 0) == 0)
                 {
-                    S++;
-
                     // Finished entries are collected here and removed after the loop, because
                     // removing inside the foreach would break the enumeration.
                     List<后台事务> dones = new List<后台事务>();
@@ -99,9 +97,9 @@ namespace LANVONEX
                                         // its entry is still removed below.
                                         if (!task.formToInvoke.Disposing && !task.formToInvoke.IsDisposed)
                                         {
-                                            // Invoke runs the callback on the form's UI thread and
-                                            // holds the monitor thread until the callback returns.
-                                            task.formToInvoke.Invoke(() =>
+                                            // BeginInvoke queues the callback on the form's UI thread,
+                                            // so the monitor, which holds the list, never waits for it.
+                                            task.formToInvoke.BeginInvoke(() =>
                                             {
                                                 try
                                                 {
@@ -167,7 +165,7 @@ namespace LANVONEX
                     {
                         Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                     }
-                    S--;
+                    Interlocked.Decrement(ref S);
                 }
             }
         }
@@ -175,38 +173,41 @@ namespace LANVONEX
         //开启一个后台任务
         public void StartTransaction(后台事务 task)
         {
-            while (S > 0)//等待直至没有任务在操作TransactionList
+            while (Interlocked.CompareExchange(ref S, 1, 0) != 0)//等待直至没有任务在操作TransactionList，并为TransactionList上锁
             {
                 Thread.SpinWait(7);
             }
-            S++; //为TransactionList上锁
-
-            // The transaction is a struct, so Contains compares field values, and an identical
-            // transaction is only added once.
-            if (!TransactionList.Contains(task))
+            try
             {
-                TransactionList.Add(task);
-            }
+                // The transaction is a struct, so Contains compares field values, and an identical
+                // transaction is only added once.
+                if (!TransactionList.Contains(task))
+                {
+                    TransactionList.Add(task);
+                }
 
-            // Only tasks not yet started are started here; tasks that are already running or
-            // finished are just watched.
-            if (task.taskToMonitor.Status == TaskStatus.Created)
+                // Only tasks not yet started are started here; tasks that are already running or
+                // finished are just watched.
+                if (task.taskToMonitor.Status == TaskStatus.Created)
+                {
+                    task.taskToMonitor.Start(); //启动任务
+                }
+
+                // This starts a new monitor thread after the loop stopped on an empty list or after
+                // Terminate.
+                if (IsTerminating)//若监控线程不存在（重新开机了），重新启动
+                {
+                    IsTerminating = false;
+
+                    thread = new Thread(中央后台<TResult>.MainLoop);
+                    thread.IsBackground = true;
+                    thread.Start();
+                }
+            }
+            finally
             {
-                task.taskToMonitor.Start(); //启动任务
+                Interlocked.Decrement(ref S);
             }
-
-            // This starts a new monitor thread after the loop stopped on an empty list or after
-            // Terminate.
-            if (IsTerminating)//若监控线程不存在（重新开机了），重新启动
-            {
-                IsTerminating = false;
-
-                thread = new Thread(中央后台<TResult>.MainLoop);
-                thread.IsBackground = true;
-                thread.Start();
-            }
-
-            S--;
         }
 
         public void Terminate()

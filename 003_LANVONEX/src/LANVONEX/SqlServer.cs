@@ -18,7 +18,7 @@ namespace LANVONEX
     /// </summary>
     public class SqlServer连接 : 连接
     {
-        bool IsGettingTransaction = false;
+        int IsGettingTransaction = 0;
         string ConnectionString = string.Empty;
         int ConnectTimeout = 15;
         /// <summary>
@@ -68,8 +68,7 @@ namespace LANVONEX
         /// "1433", "u", "p", "db", 15) gives "Connect Timeout=15;Server=host,1433;User
         /// ID=u;Password=p;Initial Catalog=db;Application Name=" followed by the product name. With
         /// an empty port, the server is written without ",port". With an empty database, Initial
-        /// Catalog is left out. Application Name is always last, which matters because the
-        /// transaction getter appends text to the string.
+        /// Catalog is left out. Application Name is always last.
         /// </summary>
         public void MakeConnectionString(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15)
         {
@@ -186,11 +185,7 @@ namespace LANVONEX
                 // Re-entry guard. While one lookup is running, a second caller pumps Windows
                 // messages, sleeps 50 ms and calls the getter again until the flag is cleared. The
                 // flag has to be cleared on every exit path.
-                if (!IsGettingTransaction)
-                {
-                    IsGettingTransaction = true;
-                }
-                else
+                if (Interlocked.CompareExchange(ref IsGettingTransaction, 1, 0) != 0)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -224,10 +219,10 @@ namespace LANVONEX
                     ToRemoveTrans.Clear();
                 }
                 KeyValuePair<SqlConnection, DateTime> con = new KeyValuePair<SqlConnection, DateTime>();
-                // Scans the connections in dictionary order. Closed or Broken ones are disposed
-                // and queued for removal. Connecting, Executing and Fetching ones are skipped. The
-                // first Open one that is not in a transaction, and whose database matches, gets a
-                // new transaction.
+                // Scans the connections in dictionary order. Closed or Broken ones, and Open ones
+                // not in a transaction whose database does not match, are disposed and queued for
+                // removal. Connecting, Executing and Fetching ones are skipped. The first Open one
+                // that is not in a transaction, and whose database matches, gets a new transaction.
                 foreach (KeyValuePair<SqlConnection, DateTime> co in _connlist)
                 {
                     ConnectionState cs = co.Key.State;
@@ -261,6 +256,11 @@ namespace LANVONEX
                             catch (Exception ex) { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); }
 
                         }
+                        else
+                        {
+                            DisposeCon(co.Key);
+                            ToRemoveConn.Add(co.Key, co.Value);
+                        }
                     }
                 }
                 // On success, the chosen connection's last-use time is refreshed before the
@@ -278,25 +278,21 @@ namespace LANVONEX
                 }
                 else if (trans == null)
                 {
-                    // The time of day is appended to the end of the string, which is the
-                    // Application Name value. For example, a product name "App" at 03:15:22
-                    // becomes "App031522". Connections opened in different seconds therefore have
-                    // different connection strings, and ADO.NET keeps a separate pool for each
-                    // distinct string.
-                    SqlConnection newcon = new SqlConnection(ConnectionString + DateTime.Now.ToString("hhmmss"));
+                    SqlConnection newcon;
                     try
                     {
+                        newcon = new SqlConnection(ConnectionString);
                         newcon.Open();
                     }
-                    catch (Exception ex) { IsGettingTransaction = false; throw ex; }
+                    catch (Exception ex) { IsGettingTransaction = 0; throw ex; }
                     _connlist.Add(newcon, DateTime.Now);
-                    IsGettingTransaction = false;
+                    IsGettingTransaction = 0;
                     return transaction;
                 }
                 // The transaction is recorded with the current time. From now on its connection
                 // counts as busy, and the time starts the ConnectTimeout age.
                 _translist.Add(trans, DateTime.Now);
-                IsGettingTransaction = false;
+                IsGettingTransaction = 0;
                 return trans;
             }
             // The setter is not a plain store. It ends the given transaction. If the transaction
@@ -304,17 +300,14 @@ namespace LANVONEX
             // every case, and any exception is only logged.
             set
             {
-                if (!IsGettingTransaction)
-                {
-                    IsGettingTransaction = true;
-                }
-                else
+                if (Interlocked.CompareExchange(ref IsGettingTransaction, 1, 0) != 0)
                 {
                     // Same re-entry wait as in the getter: it pumps messages, waits 50 ms and
                     // assigns again.
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
                     transaction = value;
+                    return;
                 }
                 try
                 {
@@ -333,7 +326,7 @@ namespace LANVONEX
                 {
                     Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                 }
-                IsGettingTransaction = false;
+                IsGettingTransaction = 0;
             }
         }
         /// <summary>
@@ -364,7 +357,7 @@ namespace LANVONEX
             if (sender != null && sender.GetType() == typeof(SqlCommand) && ((SqlCommand)sender).Transaction != null)
             {
                 this.transaction = ((SqlCommand)sender).Transaction;
-                this.transaction.Dispose();
+                ((SqlCommand)sender).Transaction?.Dispose();
             }
         }
 
@@ -1604,8 +1597,8 @@ namespace LANVONEX
         /// </summary>
         public void DisposeCommand(DbCommand dbCommand)
         {
-            dbCommand?.Connection?.Dispose();
             dbCommand?.Dispose();
+            dbCommand?.Connection?.Dispose();
         }
         public delegate void PostException(Exception ex);
         public delegate void PostExecuteNonQuery(int Result);
