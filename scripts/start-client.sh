@@ -7,7 +7,7 @@
 set -eu
 cd "$(dirname "$0")/.."
 exe=002_ChatAITranslater/bin/Debug/net48/ChatAI_Translater.exe
-if [ ! -f "$exe" ] || [ -n "$(find LANVONEX 002_ChatAITranslater 003_LANVONEX 004_BlazorSystem \
+if [ ! -f "$exe" ] || [ -n "$(find LANVONEX 002_ChatAITranslater 004_BlazorSystem \
     -path '*/bin' -prune -o -path '*/obj' -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$exe" -print -quit)" ]; then
   dotnet build 002_ChatAITranslater/ChatAI_Translater.csproj
 fi
