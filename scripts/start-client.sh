@@ -6,10 +6,10 @@
 # Its settings (GptData.xml) and translation history stay beside the program.
 set -eu
 cd "$(dirname "$0")/.."
-exe=002_ChatAITranslater/bin/Debug/net48/ChatAI_Translater.exe
-if [ ! -f "$exe" ] || [ -n "$(find LANVONEX 002_ChatAITranslater 004_BlazorSystem \
+exe=ChatAI_Translater/bin/Debug/net48/ChatAI_Translater.exe
+if [ ! -f "$exe" ] || [ -n "$(find LANVONEX ChatAI_Translater 004_BlazorSystem \
     -path '*/bin' -prune -o -path '*/obj' -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$exe" -print -quit)" ]; then
-  dotnet build 002_ChatAITranslater/ChatAI_Translater.csproj
+  dotnet build ChatAI_Translater/ChatAI_Translater.csproj
 fi
 cd "$(dirname "$exe")"
 export MONO_IOMAP=all
