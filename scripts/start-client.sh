@@ -7,7 +7,7 @@
 set -eu
 cd "$(dirname "$0")/.."
 exe=ChatAI_Translater/bin/Debug/net48/ChatAI_Translater.exe
-if [ ! -f "$exe" ] || [ -n "$(find LANVONEX ChatAI_Translater 004_BlazorSystem \
+if [ ! -f "$exe" ] || [ -n "$(find LANVONEX ChatAI_Translater BlazorSystem \
     -path '*/bin' -prune -o -path '*/obj' -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$exe" -print -quit)" ]; then
   dotnet build ChatAI_Translater/ChatAI_Translater.csproj
 fi

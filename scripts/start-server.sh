@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the server (Kestrel on 127.0.0.1, settings in 004_BlazorSystem/src/Server/appsettings.json).
+# Starts the server (Kestrel on 127.0.0.1, settings in BlazorSystem/src/Server/appsettings.json).
 # Any setting can be given after the command, e.g.
 #   bash scripts/start-server.sh --urls http://127.0.0.1:5200 --Database:Address 10.0.0.5 --Database:Port 3307
 # When the database is on this machine and nothing answers on its port, a MariaDB of the
@@ -10,7 +10,7 @@ set -eu
 cd "$(dirname "$0")/.."
 # LANVONEX joins paths with a backslash
 export MONO_IOMAP=all
-dotnet build 004_BlazorSystem/src/Server -nologo -v q >/dev/null
+dotnet build BlazorSystem/src/Server -nologo -v q >/dev/null
 dotnet build stubs/AIApi -nologo -v q >/dev/null
 # the defaults of appsettings.json
 address=127.0.0.1; port=3306; ai=http://127.0.0.1:5101/v1; key=local-key
@@ -44,6 +44,6 @@ if [ "${hostport%:*}" = 127.0.0.1 ] && ! listening "${hostport##*:}"; then
   mono stubs/AIApi/bin/Debug/net48/AIApi.exe --urls "http://$hostport/" --key "$key" &
   stub=$!
 fi
-mono 004_BlazorSystem/src/Server/bin/Debug/net48/BlazorSystem.Server.exe "$@" &
+mono BlazorSystem/src/Server/bin/Debug/net48/BlazorSystem.Server.exe "$@" &
 server=$!
 wait "$server"
