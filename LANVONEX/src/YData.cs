@@ -91,11 +91,11 @@ namespace LANVONEX
                 {
                     // Each callback has its own try, so one failing handler is logged and the
                     // remaining handlers still run.
-                    foreach (var KeyPare in uca)
+                    foreach (var entry in updateColumnHandlers)
                     {
                         try
                         {
-                            KeyPare.Key?.Invoke(tableName, ColumnName, dataType);
+                            entry.Key?.Invoke(tableName, ColumnName, dataType);
                         }catch(Exception ew)
                         {
                             // Logging failures are swallowed so an error handler can never throw
@@ -108,11 +108,11 @@ namespace LANVONEX
                 {
                     // Add callbacks also fire when the column already existed with a matching
                     // type, so handlers must tolerate repeated calls.
-                    foreach (var KeyPare in aca)
+                    foreach (var entry in addColumnHandlers)
                     {
                         try
                         {
-                            KeyPare.Key?.Invoke(tableName, ColumnName, dataType);
+                            entry.Key?.Invoke(tableName, ColumnName, dataType);
                         }
                         catch (Exception ew)
                         {
@@ -137,13 +137,13 @@ namespace LANVONEX
             {
                 // Handlers are dictionary keys, so adding the same delegate twice registers it
                 // once; the int value is unused.
-                if(!aca.ContainsKey(value))
-                    aca.Add(value, 0);
+                if(!addColumnHandlers.ContainsKey(value))
+                    addColumnHandlers.Add(value, 0);
             }
             remove
             {
-                if (aca.ContainsKey(value))
-                    aca.Remove(value);
+                if (addColumnHandlers.ContainsKey(value))
+                    addColumnHandlers.Remove(value);
             }
         }
         
@@ -155,13 +155,13 @@ namespace LANVONEX
         {
             add
             {
-                if (!uca.ContainsKey(value))
-                    uca.Add(value, 0);
+                if (!updateColumnHandlers.ContainsKey(value))
+                    updateColumnHandlers.Add(value, 0);
             }
             remove
             {
-                if (uca.ContainsKey(value))
-                    uca.Remove(value);
+                if (updateColumnHandlers.ContainsKey(value))
+                    updateColumnHandlers.Remove(value);
             }
         }
 
@@ -170,9 +170,9 @@ namespace LANVONEX
         /// in subscription order.
         /// </summary>
         private Dictionary<ColumnEnsureEvent,int>
-            aca=new Dictionary<ColumnEnsureEvent, int>();
+            addColumnHandlers=new Dictionary<ColumnEnsureEvent, int>();
         private Dictionary<ColumnEnsureEvent, int>
-            uca = new Dictionary<ColumnEnsureEvent, int>();
+            updateColumnHandlers = new Dictionary<ColumnEnsureEvent, int>();
         
         /// <summary>
         /// 添加表事件
@@ -241,11 +241,11 @@ namespace LANVONEX
                         dataTable = DataSets.Tables[tableName];
 
                         //触发自定义事件，主要解决子类中间数据库结构变化的问题。
-                        foreach (var KeyPare in ata)
+                        foreach (var entry in addTableHandlers)
                         {
                             // Handlers receive the table by ref and may replace the local
                             // reference, but later steps read from DataSets, not from dataTable.
-                            KeyPare.Key?.Invoke(tableName, ref dataTable);
+                            entry.Key?.Invoke(tableName, ref dataTable);
                         }
                         // Runs after the add-table handlers, so subclasses can rely on those
                         // handlers having run first.
@@ -270,17 +270,17 @@ namespace LANVONEX
         {
             add
             {
-                if (!ata.ContainsKey(value))
-                    ata.Add(value, 0);
+                if (!addTableHandlers.ContainsKey(value))
+                    addTableHandlers.Add(value, 0);
             }
             remove
             {
-                if (ata.ContainsKey(value))
-                    ata.Remove(value);
+                if (addTableHandlers.ContainsKey(value))
+                    addTableHandlers.Remove(value);
             }
         }
         private Dictionary<AddTableAfterEvent, int>
-            ata = new Dictionary<AddTableAfterEvent, int>();
+            addTableHandlers = new Dictionary<AddTableAfterEvent, int>();
         /// <summary>
         /// 索引器，不区分大小写
         /// </summary>
@@ -323,8 +323,7 @@ namespace LANVONEX
                 if (!DataSets.Tables.Contains(tableName))
                     return null;
 
-                var rd = DataSets.Tables[tableName];
-                return rd;
+                return DataSets.Tables[tableName];
             }
         }
         #endregion
