@@ -36,7 +36,7 @@ namespace LANVONEX
             IP = DbServer_IP;
             Port = DbServer_Port;
             User = DbServer_User;
-            Pass = DbServer_Password;
+            Password = DbServer_Password;
 
             // The database name is passed empty here; selecting the database is left to
             // MakeConnection overrides or later calls.
@@ -81,7 +81,7 @@ namespace LANVONEX
         /// <summary>
         /// 数据库服务器的密码
         /// </summary>
-        protected string Pass { get; private set; }
+        protected string Password { get; private set; }
         /// <summary>
         /// 前缀，数据库名称前缀部分为共享内容
         /// </summary>
@@ -173,7 +173,7 @@ namespace LANVONEX
                         break;
                     case DataRowState.Deleted:
 
-                        var id = 工.转.ToInt(工.转.ToInt(e.Row[primaryKey]));
+                        var id = 工.转.ToInt(e.Row[primaryKey]);
                         break;
 
                 }
@@ -217,13 +217,13 @@ namespace LANVONEX
                             if (RowChangeRecord.ContainsKey(e.Row))//延后执行插入/修改操作
                             {
 
-                                var Actions = RowChangeRecord[e.Row];
-                                switch (Actions)
+                                var pendingAction = RowChangeRecord[e.Row];
+                                switch (pendingAction)
                                 {
                                     case "Add":
                                         // A row that already has a nonzero inner ID is treated as
                                         // already stored and no insert is sent.
-                                        if (工.转.ToInt(工.转.ToInt(e.Row[primaryKey])) != 0)
+                                        if (工.转.ToInt(e.Row[primaryKey]) != 0)
                                         {
                                             break;
                                         }
@@ -235,8 +235,8 @@ namespace LANVONEX
                                             // The scalar result of the insert is taken as the new
                                             // inner ID; it is written into the row after the
                                             // commit, so the row becomes Modified again.
-                                            var rid = 工.转.ToInt(SqlConnect.Scalar(sql));
-                                            e.Row[primaryKey] = rid;
+                                            var newId = 工.转.ToInt(SqlConnect.Scalar(sql));
+                                            e.Row[primaryKey] = newId;
                                         }
 
 
@@ -251,7 +251,7 @@ namespace LANVONEX
                                     default:
                                         // Any other value is a full SQL statement stored earlier
                                         // and is executed as it stands.
-                                        sql = Actions;
+                                        sql = pendingAction;
                                         if (SqlConnect != null)
                                         {
                                             SqlConnect.ExecuteNonQuery(sql);
@@ -285,7 +285,7 @@ namespace LANVONEX
                             case DataRowState.Added:
                                 // Rows added with a nonzero inner ID are taken as loaded from the
                                 // server and are not queued for insert.
-                                if (工.转.ToInt(工.转.ToInt(e.Row[primaryKey])) != 0)
+                                if (工.转.ToInt(e.Row[primaryKey]) != 0)
                                 {
                                     break;
                                 }
