@@ -5,15 +5,15 @@ namespace LANVONEX
 {
     public class Logger
     {
-        public static Logger _i;
+        public static Logger instance;
         public static Logger Instance {
             get {
                 // The default logger is created quietly in the current directory, so first use
                 // never shows a dialog.
-                if (_i == null) { _i = new Logger("", "", null, false, true); }
-                return _i;
+                if (instance == null) { instance = new Logger("", "", null, false, true); }
+                return instance;
             }
-            set { _i = value; }
+            set { instance = value; }
         }
 
         public string FileName { get; protected set; }
@@ -38,30 +38,30 @@ namespace LANVONEX
             Helper.ShowMessage(Message, "日志提示");
         }
 
-        public  Logger(string Path,string FileName,NormalEvent<string> MessageboxShow,bool ReplaceInstance = false,bool Quiet =false)
+        public  Logger(string Path,string FileName,NormalEvent<string> showMessage,bool ReplaceInstance = false,bool Quiet =false)
         {
             // Collects warnings about defaults applied; they are joined with CRLF and shown once
             // at the end.
-            var W = string.Empty;
+            var warnings = string.Empty;
 
-            this.OtherMessageBox = MessageboxShow;
+            this.OtherMessageBox = showMessage;
 
             this.FileName = FileName;
 
             if(string.IsNullOrEmpty(this.FileName))
             {
-                if (!string.IsNullOrEmpty(W))
-                    W += "\r\n";
-                W += "未指定日志文件名，使用默认文件名Log.txt";
+                if (!string.IsNullOrEmpty(warnings))
+                    warnings += "\r\n";
+                warnings += "未指定日志文件名，使用默认文件名Log.txt";
                 this.FileName = "Log.txt";
             }
 
             this.Path = Path;
             if (string.IsNullOrEmpty(this.Path))
             {
-                if (!string.IsNullOrEmpty(W))
-                    W += "\r\n";
-                W+="未指定日志路径，使用默认路径:"+Environment.CurrentDirectory;
+                if (!string.IsNullOrEmpty(warnings))
+                    warnings += "\r\n";
+                warnings+="未指定日志路径，使用默认路径:"+Environment.CurrentDirectory;
                 this.Path = Environment.CurrentDirectory;
             }
             else
@@ -70,9 +70,9 @@ namespace LANVONEX
                 // creating it.
                 if (!Directory.Exists(this.Path))
                 {
-                    if (!string.IsNullOrEmpty(W))
-                        W += "\r\n";
-                    W += "未找到指定的日志路径，使用默认路径:" + Environment.CurrentDirectory;
+                    if (!string.IsNullOrEmpty(warnings))
+                        warnings += "\r\n";
+                    warnings += "未找到指定的日志路径，使用默认路径:" + Environment.CurrentDirectory;
                     this.Path = Environment.CurrentDirectory;
                 }
             }
@@ -81,8 +81,8 @@ namespace LANVONEX
                 Instance = this;
 
             if(!Quiet)
-                if (!string.IsNullOrEmpty(W))
-                    ShowMessagebox(W);
+                if (!string.IsNullOrEmpty(warnings))
+                    ShowMessagebox(warnings);
         }
 
         public void Log(string Information)

@@ -16,10 +16,10 @@ namespace LANVONEX
         /// </summary>
         public override bool Equals(object obj)
         {
-            var o = obj as YMediumString;
-            if (o is null)
+            var other = obj as YMediumString;
+            if (other is null)
                 return false;
-            return this.stringValue.Equals(o.stringValue);
+            return this.stringValue.Equals(other.stringValue);
         }
 
         public override int GetHashCode()
