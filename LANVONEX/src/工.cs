@@ -1941,7 +1941,7 @@ namespace LANVONEX
             /// Deletes files at every depth but leaves all folders in place. Any failure is
             /// rethrown as one generic exception, and the original error is not kept.
             /// </summary>
-            public static void 清理文件夹(string sPath)
+            public static void 清理文件夹(string folder)
 
             {
 
@@ -1949,24 +1949,24 @@ namespace LANVONEX
 
                 {
 
-                    foreach (string d in Directory.GetFiles(sPath))
+                    foreach (string file in Directory.GetFiles(folder))
 
                     {
 
-                        if (File.Exists(d))  //如果存在则删除
+                        if (File.Exists(file))  //如果存在则删除
 
                         {
 
-                            File.Delete(d);
+                            File.Delete(file);
 
                         }
 
                     }
 
-                    foreach (string d in Directory.GetDirectories(sPath))
+                    foreach (string subFolder in Directory.GetDirectories(folder))
 
                     {
-                        清理文件夹(d);
+                        清理文件夹(subFolder);
 
                     }
 
@@ -1988,14 +1988,14 @@ namespace LANVONEX
             public static void 确保文件路径存在(string fullPathName)
             {
                 var dirs = Path.GetDirectoryName(fullPathName).Split(Path.DirectorySeparatorChar);
-                var tmp = "";
+                var currentPath = "";
                 foreach (var dir in dirs)
                 {
 
-                    tmp += $"{ dir }{ Path.DirectorySeparatorChar }";
-                    if (!Directory.Exists(tmp))
+                    currentPath += $"{ dir }{ Path.DirectorySeparatorChar }";
+                    if (!Directory.Exists(currentPath))
                     {
-                        Directory.CreateDirectory(tmp);
+                        Directory.CreateDirectory(currentPath);
                     }
                 }
             }
@@ -2009,7 +2009,7 @@ namespace LANVONEX
                 public static string 创建路径(string fullpath)
                 {
 
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
                         Directory.CreateDirectory(fullpath);
@@ -2017,9 +2017,9 @@ namespace LANVONEX
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
                 }
             }
             public static class 安静文件
@@ -2028,24 +2028,24 @@ namespace LANVONEX
                 /// File.Copy is called without overwrite, so an existing target comes back as an
                 /// error text.
                 /// </summary>
-                public static string 复制(string v1, string v2)
+                public static string 复制(string source, string destination)
                 {
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
-                        File.Copy(v1, v2);
+                        File.Copy(source, destination);
 
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
 
                 }
                 public static string 删除(string fullpath)
                 {
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
                         File.Delete(fullpath);
@@ -2053,9 +2053,9 @@ namespace LANVONEX
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
                 }
             }
         }
