@@ -266,7 +266,7 @@ namespace LANVONEX
         /// surrounding single quotes stripped before it is wrapped again, so those never end up
         /// doubled; quotes inside are doubled.
         /// </summary>
-        public static string ShouldHaveString(object str, string UseThisIfNoNum, bool Quoted = true)
+        public static string ShouldHaveString(object str, string fallback, bool Quoted = true)
         {
             if (str != DBNull.Value && !string.IsNullOrEmpty(str.ToString()) && str.ToString().Trim().ToLower() != "null")
             {
@@ -281,7 +281,7 @@ namespace LANVONEX
             }
             else
             {
-                return UseThisIfNoNum;
+                return fallback;
             }
         }
 
@@ -321,11 +321,11 @@ namespace LANVONEX
         /// <summary>
         /// Null and DBNull both give the fallback.
         /// </summary>
-        public static object ShouldHaveSomething(object obj, object UseThisIfNoNum)
+        public static object ShouldHaveSomething(object obj, object fallback)
         {
             if (obj != null && obj.GetType() != typeof(DBNull))
                 return obj;
-            return UseThisIfNoNum;
+            return fallback;
         }
 
         /// <summary>
