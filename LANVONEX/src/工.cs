@@ -1138,77 +1138,77 @@ namespace LANVONEX
             /// "12.5". Once a second dot or a non-digit follows the number, everything after it is
             /// ignored.
             /// </summary>
-            public static string 提取数字(string v, ref string before)
+            public static string 提取数字(string text, ref string before)
             {
-                if (string.IsNullOrEmpty(v))
+                if (string.IsNullOrEmpty(text))
                     return "";
-                string aft = string.Empty;
+                string number = string.Empty;
 
-                bool firstisNum = false;
-                bool dotIsFinded = false;
-                bool dotisEnd = false;
-                for (int i = 0; i < v.Length; i++)
+                bool numberStarted = false;
+                bool dotFound = false;
+                bool numberEnded = false;
+                for (int i = 0; i < text.Length; i++)
                 {
-                    if (firstisNum == false && v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
+                    if (numberStarted == false && text[i].ToString() != "." && 数字吗(text[i].ToString()) == false)
                     {
-                        before += v[i];
+                        before += text[i];
                         continue;
                     }
-                    if (firstisNum == false && v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                    if (numberStarted == false && text[i].ToString() == "." && 数字吗(text[i].ToString()))
                     {
-                        before += v[i];
+                        before += text[i];
                         continue;
                     }
-                    if (firstisNum == false && 数字吗(v[i].ToString()))
+                    if (numberStarted == false && 数字吗(text[i].ToString()))
                     {
-                        firstisNum = true;
-                        aft += v[i];
+                        numberStarted = true;
+                        number += text[i];
                         continue;
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded == false)
+                    if (numberStarted && numberEnded == false && dotFound == false)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()))//如果还是数字
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()))//如果还是数字
                         {
-                            aft += v[i];
+                            number += text[i];
                             continue;
                         }
                     }
 
-                    if (firstisNum && dotisEnd == false && dotIsFinded == false)
+                    if (numberStarted && numberEnded == false && dotFound == false)
                     {
-                        if (v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                        if (text[i].ToString() == "." && 数字吗(text[i].ToString()))
                         {
-                            dotIsFinded = true;
-                            aft += v[i];
+                            dotFound = true;
+                            number += text[i];
                             continue;
                         }
                     }
 
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (numberStarted && numberEnded == false && dotFound)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()))//如果还是数字
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()))//如果还是数字
                         {
-                            aft += v[i];
+                            number += text[i];
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (numberStarted && numberEnded == false && dotFound)
                     {
-                        if (v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                        if (text[i].ToString() == "." && 数字吗(text[i].ToString()))
                         {
-                            dotisEnd = true;
+                            numberEnded = true;
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false)
+                    if (numberStarted && numberEnded == false)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()) == false)
                         {
-                            dotisEnd = true;
+                            numberEnded = true;
                         }
                     }
                 }
-                return aft;
+                return number;
             }
 
             /// <summary>
