@@ -1226,27 +1226,27 @@ namespace LANVONEX
                     result.Add(WorkString);
                     return result;
                 }
-                int id = SplitString.Length;
+                int separatorLength = SplitString.Length;
 
                 int start = 0;
 
                 for (var i = 0; i < WorkString.Length; i++)
                 {
-                    if (WorkString.Length - i >= id)
+                    if (WorkString.Length - i >= separatorLength)
                     {
                         var startPoint = i;
-                        var mid = WorkString.Substring(startPoint, id);
-                        var match = mid == SplitString;
+                        var window = WorkString.Substring(startPoint, separatorLength);
+                        var match = window == SplitString;
                         if (ToLower)
                         {
-                            match = (mid.ToLower() == SplitString.ToLower());
+                            match = (window.ToLower() == SplitString.ToLower());
                         }
                         if (match)
                         {
-                            var lentth = i - start;
-                            var temp = WorkString.Substring(start, lentth);
-                            result.Add(temp);
-                            i += id - 1;
+                            var length = i - start;
+                            var piece = WorkString.Substring(start, length);
+                            result.Add(piece);
+                            i += separatorLength - 1;
                             start = i + 1;
                         }
                     }
@@ -1254,8 +1254,8 @@ namespace LANVONEX
                     else
                     {
                         i = WorkString.Length;
-                        int lentth = i - start;
-                        result.Add(WorkString.Substring(start, lentth));
+                        int length = i - start;
+                        result.Add(WorkString.Substring(start, length));
                         start = i;
                     }
 
