@@ -1271,41 +1271,41 @@ namespace LANVONEX
             /// remainder is split, then the placeholders are put back. Input that is null, empty or
             /// one character long comes back as a single-item array.
             /// </summary>
-            public static string[] 安全拆分(string Msg, char SplitString, List<KeyValuePair<string, string>> ProtectString = null)
+            public static string[] 安全拆分(string Msg, char separator, List<KeyValuePair<string, string>> ProtectString = null)
             {
                 if (String.IsNullOrEmpty(Msg) || (Msg.Length - 1) <= 0)//如果是空的或者串长度小于2
                     return new string[] { Msg };
                 string reWorkstring = Msg;
-                Dictionary<string, string> beReplace = new Dictionary<string, string>();
+                Dictionary<string, string> originalsByPlaceholder = new Dictionary<string, string>();
                 int counter = 0;
                 foreach (var item in ProtectString ?? new List<KeyValuePair<string, string>>())
                 {
-                    int looplenth = 0;
+                    int lengthBefore = 0;
                     // The search is repeated for the same marker pair until a pass no longer
                     // changes the length, so every span of that kind gets a placeholder.
                     do
                     {
-                        looplenth = reWorkstring.Length;
+                        lengthBefore = reWorkstring.Length;
                         //先获取外层引号框起的字符串
                         var shouldReplaceStr = 读引用(reWorkstring, item.Key, item.Value, true);
                         if (string.IsNullOrEmpty(shouldReplaceStr) == false && reWorkstring.Length - shouldReplaceStr.Length >= item.Key.Count() + item.Value.Count())
                         {
                             shouldReplaceStr = item.Key + shouldReplaceStr + item.Value;
-                            var ReplaceWidhStr = "【替代字符串" + counter + "，为了避免重复的可能性我写得特别离谱】";
-                            beReplace.Add(ReplaceWidhStr, shouldReplaceStr);
+                            var placeholder = "【替代字符串" + counter + "，为了避免重复的可能性我写得特别离谱】";
+                            originalsByPlaceholder.Add(placeholder, shouldReplaceStr);
                             counter++;
 
 
-                            reWorkstring = 替换(reWorkstring, shouldReplaceStr, ReplaceWidhStr);
+                            reWorkstring = 替换(reWorkstring, shouldReplaceStr, placeholder);
                         }
                         //把这段文字替换掉
 
                         //如果替换没有结束，就进行下一次
-                    } while (reWorkstring.Length != looplenth);
+                    } while (reWorkstring.Length != lengthBefore);
 
                 }
 
-                var resultArray = reWorkstring.Split(SplitString);
+                var resultArray = reWorkstring.Split(separator);
                 for (int i = 0; i < resultArray.Length; i++)//循环数组的一个个元素
                 {
                     // Placeholders are restored from the highest number down. A span captured
@@ -1313,8 +1313,8 @@ namespace LANVONEX
                     // a later step.
                     for (int y = counter - 1; y >= 0; y--)//循环所有需要替换的部分
                     {
-                        var ShouldReplace = "【替代字符串" + y + "，为了避免重复的可能性我写得特别离谱】";
-                        resultArray[i] = 替换(resultArray[i], ShouldReplace, beReplace[ShouldReplace]);
+                        var placeholder = "【替代字符串" + y + "，为了避免重复的可能性我写得特别离谱】";
+                        resultArray[i] = 替换(resultArray[i], placeholder, originalsByPlaceholder[placeholder]);
                     }
                 }
                 return resultArray;
