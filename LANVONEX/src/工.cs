@@ -614,7 +614,7 @@ namespace LANVONEX
                     qr = quotelast.ToLower();
                 }
 
-                var returnV = string.Empty;
+                var result = string.Empty;
 
                 if (最内层括号 == false)
                 {
@@ -637,7 +637,7 @@ namespace LANVONEX
                             if (ql != qr)
                             {
                                 if (nestIndex == 0 && mssg.Substring(i, ql.Length) != ql && mssg.Substring(i, qr.Length) == qr)
-                                    return returnV;
+                                    return result;
                                 if (i + ql.Length <= mssg.Length && mssg.Substring(i, ql.Length) == ql)
                                 {
                                     nestIndex++;
@@ -656,24 +656,24 @@ namespace LANVONEX
                                 if (nestIndex == 0 && mssg.Substring(i, qr.Length) == qr)
                                     nestIndex++;
                                 if (nestIndex > 0 && mssg.Substring(i, qr.Length) == qr)
-                                    return returnV;
+                                    return result;
                             }
 
                         }
                         else if (i + ql.Length == mssg.Length || i + qr.Length == mssg.Length)
                         {
-                            return returnV;
+                            return result;
                         }
 
                         //不管怎么说都要往下走
                         var increase = lastProcessedNum - i > 0 ? lastProcessedNum - i : 1;
-                        returnV += msg.Substring(i, increase);
+                        result += msg.Substring(i, increase);
                     }
-                    return returnV;
+                    return result;
                 }
                 else
                 {
-                    string realRetR = "";
+                    string innermostResult = "";
                     // Escaped backslashes and backslash-escaped markers are swapped for these
                     // time-stamped tokens before scanning, so escaped quotes never open or close a
                     // span. They are swapped back on the result.
@@ -681,9 +681,9 @@ namespace LANVONEX
                     string lastMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string thisMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string newMSG = msg.Replace("\\\\", slashMark).Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
-                    int lfts = -1;
-                    int rts = -1;
-                    int lent = 0;
+                    int spanStart = -1;
+                    int spanEnd = -1;
+                    int spanLength = 0;
                     try
                     {
                         for (var i = 0; i < newMSG.Length; i++)
@@ -697,25 +697,25 @@ namespace LANVONEX
                             {
                                 // When both markers are the same, only the first occurrence opens
                                 // a span. Later ones can then act as the close.
-                                if (ql != qr || lfts < 0)
+                                if (ql != qr || spanStart < 0)
                                 {
                                     i += ql.Length;
-                                    lfts = i;
+                                    spanStart = i;
                                 }
                             }
                             if (newMSG[i] == qr[0] && i + qr.Length <= newMSG.Length && newMSG.Substring(i, qr.Length) == qr)
                             {
-                                rts = i;
+                                spanEnd = i;
                                 i += qr.Length;
                             }
-                            if (lfts > 0 && rts > 0)
+                            if (spanStart > 0 && spanEnd > 0)
                             {
-                                lent = rts - lfts;
-                                if (lent > 0)
+                                spanLength = spanEnd - spanStart;
+                                if (spanLength > 0)
                                     break;
-                                else if (lent == 0)
+                                else if (spanLength == 0)
                                 {
-                                    realRetR = "";
+                                    innermostResult = "";
                                     break;
                                 }
                             }
@@ -723,19 +723,19 @@ namespace LANVONEX
                         }
                         // With no close found, everything after the opening marker is returned. An
                         // exception while scanning leaves the result empty.
-                        if (lfts > 0)
+                        if (spanStart > 0)
                         {
-                            var before = "";
-                            if (rts > 0 && lent > 0)
+                            var span = "";
+                            if (spanEnd > 0 && spanLength > 0)
                             {
-                                before = newMSG.Substring(lfts, lent);
+                                span = newMSG.Substring(spanStart, spanLength);
                             }
-                            else if (rts < 0)
+                            else if (spanEnd < 0)
                             {
 
-                                before = newMSG.Substring(lfts, newMSG.Length - lfts);
+                                span = newMSG.Substring(spanStart, newMSG.Length - spanStart);
                             }
-                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
+                            innermostResult = span.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
                         }
 
                     }
@@ -744,7 +744,7 @@ namespace LANVONEX
 
                     }
 
-                    return realRetR;
+                    return innermostResult;
                 }
             }
 
