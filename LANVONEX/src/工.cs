@@ -771,13 +771,13 @@ namespace LANVONEX
                 var result = string.Empty;
                 for (int i = 0; i < Msg.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + Contains.Length < Msg.Length)
-                        jud = Contains.Length;
+                        windowLength = Contains.Length;
                     else
-                        jud = Msg.Length - i;
-                    if (Msg.Substring(i, jud) != Contains)
+                        windowLength = Msg.Length - i;
+                    if (Msg.Substring(i, windowLength) != Contains)
                     {
                         result += Msg.Substring(i, 1);
                     }
@@ -824,13 +824,13 @@ namespace LANVONEX
                 var result = string.Empty;
                 for (int i = 0; i < Msg.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + ToExclude.Length < Msg.Length)
-                        jud = ToExclude.Length;
+                        windowLength = ToExclude.Length;
                     else
-                        jud = Msg.Length - i;
-                    if (Msg.Substring(i, jud) != ToExclude)
+                        windowLength = Msg.Length - i;
+                    if (Msg.Substring(i, windowLength) != ToExclude)
                     {
                         result += Msg.Substring(i, 1);
                     }
@@ -865,13 +865,13 @@ namespace LANVONEX
                 string test = string.Empty;
                 for (int i = 0; i < In.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + strToCompare.Length < In.Length)
-                        jud = strToCompare.Length;
+                        windowLength = strToCompare.Length;
                     else
-                        jud = In.Length - i;
-                    if (In.Substring(i, jud) != strToCompare)
+                        windowLength = In.Length - i;
+                    if (In.Substring(i, windowLength) != strToCompare)
                     {
                         test += In.Substring(i, 1);
                     }
@@ -934,18 +934,18 @@ namespace LANVONEX
                 }
                 StringBuilder sb = new StringBuilder(strLgth);
 
-                int leftLgth = tobeReplaced.Length;
-                int rightLgth = str.Length;
+                int oldLength = tobeReplaced.Length;
+                int textLength = str.Length;
 
                 for (int i = 0; i < str.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
-                    if (i + leftLgth <= rightLgth)
-                        jud = leftLgth;
+                    int windowLength;
+                    windowLength = 0;
+                    if (i + oldLength <= textLength)
+                        windowLength = oldLength;
                     else
-                        jud = rightLgth - i;
-                    if (str[i] == tobeReplaced[0] && str.Substring(i, jud) == tobeReplaced)
+                        windowLength = textLength - i;
+                    if (str[i] == tobeReplaced[0] && str.Substring(i, windowLength) == tobeReplaced)
                     {
                         sb.Append(ReplaceWith);
                         i += (tobeReplaced.Length - 1);    //多走一次，上面会+1，会跳过替换的topBeReplace
