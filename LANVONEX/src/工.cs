@@ -2177,17 +2177,17 @@ namespace LANVONEX
             /// key the first one wins, because the failing Add is swallowed. Escapes inside values
             /// are left as they are.
             /// </summary>
-            public static Dictionary<string, string> JsonToDictionary(string _Json)
+            public static Dictionary<string, string> JsonToDictionary(string json)
             {
                 Dictionary<string, string> result = new Dictionary<string, string>();
-                result.Add("1", _Json);
-                if (String.IsNullOrEmpty(_Json))
+                result.Add("1", json);
+                if (String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") == _Json)
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") == json)
                 {//如果是数组
                     return result;//返回的就是其本身
                 }
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") != json)//不是以括号括住
                     return result;
 
                 Dictionary<string, string> _ResultDictionary = new Dictionary<string, string>();
@@ -2195,28 +2195,28 @@ namespace LANVONEX
 
                 try
                 {
-                    if (_Json == null)
-                        _Json = "";
-                    if (_Json != "")
+                    if (json == null)
+                        json = "";
+                    if (json != "")
                     {
                         // The closing brace is removed first, so the length used still points at
                         // the last char.
-                        _Json = _Json.Remove(_Json.Length - 1, 1);//去掉 }
-                        _Json = _Json.Remove(0, 1);//移掉 {
+                        json = json.Remove(json.Length - 1, 1);//去掉 }
+                        json = json.Remove(0, 1);//移掉 {
 
-                        if (String.IsNullOrEmpty(_Json))//可能出现的{}
+                        if (String.IsNullOrEmpty(json))//可能出现的{}
                             return _ResultDictionary;//返回的就是空result
                         
-                        var prs = new List<KeyValuePair<string, string>>();
-                        prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                        prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                        prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                        var kvs = 串.安全拆分(_Json, ',', prs);//拆分成键对
-                        foreach (var kv in kvs)
+                        var protectedPairs = new List<KeyValuePair<string, string>>();
+                        protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                        protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                        protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                        var pairs = 串.安全拆分(json, ',', protectedPairs);//拆分成键对
+                        foreach (var kv in pairs)
                         {
-                            var kvstr = 串.安全拆分(kv, ':', prs);//拆分成一对kv
-                            var keyStr = kvstr[0].Trim();
-                            var valueStr = kvstr[1].Trim();
+                            var keyAndValue = 串.安全拆分(kv, ':', protectedPairs);//拆分成一对kv
+                            var keyStr = keyAndValue[0].Trim();
+                            var valueStr = keyAndValue[1].Trim();
 
                             string temp = 串.读引用(keyStr, "\"", "\"");
                             if ("\"" + temp + "\"" == keyStr)
@@ -2254,41 +2254,41 @@ namespace LANVONEX
             /// Follows the same rules as JsonToDictionary, but keys go through ToInt, so a
             /// non-numeric key becomes 0. Values have their escapes removed.
             /// </summary>
-            public static Dictionary<int, string> JsonToiDictionary(string _Json)
+            public static Dictionary<int, string> JsonToiDictionary(string json)
             {
                 Dictionary<int, string> result = new Dictionary<int, string>();
-                result.Add(1, _Json);
-                if (String.IsNullOrEmpty(_Json))
+                result.Add(1, json);
+                if (String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") == _Json)
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") == json)
                 {//如果是数组
                     return result;//返回的就是其本身
                 }
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") != json)//不是以括号括住
                     return result;
 
                 Dictionary<int, string> _ResultDictionary = new Dictionary<int, string>();
 
 
-                if (_Json == null)
-                    _Json = "";
-                if (_Json != "")
+                if (json == null)
+                    json = "";
+                if (json != "")
                 {
-                    _Json = _Json.Remove(_Json.Length - 1, 1);//去掉 }
-                    _Json = _Json.Remove(0, 1);//移掉 {
+                    json = json.Remove(json.Length - 1, 1);//去掉 }
+                    json = json.Remove(0, 1);//移掉 {
 
-                    var prs = new List<KeyValuePair<string, string>>();
-                    prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                    prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                    prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                    var kvs = 串.安全拆分(_Json, ',', prs);
-                    foreach (var kv in kvs)
+                    var protectedPairs = new List<KeyValuePair<string, string>>();
+                    protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                    protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                    protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                    var pairs = 串.安全拆分(json, ',', protectedPairs);
+                    foreach (var kv in pairs)
                     {
-                        var kvstr = 串.安全拆分(kv, ':', prs);
-                        if (kvstr.Length < 2)//{}或者末尾的逗号，没有键值
+                        var keyAndValue = 串.安全拆分(kv, ':', protectedPairs);
+                        if (keyAndValue.Length < 2)//{}或者末尾的逗号，没有键值
                             continue;
-                        var keyStr = kvstr[0].Trim();
-                        var valueStr = kvstr[1].Trim();
+                        var keyStr = keyAndValue[0].Trim();
+                        var valueStr = keyAndValue[1].Trim();
                         string temp = 串.读引用(keyStr, "\"", "\"");
                         if ("\"" + temp + "\"" == keyStr)
                         {//如果是带引号的形式，去掉引号，不然就不用去
@@ -2320,47 +2320,47 @@ namespace LANVONEX
             /// An object, or anything not wrapped in square brackets, comes back as a one-item list
             /// holding the input. Quoted items lose their quotes and escapes.
             /// </summary>
-            public static List<string> JsonToList(string _Json)
+            public static List<string> JsonToList(string json)
             {
                 List<string> result = new List<string>();
-                result.Add(_Json);
-                if(String.IsNullOrEmpty(_Json))
+                result.Add(json);
+                if(String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") == _Json)
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") == json)
                 {//如果是MAP
                     return result;//返回的就是其本身
                 }
 
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") != json)//不是以括号括住
                     return result;
 
                 List<string> _ResultList = new List<string>();
-                _Json = 串.读引用(_Json, "[", "]");
-                if (String.IsNullOrWhiteSpace(_Json))//空数组
+                json = 串.读引用(json, "[", "]");
+                if (String.IsNullOrWhiteSpace(json))//空数组
                     return _ResultList;
 
-                var prs = new List<KeyValuePair<string, string>>();
-                prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                var idxs = 串.安全拆分(_Json, ',', prs);
+                var protectedPairs = new List<KeyValuePair<string, string>>();
+                protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                var items = 串.安全拆分(json, ',', protectedPairs);
 
-                if (idxs == null || idxs.Length == 0)
+                if (items == null || items.Length == 0)
                 {
-                    _ResultList.Add(_Json);
+                    _ResultList.Add(json);
                 }
                 else
                 {
-                    foreach (var idx in idxs)
+                    foreach (var item in items)
                     {
-                        string temp = 串.读引用(idx, "\"", "\"", true);
-                        if (串.加引号(temp, "\"", "\"") == idx)
+                        string temp = 串.读引用(item, "\"", "\"", true);
+                        if (串.加引号(temp, "\"", "\"") == item)
                         {
                             _ResultList.Add(RemoveSlash(temp));
                         }
                         else
                         {
-                            _ResultList.Add(idx);
+                            _ResultList.Add(item);
                         }
                     }
 
@@ -2379,15 +2379,15 @@ namespace LANVONEX
                     return string.Empty;
 
                 string result = string.Empty;
-                foreach (var n in JsonList)
+                foreach (var item in JsonList)
                 {
-                    string _n = n;
-                    if (串.加引号(串.读引用(n, "[", "]"), "[", "]") != n &&
-                        串.加引号(串.读引用(n, "{", "}"), "{", "}") != n &&
-                        串.加引号(串.读引用(_n, "\"", "\""), "\"", "\"") != _n)
+                    string itemJson = item;
+                    if (串.加引号(串.读引用(item, "[", "]"), "[", "]") != item &&
+                        串.加引号(串.读引用(item, "{", "}"), "{", "}") != item &&
+                        串.加引号(串.读引用(itemJson, "\"", "\""), "\"", "\"") != itemJson)
                     {
-                        _n = AddSlash(n);
-                        _n = "\"" + _n + "\"";
+                        itemJson = AddSlash(item);
+                        itemJson = "\"" + itemJson + "\"";
                     }
 
 
@@ -2395,7 +2395,7 @@ namespace LANVONEX
                     {
                         result += ",";
                     }
-                    result += _n;
+                    result += itemJson;
                 }
                 result = "[" + result + "]";
                 return result;
