@@ -2254,7 +2254,7 @@ namespace LANVONEX
             /// Follows the same rules as JsonToDictionary, but keys go through ToInt, so a
             /// non-numeric key becomes 0. Values have their escapes removed.
             /// </summary>
-            public static Dictionary<int, string> JsonToiDictionary(string json)
+            public static Dictionary<int, string> JsonToIntKeyDictionary(string json)
             {
                 Dictionary<int, string> result = new Dictionary<int, string>();
                 result.Add(1, json);

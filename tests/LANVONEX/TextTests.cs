@@ -108,7 +108,7 @@ public class TextTests
         var list = new List<string> { "a", "b,[c]", "he said \"hi\"" };
         Assert.Equal(list, 工.WebConvert.JsonToList(工.WebConvert.ListToJson(list)));
         Assert.Empty(工.WebConvert.JsonToList("[]"));
-        Assert.Empty(工.WebConvert.JsonToiDictionary("{}"));
+        Assert.Empty(工.WebConvert.JsonToIntKeyDictionary("{}"));
         var dict = 工.WebConvert.JsonToDictionary(工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["k"] = "v", ["o"] = "[1,{}]" }));
         Assert.Equal("v", dict["k"]);
         Assert.Equal("[1,{}]", dict["o"]);
@@ -118,7 +118,7 @@ public class TextTests
         Assert.Equal("{\"1\":{\"k\":\"v\"}}", 工.WebConvert.DictionaryToJson(new Dictionary<int, string> { [1] = "{\"k\":\"v\"}" }));
         var say = 工.WebConvert.DictionaryToJson(new Dictionary<string, string> { ["1"] = "he said \"hi\"" });
         Assert.Equal("he said \\\"hi\\\"", 工.WebConvert.JsonToDictionary(say)["1"]);
-        Assert.Equal("he said \"hi\"", 工.WebConvert.JsonToiDictionary(say)[1]);
+        Assert.Equal("he said \"hi\"", 工.WebConvert.JsonToIntKeyDictionary(say)[1]);
     }
 
     [Fact]
