@@ -2522,11 +2522,11 @@ namespace LANVONEX
             /// column. Row keys with no matching column, and empty values, are skipped, so those
             /// cells keep the column default. Each failure is logged and parsing goes on.
             /// </summary>
-            public static DataTable JsonToDataTable(string r)
+            public static DataTable JsonToDataTable(string json)
             {
                 try
                 {
-                    var kvs = JsonToDictionary(r);
+                    var kvs = JsonToDictionary(json);
                     var dt = new System.Data.DataTable();
                     if (kvs != null && kvs.Count > 0)
                     {
@@ -2537,17 +2537,17 @@ namespace LANVONEX
                         }
                         if (kvs.ContainsKey("Struct"))
                         {
-                            var strs = JsonToDictionary(kvs["Struct"]);
-                            foreach (var str in strs)
+                            var columns = JsonToDictionary(kvs["Struct"]);
+                            foreach (var column in columns)
                             {
-                                if (!string.IsNullOrEmpty(str.Key) && !string.IsNullOrEmpty(str.Value))
+                                if (!string.IsNullOrEmpty(column.Key) && !string.IsNullOrEmpty(column.Value))
                                 {
                                     try
                                     {
 
-                                        Type t = Type.GetType(str.Value);
+                                        Type t = Type.GetType(column.Value);
                                         if (t != null)
-                                            dt.Columns.Add(str.Key, t);
+                                            dt.Columns.Add(column.Key, t);
                                     }
                                     catch (Exception ex)
                                     {
@@ -2564,20 +2564,20 @@ namespace LANVONEX
                             {
 
                                 var tmpContent = JsonToList(kvs["Content"]);
-                                foreach (var cst in tmpContent)
+                                foreach (var rowJson in tmpContent)
                                 {
                                     try
                                     {
                                         var row = dt.NewRow();
 
-                                        var rstr = JsonToDictionary(cst);
-                                        foreach (var rs in rstr)
+                                        var cells = JsonToDictionary(rowJson);
+                                        foreach (var cell in cells)
                                         {
-                                            if (!string.IsNullOrEmpty(rs.Key) && !string.IsNullOrEmpty(rs.Value) && dt.Columns.Contains(rs.Key))
+                                            if (!string.IsNullOrEmpty(cell.Key) && !string.IsNullOrEmpty(cell.Value) && dt.Columns.Contains(cell.Key))
                                             {
                                                 // JsonToDictionary leaves escapes in place, so they
                                                 // are removed here before the value is stored.
-                                                row[rs.Key] = RemoveSlash(rs.Value);
+                                                row[cell.Key] = RemoveSlash(cell.Value);
                                             }
                                         }
                                         dt.Rows.Add(row);
