@@ -1816,7 +1816,7 @@ namespace LANVONEX
             /// Reads dash-separated hex pairs in the form BitConverter.ToString produces, for
             /// example "0A-FF" to {10, 255}.
             /// </summary>
-            internal static byte[] byteStringToByte(object byteObj)
+            internal static byte[] HexStringToBytes(object byteObj)
             {
                 var byteString = ToString(byteObj);
                 var strs = byteString.Split('-');
@@ -1848,33 +1848,33 @@ namespace LANVONEX
                     return byteCompareResult.less;
                 if (left != null && right == null)
                     return byteCompareResult.larger;
-                int leftRealstartIndex = 0;
+                int leftStartIndex = 0;
                 int rightStartIndex = 0;
 
                 if (left != null && right != null)
                 {
                     for (int i = left.Length - 1; i >= 0; i--)
                     {
-                        if (Convert.ToInt32(left[i]) > 0)//首先去掉无效0
+                        if (left[i] > 0)//首先去掉无效0
                         {
-                            leftRealstartIndex = i;
+                            leftStartIndex = i;
                         }
                     }
                     for (int i = right.Length - 1; i >= 0; i--)
                     {
-                        if (Convert.ToInt32(right[i]) > 0)//首先去掉无效0
+                        if (right[i] > 0)//首先去掉无效0
                         {
                             rightStartIndex = i;
                         }
                     }
 
-                    if (leftRealstartIndex < rightStartIndex) return byteCompareResult.larger;
-                    if (rightStartIndex < leftRealstartIndex) return byteCompareResult.less;
+                    if (leftStartIndex < rightStartIndex) return byteCompareResult.larger;
+                    if (rightStartIndex < leftStartIndex) return byteCompareResult.less;
 
-                    for (int i = 0; i < (left.Length - leftRealstartIndex); i++)
+                    for (int i = 0; i < (left.Length - leftStartIndex); i++)
                     {
-                        var leftNum = Convert.ToInt32(left[leftRealstartIndex + i]);
-                        var rightNum = Convert.ToInt32(right[rightStartIndex + i]);
+                        var leftNum = left[leftStartIndex + i];
+                        var rightNum = right[rightStartIndex + i];
                         if (leftNum < rightNum)
                             return byteCompareResult.less;
                         if (leftNum > rightNum)
