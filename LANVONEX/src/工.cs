@@ -416,9 +416,9 @@ namespace LANVONEX
                 if (code.Length > targetbit)
                 {
                     if (IsOutRangeCut)
-                        return code.ToString().Substring(code.ToString().Length - targetbit, targetbit);
+                        return code.Substring(code.Length - targetbit, targetbit);
                     else
-                        return code.ToString();
+                        return code;
                 }
                 else if (code.Length == targetbit)
                 {
@@ -1524,7 +1524,7 @@ namespace LANVONEX
                     {
                         if (arr[i] == pos[j] && arr[i] != '零') //如果不是零
                         {
-                            rs += Convert.ToInt32(int.Parse(dic.IndexOf(arr[i - 1]).ToString()) * (Math.Pow(10, j)));//数字*位数
+                            rs += Convert.ToInt32(dic.IndexOf(arr[i - 1]) * (Math.Pow(10, j)));//数字*位数
                         }
                     }
                 }
@@ -2494,7 +2494,7 @@ namespace LANVONEX
                             else
                             {//除此以外都是string
 
-                                rowresult += "\"" + key + "\":\"" + AddSlash(value.ToString()) + "\"";
+                                rowresult += "\"" + key + "\":\"" + AddSlash(value) + "\"";
                             }
 
                         }
