@@ -901,16 +901,14 @@ namespace LANVONEX
             /// </summary>
             public static bool 比较(string message, char split = '\'')
             {
-                var result = false;
-
                 var tmp = message.Split(split);
                 if (tmp.Length < 2)
-                    return result;
+                    return false;
 
                 if (tmp[0] == tmp[1])    //比较左右是不是一样，一样就是匹配上了
                     return true;
 
-                return result;
+                return false;
             }
 
             /// <summary>
@@ -1726,18 +1724,17 @@ namespace LANVONEX
             /// </summary>
             public static bool IsEmpty(object something)
             {
-                bool value = true;
                 if (something == null)
                 {
-                    return value;
+                    return true;
                 }
                 if (something == DBNull.Value)
                 {
-                    return value;
+                    return true;
                 }
                 if (string.IsNullOrEmpty(something.ToString()))
                 {
-                    return value;
+                    return true;
                 }
                 return false;
             }
@@ -1770,8 +1767,7 @@ namespace LANVONEX
             /// </summary>
             public static string ToStandardDateTime_forSqlstr(object anyObject, bool WithTime = true)
             {
-                var result = string.Empty;
-                result = ToStandardDateTime(anyObject, WithTime);
+                var result = ToStandardDateTime(anyObject, WithTime);
                 if (string.IsNullOrEmpty(result))
                     return "null";
                 else
@@ -2474,7 +2470,6 @@ namespace LANVONEX
 
                 {
                     var contentString = string.Empty;
-                    var contentJsonString = string.Empty;
                     foreach (System.Data.DataRow dr in newData.Rows)
                     {
                         var rowresult = string.Empty;
