@@ -266,7 +266,7 @@ namespace LANVONEX
         /// surrounding single quotes stripped before it is wrapped again, so those never end up
         /// doubled; quotes inside are doubled.
         /// </summary>
-        public static string ShouldHaveString(object str, string UseThisIfNoNum, bool Quoted = true)
+        public static string ShouldHaveString(object str, string fallback, bool Quoted = true)
         {
             if (str != DBNull.Value && !string.IsNullOrEmpty(str.ToString()) && str.ToString().Trim().ToLower() != "null")
             {
@@ -281,7 +281,7 @@ namespace LANVONEX
             }
             else
             {
-                return UseThisIfNoNum;
+                return fallback;
             }
         }
 
@@ -321,11 +321,11 @@ namespace LANVONEX
         /// <summary>
         /// Null and DBNull both give the fallback.
         /// </summary>
-        public static object ShouldHaveSomething(object obj, object UseThisIfNoNum)
+        public static object ShouldHaveSomething(object obj, object fallback)
         {
             if (obj != null && obj.GetType() != typeof(DBNull))
                 return obj;
-            return UseThisIfNoNum;
+            return fallback;
         }
 
         /// <summary>
@@ -416,9 +416,9 @@ namespace LANVONEX
                 if (code.Length > targetbit)
                 {
                     if (IsOutRangeCut)
-                        return code.ToString().Substring(code.ToString().Length - targetbit, targetbit);
+                        return code.Substring(code.Length - targetbit, targetbit);
                     else
-                        return code.ToString();
+                        return code;
                 }
                 else if (code.Length == targetbit)
                 {
@@ -614,7 +614,7 @@ namespace LANVONEX
                     qr = quotelast.ToLower();
                 }
 
-                var returnV = string.Empty;
+                var result = string.Empty;
 
                 if (最内层括号 == false)
                 {
@@ -637,7 +637,7 @@ namespace LANVONEX
                             if (ql != qr)
                             {
                                 if (nestIndex == 0 && mssg.Substring(i, ql.Length) != ql && mssg.Substring(i, qr.Length) == qr)
-                                    return returnV;
+                                    return result;
                                 if (i + ql.Length <= mssg.Length && mssg.Substring(i, ql.Length) == ql)
                                 {
                                     nestIndex++;
@@ -656,24 +656,24 @@ namespace LANVONEX
                                 if (nestIndex == 0 && mssg.Substring(i, qr.Length) == qr)
                                     nestIndex++;
                                 if (nestIndex > 0 && mssg.Substring(i, qr.Length) == qr)
-                                    return returnV;
+                                    return result;
                             }
 
                         }
                         else if (i + ql.Length == mssg.Length || i + qr.Length == mssg.Length)
                         {
-                            return returnV;
+                            return result;
                         }
 
                         //不管怎么说都要往下走
                         var increase = lastProcessedNum - i > 0 ? lastProcessedNum - i : 1;
-                        returnV += msg.Substring(i, increase);
+                        result += msg.Substring(i, increase);
                     }
-                    return returnV;
+                    return result;
                 }
                 else
                 {
-                    string realRetR = "";
+                    string innermostResult = "";
                     // Escaped backslashes and backslash-escaped markers are swapped for these
                     // time-stamped tokens before scanning, so escaped quotes never open or close a
                     // span. They are swapped back on the result.
@@ -681,9 +681,9 @@ namespace LANVONEX
                     string lastMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string thisMark = "【NewQuote" + DateTime.Now.ToString("yyyyMMddHHmmss") + "】";
                     string newMSG = msg.Replace("\\\\", slashMark).Replace("\\" + ql, lastMark).Replace("\\" + qr, thisMark);
-                    int lfts = -1;
-                    int rts = -1;
-                    int lent = 0;
+                    int spanStart = -1;
+                    int spanEnd = -1;
+                    int spanLength = 0;
                     try
                     {
                         for (var i = 0; i < newMSG.Length; i++)
@@ -697,25 +697,25 @@ namespace LANVONEX
                             {
                                 // When both markers are the same, only the first occurrence opens
                                 // a span. Later ones can then act as the close.
-                                if (ql != qr || lfts < 0)
+                                if (ql != qr || spanStart < 0)
                                 {
                                     i += ql.Length;
-                                    lfts = i;
+                                    spanStart = i;
                                 }
                             }
                             if (newMSG[i] == qr[0] && i + qr.Length <= newMSG.Length && newMSG.Substring(i, qr.Length) == qr)
                             {
-                                rts = i;
+                                spanEnd = i;
                                 i += qr.Length;
                             }
-                            if (lfts > 0 && rts > 0)
+                            if (spanStart > 0 && spanEnd > 0)
                             {
-                                lent = rts - lfts;
-                                if (lent > 0)
+                                spanLength = spanEnd - spanStart;
+                                if (spanLength > 0)
                                     break;
-                                else if (lent == 0)
+                                else if (spanLength == 0)
                                 {
-                                    realRetR = "";
+                                    innermostResult = "";
                                     break;
                                 }
                             }
@@ -723,19 +723,19 @@ namespace LANVONEX
                         }
                         // With no close found, everything after the opening marker is returned. An
                         // exception while scanning leaves the result empty.
-                        if (lfts > 0)
+                        if (spanStart > 0)
                         {
-                            var before = "";
-                            if (rts > 0 && lent > 0)
+                            var span = "";
+                            if (spanEnd > 0 && spanLength > 0)
                             {
-                                before = newMSG.Substring(lfts, lent);
+                                span = newMSG.Substring(spanStart, spanLength);
                             }
-                            else if (rts < 0)
+                            else if (spanEnd < 0)
                             {
 
-                                before = newMSG.Substring(lfts, newMSG.Length - lfts);
+                                span = newMSG.Substring(spanStart, newMSG.Length - spanStart);
                             }
-                            realRetR = before.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
+                            innermostResult = span.Replace(lastMark, "\\" + ql).Replace(thisMark, "\\" + qr).Replace(slashMark, "\\\\");
                         }
 
                     }
@@ -744,7 +744,7 @@ namespace LANVONEX
 
                     }
 
-                    return realRetR;
+                    return innermostResult;
                 }
             }
 
@@ -771,13 +771,13 @@ namespace LANVONEX
                 var result = string.Empty;
                 for (int i = 0; i < Msg.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + Contains.Length < Msg.Length)
-                        jud = Contains.Length;
+                        windowLength = Contains.Length;
                     else
-                        jud = Msg.Length - i;
-                    if (Msg.Substring(i, jud) != Contains)
+                        windowLength = Msg.Length - i;
+                    if (Msg.Substring(i, windowLength) != Contains)
                     {
                         result += Msg.Substring(i, 1);
                     }
@@ -824,13 +824,13 @@ namespace LANVONEX
                 var result = string.Empty;
                 for (int i = 0; i < Msg.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + ToExclude.Length < Msg.Length)
-                        jud = ToExclude.Length;
+                        windowLength = ToExclude.Length;
                     else
-                        jud = Msg.Length - i;
-                    if (Msg.Substring(i, jud) != ToExclude)
+                        windowLength = Msg.Length - i;
+                    if (Msg.Substring(i, windowLength) != ToExclude)
                     {
                         result += Msg.Substring(i, 1);
                     }
@@ -865,13 +865,13 @@ namespace LANVONEX
                 string test = string.Empty;
                 for (int i = 0; i < In.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
+                    int windowLength;
+                    windowLength = 0;
                     if (i + strToCompare.Length < In.Length)
-                        jud = strToCompare.Length;
+                        windowLength = strToCompare.Length;
                     else
-                        jud = In.Length - i;
-                    if (In.Substring(i, jud) != strToCompare)
+                        windowLength = In.Length - i;
+                    if (In.Substring(i, windowLength) != strToCompare)
                     {
                         test += In.Substring(i, 1);
                     }
@@ -901,16 +901,14 @@ namespace LANVONEX
             /// </summary>
             public static bool 比较(string message, char split = '\'')
             {
-                var result = false;
-
                 var tmp = message.Split(split);
                 if (tmp.Length < 2)
-                    return result;
+                    return false;
 
                 if (tmp[0] == tmp[1])    //比较左右是不是一样，一样就是匹配上了
                     return true;
 
-                return result;
+                return false;
             }
 
             /// <summary>
@@ -934,18 +932,18 @@ namespace LANVONEX
                 }
                 StringBuilder sb = new StringBuilder(strLgth);
 
-                int leftLgth = tobeReplaced.Length;
-                int rightLgth = str.Length;
+                int oldLength = tobeReplaced.Length;
+                int textLength = str.Length;
 
                 for (int i = 0; i < str.Length; i++)
                 {
-                    int jud;
-                    jud = 0;
-                    if (i + leftLgth <= rightLgth)
-                        jud = leftLgth;
+                    int windowLength;
+                    windowLength = 0;
+                    if (i + oldLength <= textLength)
+                        windowLength = oldLength;
                     else
-                        jud = rightLgth - i;
-                    if (str[i] == tobeReplaced[0] && str.Substring(i, jud) == tobeReplaced)
+                        windowLength = textLength - i;
+                    if (str[i] == tobeReplaced[0] && str.Substring(i, windowLength) == tobeReplaced)
                     {
                         sb.Append(ReplaceWith);
                         i += (tobeReplaced.Length - 1);    //多走一次，上面会+1，会跳过替换的topBeReplace
@@ -1138,77 +1136,77 @@ namespace LANVONEX
             /// "12.5". Once a second dot or a non-digit follows the number, everything after it is
             /// ignored.
             /// </summary>
-            public static string 提取数字(string v, ref string before)
+            public static string 提取数字(string text, ref string before)
             {
-                if (string.IsNullOrEmpty(v))
+                if (string.IsNullOrEmpty(text))
                     return "";
-                string aft = string.Empty;
+                string number = string.Empty;
 
-                bool firstisNum = false;
-                bool dotIsFinded = false;
-                bool dotisEnd = false;
-                for (int i = 0; i < v.Length; i++)
+                bool numberStarted = false;
+                bool dotFound = false;
+                bool numberEnded = false;
+                for (int i = 0; i < text.Length; i++)
                 {
-                    if (firstisNum == false && v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
+                    if (numberStarted == false && text[i].ToString() != "." && 数字吗(text[i].ToString()) == false)
                     {
-                        before += v[i];
+                        before += text[i];
                         continue;
                     }
-                    if (firstisNum == false && v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                    if (numberStarted == false && text[i].ToString() == "." && 数字吗(text[i].ToString()))
                     {
-                        before += v[i];
+                        before += text[i];
                         continue;
                     }
-                    if (firstisNum == false && 数字吗(v[i].ToString()))
+                    if (numberStarted == false && 数字吗(text[i].ToString()))
                     {
-                        firstisNum = true;
-                        aft += v[i];
+                        numberStarted = true;
+                        number += text[i];
                         continue;
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded == false)
+                    if (numberStarted && numberEnded == false && dotFound == false)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()))//如果还是数字
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()))//如果还是数字
                         {
-                            aft += v[i];
+                            number += text[i];
                             continue;
                         }
                     }
 
-                    if (firstisNum && dotisEnd == false && dotIsFinded == false)
+                    if (numberStarted && numberEnded == false && dotFound == false)
                     {
-                        if (v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                        if (text[i].ToString() == "." && 数字吗(text[i].ToString()))
                         {
-                            dotIsFinded = true;
-                            aft += v[i];
+                            dotFound = true;
+                            number += text[i];
                             continue;
                         }
                     }
 
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (numberStarted && numberEnded == false && dotFound)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()))//如果还是数字
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()))//如果还是数字
                         {
-                            aft += v[i];
+                            number += text[i];
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false && dotIsFinded)
+                    if (numberStarted && numberEnded == false && dotFound)
                     {
-                        if (v[i].ToString() == "." && 数字吗(v[i].ToString()))
+                        if (text[i].ToString() == "." && 数字吗(text[i].ToString()))
                         {
-                            dotisEnd = true;
+                            numberEnded = true;
                             continue;
                         }
                     }
-                    if (firstisNum && dotisEnd == false)
+                    if (numberStarted && numberEnded == false)
                     {
-                        if (v[i].ToString() != "." && 数字吗(v[i].ToString()) == false)
+                        if (text[i].ToString() != "." && 数字吗(text[i].ToString()) == false)
                         {
-                            dotisEnd = true;
+                            numberEnded = true;
                         }
                     }
                 }
-                return aft;
+                return number;
             }
 
             /// <summary>
@@ -1226,27 +1224,27 @@ namespace LANVONEX
                     result.Add(WorkString);
                     return result;
                 }
-                int id = SplitString.Length;
+                int separatorLength = SplitString.Length;
 
                 int start = 0;
 
                 for (var i = 0; i < WorkString.Length; i++)
                 {
-                    if (WorkString.Length - i >= id)
+                    if (WorkString.Length - i >= separatorLength)
                     {
                         var startPoint = i;
-                        var mid = WorkString.Substring(startPoint, id);
-                        var match = mid == SplitString;
+                        var window = WorkString.Substring(startPoint, separatorLength);
+                        var match = window == SplitString;
                         if (ToLower)
                         {
-                            match = (mid.ToLower() == SplitString.ToLower());
+                            match = (window.ToLower() == SplitString.ToLower());
                         }
                         if (match)
                         {
-                            var lentth = i - start;
-                            var temp = WorkString.Substring(start, lentth);
-                            result.Add(temp);
-                            i += id - 1;
+                            var length = i - start;
+                            var piece = WorkString.Substring(start, length);
+                            result.Add(piece);
+                            i += separatorLength - 1;
                             start = i + 1;
                         }
                     }
@@ -1254,8 +1252,8 @@ namespace LANVONEX
                     else
                     {
                         i = WorkString.Length;
-                        int lentth = i - start;
-                        result.Add(WorkString.Substring(start, lentth));
+                        int length = i - start;
+                        result.Add(WorkString.Substring(start, length));
                         start = i;
                     }
 
@@ -1271,41 +1269,41 @@ namespace LANVONEX
             /// remainder is split, then the placeholders are put back. Input that is null, empty or
             /// one character long comes back as a single-item array.
             /// </summary>
-            public static string[] 安全拆分(string Msg, char SplitString, List<KeyValuePair<string, string>> ProtectString = null)
+            public static string[] 安全拆分(string Msg, char separator, List<KeyValuePair<string, string>> ProtectString = null)
             {
                 if (String.IsNullOrEmpty(Msg) || (Msg.Length - 1) <= 0)//如果是空的或者串长度小于2
                     return new string[] { Msg };
                 string reWorkstring = Msg;
-                Dictionary<string, string> beReplace = new Dictionary<string, string>();
+                Dictionary<string, string> originalsByPlaceholder = new Dictionary<string, string>();
                 int counter = 0;
                 foreach (var item in ProtectString ?? new List<KeyValuePair<string, string>>())
                 {
-                    int looplenth = 0;
+                    int lengthBefore = 0;
                     // The search is repeated for the same marker pair until a pass no longer
                     // changes the length, so every span of that kind gets a placeholder.
                     do
                     {
-                        looplenth = reWorkstring.Length;
+                        lengthBefore = reWorkstring.Length;
                         //先获取外层引号框起的字符串
                         var shouldReplaceStr = 读引用(reWorkstring, item.Key, item.Value, true);
                         if (string.IsNullOrEmpty(shouldReplaceStr) == false && reWorkstring.Length - shouldReplaceStr.Length >= item.Key.Count() + item.Value.Count())
                         {
                             shouldReplaceStr = item.Key + shouldReplaceStr + item.Value;
-                            var ReplaceWidhStr = "【替代字符串" + counter + "，为了避免重复的可能性我写得特别离谱】";
-                            beReplace.Add(ReplaceWidhStr, shouldReplaceStr);
+                            var placeholder = "【替代字符串" + counter + "，为了避免重复的可能性我写得特别离谱】";
+                            originalsByPlaceholder.Add(placeholder, shouldReplaceStr);
                             counter++;
 
 
-                            reWorkstring = 替换(reWorkstring, shouldReplaceStr, ReplaceWidhStr);
+                            reWorkstring = 替换(reWorkstring, shouldReplaceStr, placeholder);
                         }
                         //把这段文字替换掉
 
                         //如果替换没有结束，就进行下一次
-                    } while (reWorkstring.Length != looplenth);
+                    } while (reWorkstring.Length != lengthBefore);
 
                 }
 
-                var resultArray = reWorkstring.Split(SplitString);
+                var resultArray = reWorkstring.Split(separator);
                 for (int i = 0; i < resultArray.Length; i++)//循环数组的一个个元素
                 {
                     // Placeholders are restored from the highest number down. A span captured
@@ -1313,8 +1311,8 @@ namespace LANVONEX
                     // a later step.
                     for (int y = counter - 1; y >= 0; y--)//循环所有需要替换的部分
                     {
-                        var ShouldReplace = "【替代字符串" + y + "，为了避免重复的可能性我写得特别离谱】";
-                        resultArray[i] = 替换(resultArray[i], ShouldReplace, beReplace[ShouldReplace]);
+                        var placeholder = "【替代字符串" + y + "，为了避免重复的可能性我写得特别离谱】";
+                        resultArray[i] = 替换(resultArray[i], placeholder, originalsByPlaceholder[placeholder]);
                     }
                 }
                 return resultArray;
@@ -1524,7 +1522,7 @@ namespace LANVONEX
                     {
                         if (arr[i] == pos[j] && arr[i] != '零') //如果不是零
                         {
-                            rs += Convert.ToInt32(int.Parse(dic.IndexOf(arr[i - 1]).ToString()) * (Math.Pow(10, j)));//数字*位数
+                            rs += Convert.ToInt32(dic.IndexOf(arr[i - 1]) * (Math.Pow(10, j)));//数字*位数
                         }
                     }
                 }
@@ -1726,18 +1724,17 @@ namespace LANVONEX
             /// </summary>
             public static bool IsEmpty(object something)
             {
-                bool value = true;
                 if (something == null)
                 {
-                    return value;
+                    return true;
                 }
                 if (something == DBNull.Value)
                 {
-                    return value;
+                    return true;
                 }
                 if (string.IsNullOrEmpty(something.ToString()))
                 {
-                    return value;
+                    return true;
                 }
                 return false;
             }
@@ -1770,8 +1767,7 @@ namespace LANVONEX
             /// </summary>
             public static string ToStandardDateTime_forSqlstr(object anyObject, bool WithTime = true)
             {
-                var result = string.Empty;
-                result = ToStandardDateTime(anyObject, WithTime);
+                var result = ToStandardDateTime(anyObject, WithTime);
                 if (string.IsNullOrEmpty(result))
                     return "null";
                 else
@@ -1816,7 +1812,7 @@ namespace LANVONEX
             /// Reads dash-separated hex pairs in the form BitConverter.ToString produces, for
             /// example "0A-FF" to {10, 255}.
             /// </summary>
-            internal static byte[] byteStringToByte(object byteObj)
+            internal static byte[] HexStringToBytes(object byteObj)
             {
                 var byteString = ToString(byteObj);
                 var strs = byteString.Split('-');
@@ -1848,33 +1844,33 @@ namespace LANVONEX
                     return byteCompareResult.less;
                 if (left != null && right == null)
                     return byteCompareResult.larger;
-                int leftRealstartIndex = 0;
+                int leftStartIndex = 0;
                 int rightStartIndex = 0;
 
                 if (left != null && right != null)
                 {
                     for (int i = left.Length - 1; i >= 0; i--)
                     {
-                        if (Convert.ToInt32(left[i]) > 0)//首先去掉无效0
+                        if (left[i] > 0)//首先去掉无效0
                         {
-                            leftRealstartIndex = i;
+                            leftStartIndex = i;
                         }
                     }
                     for (int i = right.Length - 1; i >= 0; i--)
                     {
-                        if (Convert.ToInt32(right[i]) > 0)//首先去掉无效0
+                        if (right[i] > 0)//首先去掉无效0
                         {
                             rightStartIndex = i;
                         }
                     }
 
-                    if (leftRealstartIndex < rightStartIndex) return byteCompareResult.larger;
-                    if (rightStartIndex < leftRealstartIndex) return byteCompareResult.less;
+                    if (leftStartIndex < rightStartIndex) return byteCompareResult.larger;
+                    if (rightStartIndex < leftStartIndex) return byteCompareResult.less;
 
-                    for (int i = 0; i < (left.Length - leftRealstartIndex); i++)
+                    for (int i = 0; i < (left.Length - leftStartIndex); i++)
                     {
-                        var leftNum = Convert.ToInt32(left[leftRealstartIndex + i]);
-                        var rightNum = Convert.ToInt32(right[rightStartIndex + i]);
+                        var leftNum = left[leftStartIndex + i];
+                        var rightNum = right[rightStartIndex + i];
                         if (leftNum < rightNum)
                             return byteCompareResult.less;
                         if (leftNum > rightNum)
@@ -1941,7 +1937,7 @@ namespace LANVONEX
             /// Deletes files at every depth but leaves all folders in place. Any failure is
             /// rethrown as one generic exception, and the original error is not kept.
             /// </summary>
-            public static void 清理文件夹(string sPath)
+            public static void 清理文件夹(string folder)
 
             {
 
@@ -1949,24 +1945,24 @@ namespace LANVONEX
 
                 {
 
-                    foreach (string d in Directory.GetFiles(sPath))
+                    foreach (string file in Directory.GetFiles(folder))
 
                     {
 
-                        if (File.Exists(d))  //如果存在则删除
+                        if (File.Exists(file))  //如果存在则删除
 
                         {
 
-                            File.Delete(d);
+                            File.Delete(file);
 
                         }
 
                     }
 
-                    foreach (string d in Directory.GetDirectories(sPath))
+                    foreach (string subFolder in Directory.GetDirectories(folder))
 
                     {
-                        清理文件夹(d);
+                        清理文件夹(subFolder);
 
                     }
 
@@ -1988,14 +1984,14 @@ namespace LANVONEX
             public static void 确保文件路径存在(string fullPathName)
             {
                 var dirs = Path.GetDirectoryName(fullPathName).Split(Path.DirectorySeparatorChar);
-                var tmp = "";
+                var currentPath = "";
                 foreach (var dir in dirs)
                 {
 
-                    tmp += $"{ dir }{ Path.DirectorySeparatorChar }";
-                    if (!Directory.Exists(tmp))
+                    currentPath += $"{ dir }{ Path.DirectorySeparatorChar }";
+                    if (!Directory.Exists(currentPath))
                     {
-                        Directory.CreateDirectory(tmp);
+                        Directory.CreateDirectory(currentPath);
                     }
                 }
             }
@@ -2009,7 +2005,7 @@ namespace LANVONEX
                 public static string 创建路径(string fullpath)
                 {
 
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
                         Directory.CreateDirectory(fullpath);
@@ -2017,9 +2013,9 @@ namespace LANVONEX
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
                 }
             }
             public static class 安静文件
@@ -2028,24 +2024,24 @@ namespace LANVONEX
                 /// File.Copy is called without overwrite, so an existing target comes back as an
                 /// error text.
                 /// </summary>
-                public static string 复制(string v1, string v2)
+                public static string 复制(string source, string destination)
                 {
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
-                        File.Copy(v1, v2);
+                        File.Copy(source, destination);
 
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
 
                 }
                 public static string 删除(string fullpath)
                 {
-                    string results = string.Empty;
+                    string error = string.Empty;
                     try
                     {
                         File.Delete(fullpath);
@@ -2053,9 +2049,9 @@ namespace LANVONEX
                     }
                     catch (Exception ex)
                     {
-                        results = ex.StackTrace + ":" + ex.Message;
+                        error = ex.StackTrace + ":" + ex.Message;
                     }
-                    return results;
+                    return error;
                 }
             }
         }
@@ -2177,17 +2173,17 @@ namespace LANVONEX
             /// key the first one wins, because the failing Add is swallowed. Escapes inside values
             /// are left as they are.
             /// </summary>
-            public static Dictionary<string, string> JsonToDictionary(string _Json)
+            public static Dictionary<string, string> JsonToDictionary(string json)
             {
                 Dictionary<string, string> result = new Dictionary<string, string>();
-                result.Add("1", _Json);
-                if (String.IsNullOrEmpty(_Json))
+                result.Add("1", json);
+                if (String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") == _Json)
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") == json)
                 {//如果是数组
                     return result;//返回的就是其本身
                 }
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") != json)//不是以括号括住
                     return result;
 
                 Dictionary<string, string> _ResultDictionary = new Dictionary<string, string>();
@@ -2195,28 +2191,28 @@ namespace LANVONEX
 
                 try
                 {
-                    if (_Json == null)
-                        _Json = "";
-                    if (_Json != "")
+                    if (json == null)
+                        json = "";
+                    if (json != "")
                     {
                         // The closing brace is removed first, so the length used still points at
                         // the last char.
-                        _Json = _Json.Remove(_Json.Length - 1, 1);//去掉 }
-                        _Json = _Json.Remove(0, 1);//移掉 {
+                        json = json.Remove(json.Length - 1, 1);//去掉 }
+                        json = json.Remove(0, 1);//移掉 {
 
-                        if (String.IsNullOrEmpty(_Json))//可能出现的{}
+                        if (String.IsNullOrEmpty(json))//可能出现的{}
                             return _ResultDictionary;//返回的就是空result
                         
-                        var prs = new List<KeyValuePair<string, string>>();
-                        prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                        prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                        prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                        var kvs = 串.安全拆分(_Json, ',', prs);//拆分成键对
-                        foreach (var kv in kvs)
+                        var protectedPairs = new List<KeyValuePair<string, string>>();
+                        protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                        protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                        protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                        var pairs = 串.安全拆分(json, ',', protectedPairs);//拆分成键对
+                        foreach (var kv in pairs)
                         {
-                            var kvstr = 串.安全拆分(kv, ':', prs);//拆分成一对kv
-                            var keyStr = kvstr[0].Trim();
-                            var valueStr = kvstr[1].Trim();
+                            var keyAndValue = 串.安全拆分(kv, ':', protectedPairs);//拆分成一对kv
+                            var keyStr = keyAndValue[0].Trim();
+                            var valueStr = keyAndValue[1].Trim();
 
                             string temp = 串.读引用(keyStr, "\"", "\"");
                             if ("\"" + temp + "\"" == keyStr)
@@ -2254,41 +2250,41 @@ namespace LANVONEX
             /// Follows the same rules as JsonToDictionary, but keys go through ToInt, so a
             /// non-numeric key becomes 0. Values have their escapes removed.
             /// </summary>
-            public static Dictionary<int, string> JsonToiDictionary(string _Json)
+            public static Dictionary<int, string> JsonToIntKeyDictionary(string json)
             {
                 Dictionary<int, string> result = new Dictionary<int, string>();
-                result.Add(1, _Json);
-                if (String.IsNullOrEmpty(_Json))
+                result.Add(1, json);
+                if (String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") == _Json)
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") == json)
                 {//如果是数组
                     return result;//返回的就是其本身
                 }
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") != json)//不是以括号括住
                     return result;
 
                 Dictionary<int, string> _ResultDictionary = new Dictionary<int, string>();
 
 
-                if (_Json == null)
-                    _Json = "";
-                if (_Json != "")
+                if (json == null)
+                    json = "";
+                if (json != "")
                 {
-                    _Json = _Json.Remove(_Json.Length - 1, 1);//去掉 }
-                    _Json = _Json.Remove(0, 1);//移掉 {
+                    json = json.Remove(json.Length - 1, 1);//去掉 }
+                    json = json.Remove(0, 1);//移掉 {
 
-                    var prs = new List<KeyValuePair<string, string>>();
-                    prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                    prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                    prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                    var kvs = 串.安全拆分(_Json, ',', prs);
-                    foreach (var kv in kvs)
+                    var protectedPairs = new List<KeyValuePair<string, string>>();
+                    protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                    protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                    protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                    var pairs = 串.安全拆分(json, ',', protectedPairs);
+                    foreach (var kv in pairs)
                     {
-                        var kvstr = 串.安全拆分(kv, ':', prs);
-                        if (kvstr.Length < 2)//{}或者末尾的逗号，没有键值
+                        var keyAndValue = 串.安全拆分(kv, ':', protectedPairs);
+                        if (keyAndValue.Length < 2)//{}或者末尾的逗号，没有键值
                             continue;
-                        var keyStr = kvstr[0].Trim();
-                        var valueStr = kvstr[1].Trim();
+                        var keyStr = keyAndValue[0].Trim();
+                        var valueStr = keyAndValue[1].Trim();
                         string temp = 串.读引用(keyStr, "\"", "\"");
                         if ("\"" + temp + "\"" == keyStr)
                         {//如果是带引号的形式，去掉引号，不然就不用去
@@ -2320,47 +2316,47 @@ namespace LANVONEX
             /// An object, or anything not wrapped in square brackets, comes back as a one-item list
             /// holding the input. Quoted items lose their quotes and escapes.
             /// </summary>
-            public static List<string> JsonToList(string _Json)
+            public static List<string> JsonToList(string json)
             {
                 List<string> result = new List<string>();
-                result.Add(_Json);
-                if(String.IsNullOrEmpty(_Json))
+                result.Add(json);
+                if(String.IsNullOrEmpty(json))
                     return result;
-                if (串.加引号(串.读引用(_Json, "{", "}"), "{", "}") == _Json)
+                if (串.加引号(串.读引用(json, "{", "}"), "{", "}") == json)
                 {//如果是MAP
                     return result;//返回的就是其本身
                 }
 
-                if (串.加引号(串.读引用(_Json, "[", "]"), "[", "]") != _Json)//不是以括号括住
+                if (串.加引号(串.读引用(json, "[", "]"), "[", "]") != json)//不是以括号括住
                     return result;
 
                 List<string> _ResultList = new List<string>();
-                _Json = 串.读引用(_Json, "[", "]");
-                if (String.IsNullOrWhiteSpace(_Json))//空数组
+                json = 串.读引用(json, "[", "]");
+                if (String.IsNullOrWhiteSpace(json))//空数组
                     return _ResultList;
 
-                var prs = new List<KeyValuePair<string, string>>();
-                prs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
-                prs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
-                prs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
-                var idxs = 串.安全拆分(_Json, ',', prs);
+                var protectedPairs = new List<KeyValuePair<string, string>>();
+                protectedPairs.Add(new KeyValuePair<string, string>("[", "]"));//如果不是就以大引号继续处理
+                protectedPairs.Add(new KeyValuePair<string, string>("{", "}"));//如果不是就以大引号继续处理
+                protectedPairs.Add(new KeyValuePair<string, string>("\"", "\""));//如果不是就以大引号继续处理
+                var items = 串.安全拆分(json, ',', protectedPairs);
 
-                if (idxs == null || idxs.Length == 0)
+                if (items == null || items.Length == 0)
                 {
-                    _ResultList.Add(_Json);
+                    _ResultList.Add(json);
                 }
                 else
                 {
-                    foreach (var idx in idxs)
+                    foreach (var item in items)
                     {
-                        string temp = 串.读引用(idx, "\"", "\"", true);
-                        if (串.加引号(temp, "\"", "\"") == idx)
+                        string temp = 串.读引用(item, "\"", "\"", true);
+                        if (串.加引号(temp, "\"", "\"") == item)
                         {
                             _ResultList.Add(RemoveSlash(temp));
                         }
                         else
                         {
-                            _ResultList.Add(idx);
+                            _ResultList.Add(item);
                         }
                     }
 
@@ -2379,15 +2375,15 @@ namespace LANVONEX
                     return string.Empty;
 
                 string result = string.Empty;
-                foreach (var n in JsonList)
+                foreach (var item in JsonList)
                 {
-                    string _n = n;
-                    if (串.加引号(串.读引用(n, "[", "]"), "[", "]") != n &&
-                        串.加引号(串.读引用(n, "{", "}"), "{", "}") != n &&
-                        串.加引号(串.读引用(_n, "\"", "\""), "\"", "\"") != _n)
+                    string itemJson = item;
+                    if (串.加引号(串.读引用(item, "[", "]"), "[", "]") != item &&
+                        串.加引号(串.读引用(item, "{", "}"), "{", "}") != item &&
+                        串.加引号(串.读引用(itemJson, "\"", "\""), "\"", "\"") != itemJson)
                     {
-                        _n = AddSlash(n);
-                        _n = "\"" + _n + "\"";
+                        itemJson = AddSlash(item);
+                        itemJson = "\"" + itemJson + "\"";
                     }
 
 
@@ -2395,7 +2391,7 @@ namespace LANVONEX
                     {
                         result += ",";
                     }
-                    result += _n;
+                    result += itemJson;
                 }
                 result = "[" + result + "]";
                 return result;
@@ -2474,7 +2470,6 @@ namespace LANVONEX
 
                 {
                     var contentString = string.Empty;
-                    var contentJsonString = string.Empty;
                     foreach (System.Data.DataRow dr in newData.Rows)
                     {
                         var rowresult = string.Empty;
@@ -2494,7 +2489,7 @@ namespace LANVONEX
                             else
                             {//除此以外都是string
 
-                                rowresult += "\"" + key + "\":\"" + AddSlash(value.ToString()) + "\"";
+                                rowresult += "\"" + key + "\":\"" + AddSlash(value) + "\"";
                             }
 
                         }
@@ -2522,11 +2517,11 @@ namespace LANVONEX
             /// column. Row keys with no matching column, and empty values, are skipped, so those
             /// cells keep the column default. Each failure is logged and parsing goes on.
             /// </summary>
-            public static DataTable JsonToDataTable(string r)
+            public static DataTable JsonToDataTable(string json)
             {
                 try
                 {
-                    var kvs = JsonToDictionary(r);
+                    var kvs = JsonToDictionary(json);
                     var dt = new System.Data.DataTable();
                     if (kvs != null && kvs.Count > 0)
                     {
@@ -2537,17 +2532,17 @@ namespace LANVONEX
                         }
                         if (kvs.ContainsKey("Struct"))
                         {
-                            var strs = JsonToDictionary(kvs["Struct"]);
-                            foreach (var str in strs)
+                            var columns = JsonToDictionary(kvs["Struct"]);
+                            foreach (var column in columns)
                             {
-                                if (!string.IsNullOrEmpty(str.Key) && !string.IsNullOrEmpty(str.Value))
+                                if (!string.IsNullOrEmpty(column.Key) && !string.IsNullOrEmpty(column.Value))
                                 {
                                     try
                                     {
 
-                                        Type t = Type.GetType(str.Value);
+                                        Type t = Type.GetType(column.Value);
                                         if (t != null)
-                                            dt.Columns.Add(str.Key, t);
+                                            dt.Columns.Add(column.Key, t);
                                     }
                                     catch (Exception ex)
                                     {
@@ -2564,20 +2559,20 @@ namespace LANVONEX
                             {
 
                                 var tmpContent = JsonToList(kvs["Content"]);
-                                foreach (var cst in tmpContent)
+                                foreach (var rowJson in tmpContent)
                                 {
                                     try
                                     {
                                         var row = dt.NewRow();
 
-                                        var rstr = JsonToDictionary(cst);
-                                        foreach (var rs in rstr)
+                                        var cells = JsonToDictionary(rowJson);
+                                        foreach (var cell in cells)
                                         {
-                                            if (!string.IsNullOrEmpty(rs.Key) && !string.IsNullOrEmpty(rs.Value) && dt.Columns.Contains(rs.Key))
+                                            if (!string.IsNullOrEmpty(cell.Key) && !string.IsNullOrEmpty(cell.Value) && dt.Columns.Contains(cell.Key))
                                             {
                                                 // JsonToDictionary leaves escapes in place, so they
                                                 // are removed here before the value is stored.
-                                                row[rs.Key] = RemoveSlash(rs.Value);
+                                                row[cell.Key] = RemoveSlash(cell.Value);
                                             }
                                         }
                                         dt.Rows.Add(row);
