@@ -34,9 +34,9 @@ namespace LANVONEX
         /// <summary>
         /// The transaction is passed back so callbacks can read the caller state in Obj1 and Obj2.
         /// </summary>
-        public delegate void After(TResult result, 后台事务 obj);
+        public delegate void After(TResult result, 后台事务 transaction);
 
-        public delegate void Error(Exception ex, 后台事务 obj);
+        public delegate void Error(Exception ex, 后台事务 transaction);
 
         public static List<后台事务> Transactions { get { return TransactionList; } }
 
@@ -49,7 +49,7 @@ namespace LANVONEX
         //初始化所有后台任务的容器：
         protected static List<后台事务> TransactionList = new List<后台事务>();
         //每次只能对TransactionList操作一次：
-        private static int S = 0;
+        private static int listLock = 0;
 
         //构造函数：
         public 中央后台()
@@ -69,9 +69,9 @@ namespace LANVONEX
         {
             while (!IsTerminating)
             {
-                // S works as a flag: the list is scanned only while StartTransaction is not adding
+                // listLock works as a flag: the list is scanned only while StartTransaction is not adding
                 // to it.
-                if (Interlocked.CompareExchange(ref S, 1, 0) == 0)
+                if (Interlocked.CompareExchange(ref listLock, 1, 0) == 0)
                 {
                     // Finished entries are collected here and removed after the loop, because
                     // removing inside the foreach would break the enumeration.
@@ -153,11 +153,11 @@ namespace LANVONEX
 
                     try
                     {
-                        foreach(var td in dones)
+                        foreach(var done in dones)
                         {
-                            if (TransactionList.Contains(td))
+                            if (TransactionList.Contains(done))
                             {
-                                TransactionList.Remove(td);
+                                TransactionList.Remove(done);
                             }
                         }
                     }
@@ -165,7 +165,7 @@ namespace LANVONEX
                     {
                         Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                     }
-                    Interlocked.Decrement(ref S);
+                    Interlocked.Decrement(ref listLock);
                 }
             }
         }
@@ -173,7 +173,7 @@ namespace LANVONEX
         //开启一个后台任务
         public void StartTransaction(后台事务 task)
         {
-            while (Interlocked.CompareExchange(ref S, 1, 0) != 0)//等待直至没有任务在操作TransactionList，并为TransactionList上锁
+            while (Interlocked.CompareExchange(ref listLock, 1, 0) != 0)//等待直至没有任务在操作TransactionList，并为TransactionList上锁
             {
                 Thread.SpinWait(7);
             }
@@ -206,7 +206,7 @@ namespace LANVONEX
             }
             finally
             {
-                Interlocked.Decrement(ref S);
+                Interlocked.Decrement(ref listLock);
             }
         }
 
@@ -236,7 +236,7 @@ namespace LANVONEX
         //特定窗口的后台任务数量：
         public int FormTransactionCount(Form form)
         {
-            int o = 0;
+            int count = 0;
 
             if (TransactionList != null)
             {
@@ -246,12 +246,12 @@ namespace LANVONEX
                     // have no form.
                     if (form == tran.formToInvoke)
                     {
-                        o++;
+                        count++;
                     }
                 }
             }
 
-            return o;
+            return count;
         }
     }
 }
