@@ -502,7 +502,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 Task<object?> result = Comm.ExecuteScalarAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -529,7 +529,7 @@ namespace LANVONEX
                         {
                             if (CurrentWindow != null && !CurrentWindow.IsDisposed)
                             {
-                                CurrentWindow.Invoke((Action)(() =>
+                                CurrentWindow.Invoke(() =>
                                 {
                                     try
                                     {
@@ -537,7 +537,7 @@ namespace LANVONEX
                                         postExcept(new Exception("取消"));
                                     }
                                     catch { }
-                                }));
+                                });
                             }
                         }
                         else if (result.IsCompleted || result.IsCompletedSuccessfully)
@@ -558,8 +558,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch { }
             return null;
@@ -576,7 +576,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 Task<object?> result = Comm.ExecuteScalarAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -617,8 +617,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch (Exception ex)
             {
@@ -643,7 +643,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 Task<int> result = Comm.ExecuteNonQueryAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -699,8 +699,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch { }
             return null;
@@ -716,7 +716,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 Task<int> result = Comm.ExecuteNonQueryAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -754,8 +754,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch { }
             return null;
@@ -772,7 +772,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 var result = Comm.ExecuteReaderAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -834,8 +834,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch { }
             return null;
@@ -851,7 +851,7 @@ namespace LANVONEX
             {
                 Comm.CommandText = Query;
                 var result = Comm.ExecuteReaderAsync();
-                Thread trFatch = new(() =>
+                Thread pollThread = new(() =>
                 {
                     try
                     {
@@ -892,8 +892,8 @@ namespace LANVONEX
                     }
                     catch { }
                 });
-                trFatch.Start();
-                return trFatch;
+                pollThread.Start();
+                return pollThread;
             }
             catch { }
             return null;
@@ -909,7 +909,7 @@ namespace LANVONEX
         AfterRequest<DataTable> afterRequest, AfterRequest<Exception> afterError)
         {
             SqlCommand Comm = this.ApplyCommand();
-            CancellationToken cancellationToken = new CancellationToken();
+            CancellationToken cancellationToken = CancellationToken.None;
             try
             {
                 Comm.CommandText = QueryString;
@@ -1018,7 +1018,7 @@ namespace LANVONEX
         AfterRequest<object?> afterRequest, AfterRequest<Exception> afterError)
         {
             var Comm = ApplyCommand();
-            CancellationToken cancellationToken = new CancellationToken();
+            CancellationToken cancellationToken = CancellationToken.None;
             try
             {
                 Comm.CommandText = QueryString;
@@ -1115,7 +1115,7 @@ namespace LANVONEX
         AfterRequest<int> afterRequest, AfterRequest<Exception> afterError)
         {
             var Comm = ApplyCommand();
-            CancellationToken cancellationToken = new CancellationToken();
+            CancellationToken cancellationToken = CancellationToken.None;
             try
             {
                 Comm.CommandText = QueryString;
@@ -1335,10 +1335,10 @@ namespace LANVONEX
                         }
                         if (result.IsCompleted || result.IsCompletedSuccessfully)
                         {
-                            DataSet newTable = new DataSet();
-                            newTable.Load(result.Result, LoadOption.OverwriteChanges, Tables);
+                            DataSet dataSet = new DataSet();
+                            dataSet.Load(result.Result, LoadOption.OverwriteChanges, Tables);
                             result.Result.DisposeAsync();
-                            e.Result = newTable;
+                            e.Result = dataSet;
                         }
                     }
                     catch (Exception exc)
@@ -1380,10 +1380,10 @@ namespace LANVONEX
                                 }
                                 else if (e.Result.GetType() == typeof(DataSet))
                                 {
-                                    DataSet? dt = (DataSet?)e.Result;
-                                    if (dt == null)
-                                        dt = new DataSet();
-                                    afterRequest(dt);
+                                    DataSet? dataSet = (DataSet?)e.Result;
+                                    if (dataSet == null)
+                                        dataSet = new DataSet();
+                                    afterRequest(dataSet);
                                 }
                                 else
                                 {
