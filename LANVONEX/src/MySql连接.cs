@@ -32,9 +32,9 @@ namespace LANVONEX
         /// <summary>
         /// Builds the connection string from parts; see MakeConnectionString for the format.
         /// </summary>
-        public MySql连接(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15, string ApplicatioinName = "WebAPIServer")
+        public MySql连接(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15, string ApplicationName = "WebAPIServer")
         {
-            MakeConnectionString(ServerIP, ServerPort, UserName, Password, Database, ConnectTimeout, ApplicatioinName);
+            MakeConnectionString(ServerIP, ServerPort, UserName, Password, Database, ConnectTimeout, ApplicationName);
         }
 
         string serverIp = "";
@@ -44,7 +44,7 @@ namespace LANVONEX
         string database = "";
         int connectTimeout = 15;
 
-        public void MakeConnectionString(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15, string ApplicatioinName = "WebAPIServer")
+        public void MakeConnectionString(string ServerIP, string ServerPort, string UserName, string Password, string Database = "", int ConnectTimeout = 15, string ApplicationName = "WebAPIServer")
         {
             serverIp = ServerIP;
             serverPort = ServerPort;
@@ -90,9 +90,7 @@ namespace LANVONEX
             // DisposeCommand.
             var dbConnection = new MySqlConnection(ConnectionString);
             dbConnection.Open();
-            var dbCommand = dbConnection.CreateCommand();
-
-            return dbCommand;
+            return dbConnection.CreateCommand();
         }
 
         /// <summary>
@@ -116,28 +114,28 @@ namespace LANVONEX
                 {
                     // Failures are returned as e.Result instead of being thrown. This lets the
                     // completed handler send them to afterError, while e.Error stays null.
-                    Exception result = null;
+                    Exception error = null;
                     int modified = -1;
                     try
                     {
                         using (var dbConnection = new MySqlConnection(ConnectionString))
                         {
                             dbConnection.Open();
-                            using (var query = dbConnection.CreateCommand())
+                            using (var command = dbConnection.CreateCommand())
                             {
-                                query.CommandText = QueryString;
-                                modified = query.ExecuteNonQuery();
+                                command.CommandText = QueryString;
+                                modified = command.ExecuteNonQuery();
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        result = ex;
+                        error = ex;
                     }
 
-                    if (result != null)
+                    if (error != null)
                     {
-                        e.Result = result;
+                        e.Result = error;
                         return;
                     }
 
@@ -209,28 +207,28 @@ namespace LANVONEX
             {
                 backgroundWorker.DoWork += (s, e) =>
                 {
-                    Exception result = null;
+                    Exception error = null;
                     object queryResult = null;
                     try
                     {
                         using (var dbConnection = new MySqlConnection(ConnectionString))
                         {
                             dbConnection.Open();
-                            using (var query = dbConnection.CreateCommand())
+                            using (var command = dbConnection.CreateCommand())
                             {
-                                query.CommandText = QueryString;
-                                queryResult = query.ExecuteScalar();
+                                command.CommandText = QueryString;
+                                queryResult = command.ExecuteScalar();
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        result = ex;
+                        error = ex;
                     }
 
-                    if (result != null)
+                    if (error != null)
                     {
-                        e.Result = result;
+                        e.Result = error;
                         return;
                     }
 
@@ -291,18 +289,18 @@ namespace LANVONEX
             {
                 backgroundWorker.DoWork += (s, e) =>
                 {
-                    Exception result = null;
+                    Exception error = null;
                     DataSet queryResult = null;
                     try
                     {
                         using (var dbConnection = new MySqlConnection(ConnectionString))
                         {
                             dbConnection.Open();
-                            using (var query = dbConnection.CreateCommand())
+                            using (var command = dbConnection.CreateCommand())
                             {
                                 queryResult = new DataSet();
-                                query.CommandText = QueryString;
-                                using (var reader = query.ExecuteReader())
+                                command.CommandText = QueryString;
+                                using (var reader = command.ExecuteReader())
                                 {
                                     // The reader must stay open for Load, so Load runs inside the
                                     // using block.
@@ -313,12 +311,12 @@ namespace LANVONEX
                     }
                     catch (Exception ex)
                     {
-                        result = ex;
+                        error = ex;
                     }
 
-                    if (result != null)
+                    if (error != null)
                     {
-                        e.Result = result;
+                        e.Result = error;
                         return;
                     }
 
@@ -383,32 +381,32 @@ namespace LANVONEX
             {
                 backgroundWorker.DoWork += (s, e) =>
                 {
-                    Exception result = null;
+                    Exception error = null;
                     DataTable queryResult = null;
                     try
                     {
                         using (var dbConnection = new MySqlConnection(ConnectionString))
                         {
                             dbConnection.Open();
-                            using (var query = dbConnection.CreateCommand())
+                            using (var command = dbConnection.CreateCommand())
                             {
                                 queryResult = new DataTable();
-                                query.CommandText = QueryString;
-                                using (var fillerQuery = new MySqlDataAdapter(query))
+                                command.CommandText = QueryString;
+                                using (var adapter = new MySqlDataAdapter(command))
                                 {
-                                    fillerQuery.Fill(queryResult);
+                                    adapter.Fill(queryResult);
                                 }
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        result = ex;
+                        error = ex;
                     }
 
-                    if (result != null)
+                    if (error != null)
                     {
-                        e.Result = result;
+                        e.Result = error;
                         return;
                     }
 
@@ -467,10 +465,10 @@ namespace LANVONEX
                 using (var dbConnection = new MySqlConnection(ConnectionString))
                 {
                     dbConnection.Open();
-                    using (var query = dbConnection.CreateCommand())
+                    using (var command = dbConnection.CreateCommand())
                     {
-                        query.CommandText = Query;
-                        result = query.ExecuteScalar();
+                        command.CommandText = Query;
+                        result = command.ExecuteScalar();
                     }
                 }
             }
@@ -492,10 +490,10 @@ namespace LANVONEX
                 using (var dbConnection = new MySqlConnection(ConnectionString))
                 {
                     dbConnection.Open();
-                    using (var query = dbConnection.CreateCommand())
+                    using (var command = dbConnection.CreateCommand())
                     {
-                        query.CommandText = Query;
-                        result = query.ExecuteNonQuery();
+                        command.CommandText = Query;
+                        result = command.ExecuteNonQuery();
                     }
                 }
             }
@@ -518,12 +516,12 @@ namespace LANVONEX
                 using (var dbConnection = new MySqlConnection(ConnectionString))
                 {
                     dbConnection.Open();
-                    using (var query = dbConnection.CreateCommand())
+                    using (var command = dbConnection.CreateCommand())
                     {
-                        query.CommandText = Query;
-                        using (var fillerQuery = new MySqlDataAdapter(query))
+                        command.CommandText = Query;
+                        using (var adapter = new MySqlDataAdapter(command))
                         {
-                            fillerQuery.Fill(result);
+                            adapter.Fill(result);
                         }
                     }
                 }
@@ -548,11 +546,11 @@ namespace LANVONEX
                 using (var dbConnection = new MySqlConnection(ConnectionString))
                 {
                     dbConnection.Open();
-                    using (var query = dbConnection.CreateCommand())
+                    using (var command = dbConnection.CreateCommand())
                     {
                         DataSet ds = new DataSet();
-                        query.CommandText = Query;
-                        using (var reader = query.ExecuteReader())
+                        command.CommandText = Query;
+                        using (var reader = command.ExecuteReader())
                         {
                             // PreserveChanges is used here, whereas FetchSet loads with
                             // OverwriteChanges.
@@ -594,7 +592,7 @@ namespace LANVONEX
         {
             var dbParameter = new MySqlParameter();
             dbParameter.DbType = System.Data.DbType.String;
-            ((MySqlParameter)dbParameter).MySqlDbType = MySqlDbType.VarString;
+            dbParameter.MySqlDbType = MySqlDbType.VarString;
             dbParameter.SourceVersion = System.Data.DataRowVersion.Default;
             dbParameter.Direction = System.Data.ParameterDirection.Input;
             return dbParameter;
