@@ -51,7 +51,6 @@ namespace LANVONEX
         }
         public class WebAPI
         {
-            static int Tried = 0;
             public class Async
             {
                 /// <summary>
@@ -69,65 +68,65 @@ namespace LANVONEX
                     BackgroundWorker bw = new BackgroundWorker();
                     try
                     {
-                        var tResult = Async.RequestAsync(requestType, url, data);
+                        var responseTask = Async.RequestAsync(requestType, url, data);
                         bw.DoWork += (sender, e) => {
-                            while (!tResult.IsCompleted && !tResult.IsCompletedSuccessfully && !tResult.IsCanceled && !tResult.IsFaulted)
+                            while (!responseTask.IsCompleted && !responseTask.IsCompletedSuccessfully && !responseTask.IsCanceled && !responseTask.IsFaulted)
                             {
                                 Thread.Sleep(0);
                                 if (bw.CancellationPending)
                                 {
-                                    Exception tex = new Exception();
+                                    Exception disposeError = new Exception();
                                     try
                                     {
-                                        tResult.Dispose();
+                                        responseTask.Dispose();
                                     }
                                     catch (Exception ex)
                                     {
-                                        tex = ex;
+                                        disposeError = ex;
                                     }
-                                    e.Result = new Exception("取消", tex);
+                                    e.Result = new Exception("取消", disposeError);
                                     return;
                                 }
                             }
-                            if (tResult.IsCompletedSuccessfully)
+                            if (responseTask.IsCompletedSuccessfully)
                             {
-                                using (HttpWebResponse response = (HttpWebResponse)tResult.Result)
+                                using (HttpWebResponse response = (HttpWebResponse)responseTask.Result)
                                 {
-                                    var start1 = new StreamReader(response.GetResponseStream()).ReadToEndAsync();
+                                    var readTask = new StreamReader(response.GetResponseStream()).ReadToEndAsync();
 
-                                    while (!start1.IsCompleted && !start1.IsCompletedSuccessfully && !start1.IsCanceled && !start1.IsFaulted)
+                                    while (!readTask.IsCompleted && !readTask.IsCompletedSuccessfully && !readTask.IsCanceled && !readTask.IsFaulted)
                                     {
                                         Thread.Sleep(0);
                                         if (bw.CancellationPending)
                                         {
-                                            Exception tex = new Exception();
+                                            Exception disposeError = new Exception();
                                             try
                                             {
-                                                start1.Dispose();
+                                                readTask.Dispose();
                                             }
                                             catch (Exception ex)
                                             {
-                                                tex = ex;
+                                                disposeError = ex;
                                             }
-                                            e.Result = new Exception("取消", tex);
+                                            e.Result = new Exception("取消", disposeError);
                                             return;
                                         }
                                     }
-                                    if (start1.IsCompletedSuccessfully)
+                                    if (readTask.IsCompletedSuccessfully)
                                     {
 
-                                        e.Result = start1.Result;
+                                        e.Result = readTask.Result;
 
                                     }
                                     else
                                     {
-                                        e.Result = start1.Exception;
+                                        e.Result = readTask.Exception;
                                     }
                                 }
                             }
                             else
                             {
-                                e.Result = tResult.Exception;
+                                e.Result = responseTask.Exception;
                                 return;
                             }
                         };
@@ -167,12 +166,12 @@ namespace LANVONEX
                         parentForm.Enabled = false;
                         parentForm.FormClosing -= ParentForm_FormClosing;
                         parentForm.FormClosing += ParentForm_FormClosing;
-                        var tResult = Async.RequestAsync(requestType, url, data);
+                        var responseTask = Async.RequestAsync(requestType, url, data);
                         WebResponseCenterBackground.StartTransaction(new 中央后台<WebResponse>.后台事务()
                         {
                             formToInvoke = parentForm,
-                            taskToMonitor = tResult,
-                            AfterPost = PostResponsed,
+                            taskToMonitor = responseTask,
+                            AfterPost = OnResponse,
                             ErrorPost = PostError,
                             Obj1 = AfterPost,
                             Obj2 = ErrorPost
@@ -193,12 +192,12 @@ namespace LANVONEX
                 {
                     try
                     {
-                        var tResult = Async.RequestAsync(requestType, url, data);
+                        var responseTask = Async.RequestAsync(requestType, url, data);
                         WebResponseCenterBackground.StartTransaction(new 中央后台<WebResponse>.后台事务()
                         {
 
-                            taskToMonitor = tResult,
-                            AfterPost = PostResponsed,
+                            taskToMonitor = responseTask,
+                            AfterPost = OnResponse,
                             ErrorPost = PostError,
                             Obj1 = AfterPost,
                             Obj2 = ErrorPost
@@ -211,12 +210,11 @@ namespace LANVONEX
                         ErrorPost(ex, new 中央后台<string>.后台事务() { });
                         throw ex;
                     }
-                    return CancelRequest2;
+                    return CancelRequestWithoutForm;
                 }
 
-                static void PostError(Exception ex, 中央后台<WebResponse>.后台事务 obj)
+                static void PostError(Exception ex, 中央后台<WebResponse>.后台事务 task)
                 {
-                    var task = obj;
                     if (task.Obj2 != null && task.Obj2 is 中央后台<string>.Error)
                     {
                         (task.Obj2 as 中央后台<string>.Error)(ex, new 中央后台<string>.后台事务() { });
@@ -227,7 +225,7 @@ namespace LANVONEX
                         task.formToInvoke.Enabled = true;
                     }
                 }
-                private static void CancelRequest2(object sender, EventArgs e)
+                private static void CancelRequestWithoutForm(object sender, EventArgs e)
                 {
                     WebResponseCenterBackground.Terminate();
                     stringCenterBackground.Terminate();
@@ -253,40 +251,38 @@ namespace LANVONEX
                     Helper.ShowMessage("数据正在传送，请暂时不要关闭本窗体", "注意");
                 }
 
-                static void PostResponsed(WebResponse response, 中央后台<WebResponse>.后台事务 obj)
+                static void OnResponse(WebResponse response, 中央后台<WebResponse>.后台事务 task)
                 {//返回对象处理
 
-                    HttpWebResponse response1 = (HttpWebResponse)response;
+                    HttpWebResponse httpResponse = (HttpWebResponse)response;
                     {
-                        var start1 = new StreamReader(response1.GetResponseStream()).ReadToEndAsync();
+                        var readTask = new StreamReader(httpResponse.GetResponseStream()).ReadToEndAsync();
 
-                        var task = obj;//盘获任务，作为调用后续的任务用
-                        var obj1 = ((中央后台<string>.After)(task.Obj1));
+                        var callerAfter = ((中央后台<string>.After)(task.Obj1));
 
-                        var obj2 = ((中央后台<string>.Error)(task.Obj2));
+                        var callerError = ((中央后台<string>.Error)(task.Obj2));
 
                         stringCenterBackground.StartTransaction(new 中央后台<string>.后台事务()//处理字符串返回
                         {
                             formToInvoke = task.formToInvoke,
-                            taskToMonitor = start1,
+                            taskToMonitor = readTask,
                             AfterPost = ReleaseForm,
                             ErrorPost = ErrorReleaseForm,
-                            Obj1 = obj1,
-                            Obj2 = obj2
+                            Obj1 = callerAfter,
+                            Obj2 = callerError
                         });
                     }
                 }
 
-                static void ErrorReleaseForm(Exception ex, 中央后台<string>.后台事务 obj)
+                static void ErrorReleaseForm(Exception ex, 中央后台<string>.后台事务 task)
                 {
-                    var task = obj;//盘获任务，作为调用后续的任务用
                     var postError = (中央后台<string>.Error)task.Obj2;
                     if (task.formToInvoke != null)
                     {
-                        task.formToInvoke.Invoke((Action)(() =>
+                        task.formToInvoke.Invoke(() =>
                         {
                             (postError).Invoke(ex, task);
-                        }));
+                        });
                         task.formToInvoke.FormClosing -= ParentForm_FormClosing;
                         task.formToInvoke.Enabled = true;
                     }
@@ -296,16 +292,15 @@ namespace LANVONEX
                     }
                     stringCenterBackground.FormTransactionCount(task.formToInvoke);
                 }
-                static void ReleaseForm(string result, 中央后台<string>.后台事务 obj)
+                static void ReleaseForm(string result, 中央后台<string>.后台事务 task)
                 {
-                    var task = obj;//盘获任务，作为调用后续的任务用
                     var postAfter = (中央后台<string>.After)task.Obj1;
                     if (task.formToInvoke != null)
                     {
-                        task.formToInvoke.Invoke((Action)(() =>
+                        task.formToInvoke.Invoke(() =>
                         {
                             (postAfter).Invoke(result, task);
-                        }));
+                        });
                         task.formToInvoke.FormClosing -= ParentForm_FormClosing;
                         task.formToInvoke.Enabled = true;
                     }
@@ -318,9 +313,9 @@ namespace LANVONEX
                 static Task<WebResponse> RequestAsync(Async.RequestType rtype, string url, string data)
                 {//异步请求------------------------------------------------
 
-                    Task<WebResponse> tResult = null;
+                    Task<WebResponse> responseTask = null;
                     HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-                    if (req == null) { return tResult; }
+                    if (req == null) { return responseTask; }
                     req.ServerCertificateValidationCallback = (_s, _x509s, _x509c, _ssl) => _ssl == System.Net.Security.SslPolicyErrors.None;
                     switch (rtype)
                     {
@@ -347,8 +342,8 @@ namespace LANVONEX
                             req.ContentType = "application/json";
                             break;
                     }
-                    tResult = req.GetResponseAsync();
-                    return tResult;
+                    responseTask = req.GetResponseAsync();
+                    return responseTask;
                 }
                 //异步请求结束---------------------------
             }
@@ -369,7 +364,7 @@ namespace LANVONEX
 
             public static string DES加密(string source, string sKey)
             {
-                string sResult = string.Empty;
+                string keyText = string.Empty;
 
                 byte[] btKey = System.Text.Encoding.ASCII.GetBytes(sKey);
                 byte[] iv = new byte[8];
@@ -378,15 +373,14 @@ namespace LANVONEX
                     iv[i] = btKey[i];
                 }
 
-                sResult = System.Text.Encoding.ASCII.GetString(iv);
+                keyText = System.Text.Encoding.ASCII.GetString(iv);
 
                 byte[] inputByteArray;
-                StringBuilder sb = new StringBuilder();
                 using (DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider())
 
                 {
-                    byte[] rgbKey = System.Text.Encoding.ASCII.GetBytes(sResult);
-                    byte[] rgbIV = System.Text.Encoding.ASCII.GetBytes(sResult);
+                    byte[] rgbKey = System.Text.Encoding.ASCII.GetBytes(keyText);
+                    byte[] rgbIV = System.Text.Encoding.ASCII.GetBytes(keyText);
                     inputByteArray = System.Text.Encoding.UTF8.GetBytes(source);
                     cryptoProvider.Mode = CipherMode.CBC;
                     cryptoProvider.Key = rgbKey;
@@ -417,7 +411,6 @@ namespace LANVONEX
                         ServicePointManager.CheckCertificateRevocationList = true;
                         System.Net.ServicePointManager.DefaultConnectionLimit = 100;
                         System.Net.ServicePointManager.Expect100Continue = false;
-                        DateTime dt1 = DateTime.Now;
                         HttpWebRequest req;
                         req = (HttpWebRequest)WebRequest.Create(url);
                         req.AllowWriteStreamBuffering = true;
@@ -439,10 +432,6 @@ namespace LANVONEX
                         }
                         using (HttpWebResponse wr = (HttpWebResponse)req.GetResponse())
                         {
-                            if (!string.IsNullOrEmpty(wr.CharacterSet) && !wr.CharacterSet.Contains("8859"))
-                            {
-                                string a = wr.CharacterSet;
-                            }
                             using (StreamReader mystreamreader = new StreamReader(wr.GetResponseStream()))
                             {
                                 ret = mystreamreader.ReadToEnd();
@@ -464,7 +453,7 @@ namespace LANVONEX
 
             public static string DES解密(string source, string sKey)
             {
-                string sResult = string.Empty;
+                string keyText = string.Empty;
 
                 byte[] btKey = System.Text.Encoding.ASCII.GetBytes(sKey);
                 byte[] iv = new byte[8];
@@ -473,14 +462,14 @@ namespace LANVONEX
                     iv[i] = btKey[i];
                 }
 
-                sResult = System.Text.Encoding.ASCII.GetString(iv);
+                keyText = System.Text.Encoding.ASCII.GetString(iv);
 
                 byte[] inputByteArray = Convert.FromBase64String(source);
                 using (DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider())
 
                 {
-                    cryptoProvider.Key = System.Text.Encoding.ASCII.GetBytes(sResult);
-                    cryptoProvider.IV = System.Text.Encoding.ASCII.GetBytes(sResult);
+                    cryptoProvider.Key = System.Text.Encoding.ASCII.GetBytes(keyText);
+                    cryptoProvider.IV = System.Text.Encoding.ASCII.GetBytes(keyText);
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
                     using (CryptoStream cs = new CryptoStream(ms, cryptoProvider.CreateDecryptor(), CryptoStreamMode.Write))
                     {
@@ -498,7 +487,7 @@ namespace LANVONEX
             {
                 try
                 {
-                    string sResult = string.Empty;
+                    string keyText = string.Empty;
 
                     byte[] btKey = System.Text.Encoding.ASCII.GetBytes(sKey);
                     byte[] iv = new byte[8];
@@ -507,14 +496,14 @@ namespace LANVONEX
                         iv[i] = btKey[i];
                     }
 
-                    sResult = System.Text.Encoding.ASCII.GetString(iv);
+                    keyText = System.Text.Encoding.ASCII.GetString(iv);
 
                     byte[] inputByteArray = Convert.FromBase64String(source);
                     using (DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider())
 
                     {
-                        cryptoProvider.Key = System.Text.Encoding.ASCII.GetBytes(sResult);
-                        cryptoProvider.IV = System.Text.Encoding.ASCII.GetBytes(sResult);
+                        cryptoProvider.Key = System.Text.Encoding.ASCII.GetBytes(keyText);
+                        cryptoProvider.IV = System.Text.Encoding.ASCII.GetBytes(keyText);
                         System.IO.MemoryStream ms = new System.IO.MemoryStream();
                         using (CryptoStream cs = new CryptoStream(ms, cryptoProvider.CreateDecryptor(), CryptoStreamMode.Write))
                         {
@@ -863,13 +852,13 @@ namespace LANVONEX
                 if (!row.Table.Columns.Contains(Column)) { return; }
                 row[Column] = Value;
             }
-            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParametrs = true, int 重试次数 = 3)
+            public static DataTable 从事务中读表(SqlCommand cmd, string sql, bool ClearParameters = true, int 重试次数 = 3)
             {
                 if (cmd == null) { return null; }
                 DataTable Return = null;
                 try
                 {
-                    if (ClearParametrs)
+                    if (ClearParameters)
                     {
                         cmd.Parameters.Clear();
                     }
@@ -891,7 +880,7 @@ namespace LANVONEX
                     {
                         throw ex;
                     }
-                    return 从事务中读表(cmd, sql, ClearParametrs, 重试次数 - 1);
+                    return 从事务中读表(cmd, sql, ClearParameters, 重试次数 - 1);
                 }
                 return Return;
             }
@@ -1038,15 +1027,15 @@ namespace LANVONEX
                     string key = item.ColumnName;
                     if (skipColumnsArray != null && skipColumnsArray.Length > 0)
                     {
-                        bool goon = false;
+                        bool skip = false;
                         foreach (string cName in skipColumnsArray)
                         {
                             if (key == cName)
                             {
-                                goon = true;
+                                skip = true;
                             }
                         }
-                        if (goon || item.DataType == typeof(Guid)) { continue; }
+                        if (skip || item.DataType == typeof(Guid)) { continue; }
                     }
 
 
@@ -1066,13 +1055,13 @@ namespace LANVONEX
                             case "System.UInt16":
                             case "System.UInt32":
                             case "System.UInt64":
-                                Values += "'" + LANVONEX.工.转.ToInt((object)value) + "'";
+                                Values += "'" + LANVONEX.工.转.ToInt(value) + "'";
                                 break;
                             case "System.Decimal":
                             case "System.Double":
-                                Values += "'" + LANVONEX.工.转.ToDecimal((object)value) + "'";
+                                Values += "'" + LANVONEX.工.转.ToDecimal(value) + "'";
                                 break;
-                            case "System.string":
+                            case "System.String":
                             case "System.Byte[]":
                             case "System.Object":
                             case "System.Char":
@@ -1105,11 +1094,11 @@ namespace LANVONEX
                 string Columns = string.Empty;
                 foreach (System.Data.DataColumn item in row.Table.Columns)
                 {
-                    string key = "'" + LANVONEX.工.转.ToString(row[item]).Replace("'", "''") + "'";
+                    string quotedValue = "'" + LANVONEX.工.转.ToString(row[item]).Replace("'", "''") + "'";
                     if (!string.IsNullOrEmpty(item.ColumnName))
                     {
-                        if (!string.IsNullOrEmpty(Columns) && !string.IsNullOrEmpty(key)) { Columns += ","; }
-                        Columns += key + " as " + item.ColumnName.ToString();
+                        if (!string.IsNullOrEmpty(Columns) && !string.IsNullOrEmpty(quotedValue)) { Columns += ","; }
+                        Columns += quotedValue + " as " + item.ColumnName;
                     }
                 }
                 if (!string.IsNullOrEmpty(Columns)) { Return = "select " + Columns; }
@@ -1168,15 +1157,15 @@ namespace LANVONEX
                     string key = item.ColumnName;
                     if (skipColumnsArray != null)
                     {
-                        bool goon = false;
+                        bool skip = false;
                         foreach (string cName in skipColumnsArray)
                         {
                             if (key == cName)
                             {
-                                goon = true;
+                                skip = true;
                             }
                         }
-                        if (goon) { continue; }
+                        if (skip) { continue; }
                     }
 
                     string value = LANVONEX.工.转.ToString(row[item]);
@@ -1191,13 +1180,13 @@ namespace LANVONEX
                         case "System.UInt16":
                         case "System.UInt32":
                         case "System.UInt64":
-                            tKV = key + " = " + LANVONEX.工.转.ToInt((object)value);
+                            tKV = key + " = " + LANVONEX.工.转.ToInt(value);
                             break;
                         case "System.Decimal":
                         case "System.Double":
-                            tKV = key + " = " + LANVONEX.工.转.ToDecimal((object)value);
+                            tKV = key + " = " + LANVONEX.工.转.ToDecimal(value);
                             break;
-                        case "System.string":
+                        case "System.String":
                         case "System.Byte[]":
                         case "System.Object":
                         case "System.Char":
@@ -1223,10 +1212,9 @@ namespace LANVONEX
             public static bool 表存在(SqlCommand _Comm, string TableName)
             {
                 string sql = "select count(*) exist from sysobjects where id = object_id('" + TableName?.Replace("'", "''") + "')";
-                object _o = null;
                 _Comm.CommandText = sql;
-                _o = _Comm.ExecuteScalar();
-                if (_o == null || LANVONEX.工.转.ToDouble(_o) == 0)
+                object count = _Comm.ExecuteScalar();
+                if (count == null || LANVONEX.工.转.ToDouble(count) == 0)
                 {
                     return false;
                 }
@@ -1284,12 +1272,12 @@ namespace LANVONEX
                                     if (tDouble == rDouble) { continue; }
                                     IsMatch = false;
                                     break;
-                                case "System.string":
+                                case "System.String":
                                 case "System.Char":
                                 case "System.Guid":
                                 case "System.Byte":
                                     tString = 工.转.ToString(currentRow[col.ColumnName]).Trim();
-                                    rString = 工.转.ToString(row[col]).ToString().Trim();
+                                    rString = 工.转.ToString(row[col]).Trim();
                                     if (tString == rString) { continue; }
                                     IsMatch = false;
                                     break;
@@ -1334,9 +1322,8 @@ namespace LANVONEX
             public static bool 表存在(SqlServer连接 context, string TableName)
             {
                 string sql = "select count(*) exist from sysobjects where id = object_id('" + TableName?.Replace("'", "''") + "') and type = 'U'";
-                object _o = null;
-                _o = context.Fill(sql);
-                if (_o == null || 工.转.ToDouble(((DataTable)_o).Rows.Count) == 0 || 工.转.ToDouble(((DataTable)_o).Rows[0][0]) == 0)
+                DataTable table = context.Fill(sql);
+                if (table == null || table.Rows.Count == 0 || 工.转.ToDouble(table.Rows[0][0]) == 0)
                 {
                     return false;
                 }
@@ -1345,9 +1332,8 @@ namespace LANVONEX
             public static bool 表存在列(SqlServer连接 context, string TableName, string Columns)
             {
                 string sql = "select count(*)  from   syscolumns where   id = object_id('" + TableName?.Replace("'", "''") + "')   and name = '" + Columns?.Replace("'", "''") + "'";
-                object _o = null;
-                _o = context.Fill(sql);
-                if (_o == null || 工.转.ToDouble(((DataTable)_o).Rows.Count) == 0 || 工.转.ToDouble(((DataTable)_o).Rows[0][0]) == 0)
+                DataTable table = context.Fill(sql);
+                if (table == null || table.Rows.Count == 0 || 工.转.ToDouble(table.Rows[0][0]) == 0)
                 {
                     return false;
                 }
@@ -1357,9 +1343,8 @@ namespace LANVONEX
             public static bool 存储过程存在(SqlServer连接 context, string ProcedureName)
             {
                 string sql = "select count(*) exist from sysobjects where id = object_id('" + ProcedureName?.Replace("'", "''") + "') and type = 'P'";
-                object _o = null;
-                _o = context.Fill(sql);
-                if (_o == null || 工.转.ToDouble(((DataTable)_o).Rows.Count) == 0 || 工.转.ToDouble(((DataTable)_o).Rows[0][0]) == 0)
+                DataTable table = context.Fill(sql);
+                if (table == null || table.Rows.Count == 0 || 工.转.ToDouble(table.Rows[0][0]) == 0)
                 {
                     return false;
                 }
@@ -1390,8 +1375,8 @@ namespace LANVONEX
                                     row[s_column.ColumnName] = LANVONEX.工.转.ToDouble(frow[s_column.ColumnName]);
                                     break;
                                 case "System.Byte[]":
-                                    int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
-                                    byte[] bytes = BitConverter.GetBytes(color);
+                                    int number = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
+                                    byte[] bytes = BitConverter.GetBytes(number);
                                     row[s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                     break;
                                 case "System.String":
@@ -1445,8 +1430,8 @@ namespace LANVONEX
                                         r_drs[0][s_column.ColumnName] = LANVONEX.工.转.ToDouble(frow[s_column.ColumnName]);
                                         break;
                                     case "System.Byte[]":
-                                        int color = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
-                                        byte[] bytes = BitConverter.GetBytes(color);
+                                        int number = LANVONEX.工.转.StringToInt(frow[s_column.ColumnName].ToString());
+                                        byte[] bytes = BitConverter.GetBytes(number);
                                         r_drs[0][s_column.ColumnName] = frow[s_column.ColumnName] as byte[] ?? bytes;
                                         break;
                                     case "System.String":
@@ -1515,8 +1500,8 @@ namespace LANVONEX
                             newRow[newRowColumnName] = LANVONEX.工.转.ToInt(row[rowColumnName]);
                             break;
                         case "System.Byte[]":
-                            int color = LANVONEX.工.转.StringToInt(row[rowColumnName].ToString());
-                            byte[] bytes = BitConverter.GetBytes(color);
+                            int number = LANVONEX.工.转.StringToInt(row[rowColumnName].ToString());
+                            byte[] bytes = BitConverter.GetBytes(number);
                             newRow[newRowColumnName] = row[rowColumnName] as byte[] ?? bytes;
                             break;
                         case "System.String":
@@ -1584,12 +1569,12 @@ namespace LANVONEX
                         {
                             result += ",";
                         }
-                        string limitSymble = string.Empty;
+                        string quote = string.Empty;
                         if (column.DataType == typeof(string) || column.DataType == typeof(DateTime))
                         {
-                            limitSymble = "'";
+                            quote = "'";
                         }
-                        result += " " + limitSymble + row[column]?.ToString()?.Replace("'", "''") + limitSymble + " " + column.ColumnName + " ";
+                        result += " " + quote + row[column]?.ToString()?.Replace("'", "''") + quote + " " + column.ColumnName + " ";
                     }
                 }
                 return result;
@@ -1607,11 +1592,11 @@ namespace LANVONEX
                     Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
                 }
             }
-            public static void 删除视图(SqlServer连接 context, string triggerName)
+            public static void 删除视图(SqlServer连接 context, string viewName)
             {
                 try
                 {
-                    string sql = "drop view " + triggerName;
+                    string sql = "drop view " + viewName;
                     context.ExecuteNonQuery(sql);
                 }
                 catch (Exception ex)
