@@ -33,48 +33,48 @@ namespace LANVONEX
                 return;
             }
 
-            string[] fals = 对接字符串.Split(',');
-            bool b = false;
+            string[] fields = 对接字符串.Split(',');
+            bool written = false;
             string s = string.Empty;
-            foreach (string f in fals)
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2)
                 {
-                    if (ar[0].ToLower().Trim() != 字段.ToLower().Trim())
+                    if (parts[0].ToLower().Trim() != 字段.ToLower().Trim())
                     {
                         if (string.IsNullOrEmpty(s) == false) s += ",";
-                        s += ar[0];
-                        for (int i = 1; i < ar.Length; i += 1)
+                        s += parts[0];
+                        for (int i = 1; i < parts.Length; i += 1)
                         {
-                            s += "/" + ar[i];
+                            s += "/" + parts[i];
                         }
 
                     }
                     else
                     {
                         if (string.IsNullOrEmpty(s) == false) s += ",";
-                        s += ar[0];
-                        for (int i = 1; i < ar.Length; i += 1)
+                        s += parts[0];
+                        for (int i = 1; i < parts.Length; i += 1)
                         {
                             if (i == 深度)
                             {
                                 s += "/" + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
-                                b = true;
+                                written = true;
                             }
                             else
                             {
-                                s += "/" + ar[i];
+                                s += "/" + parts[i];
                             }
                         }
-                        if (b == false)
+                        if (written == false)
                         {
-                            for (int i = ar.Length; i < 深度 + 1; i++)
+                            for (int i = parts.Length; i < 深度 + 1; i++)
                             {
                                 if (i == 深度)
                                 {
                                     s += "/" + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
-                                    b = true;
+                                    written = true;
                                 }
                                 else
                                 {
@@ -86,7 +86,7 @@ namespace LANVONEX
                 }
             }
 
-            if (b == false)
+            if (written == false)
             {
                 if (string.IsNullOrEmpty(s) == false) s += ",";
                 s += 字段;
@@ -95,7 +95,7 @@ namespace LANVONEX
                     if (i == 深度)
                     {
                         s += "/" + 值.Replace("/", "【斜杠】").Replace(",", "【逗号】");
-                        b = true;
+                        written = true;
                     }
                     else
                     {
@@ -129,31 +129,31 @@ namespace LANVONEX
                 }
             }
 
-            string[] fals = 对接字符串.Split(',');
+            string[] fields = 对接字符串.Split(',');
             string s = string.Empty;
-            List<string> l = new List<string>();
-            foreach (string f in fals)
+            List<string> seenNewNames = new List<string>();
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2)
                 {
                     // 不论改变与否，将新字段名加入pass
-                    if (string.IsNullOrEmpty(新字段名) == false && ar[0].ToLower().Trim() == 新字段名.ToLower().Trim())
+                    if (string.IsNullOrEmpty(新字段名) == false && parts[0].ToLower().Trim() == 新字段名.ToLower().Trim())
                     {
-                        l.Add(新字段名.ToLower());
+                        seenNewNames.Add(新字段名.ToLower());
                     }
 
-                    if (ar[0].ToLower().Trim() != 旧字段名.ToLower().Trim())
+                    if (parts[0].ToLower().Trim() != 旧字段名.ToLower().Trim())
                     {
                         if (string.IsNullOrEmpty(s) == false) s += ",";
-                        s += f;
+                        s += field;
                     }
                     else
                     {
-                        if (string.IsNullOrEmpty(新字段名) == false && l.IndexOf(新字段名.ToLower()) < 0)
+                        if (string.IsNullOrEmpty(新字段名) == false && seenNewNames.IndexOf(新字段名.ToLower()) < 0)
                         {
                             if (string.IsNullOrEmpty(s) == false) s += ",";
-                            s += 新字段名 + f.Substring(ar[0].Length);
+                            s += 新字段名 + field.Substring(parts[0].Length);
                         }
                     }
 
@@ -172,20 +172,20 @@ namespace LANVONEX
         public static void 修改字段名称(ref string 对接字符串, int 序号, string 新字段名)
         {
             if (string.IsNullOrEmpty(对接字符串) || 序号 < 0) return;
-            string[] fals = 对接字符串.Split(',');
+            string[] fields = 对接字符串.Split(',');
             string s = string.Empty;
-            for (int n = 0; n < fals.Length; n++)
+            for (int n = 0; n < fields.Length; n++)
             {
-                string[] ar = fals[n].Split('/');
+                string[] parts = fields[n].Split('/');
                 if (n != 序号)
                 {
                     if (string.IsNullOrEmpty(s) == false) s += ",";
-                    s += ar[0];
-                    if (ar.Length > 1)
+                    s += parts[0];
+                    if (parts.Length > 1)
                     {
-                        for (int i = 1; i < ar.Length; i++)
+                        for (int i = 1; i < parts.Length; i++)
                         {
-                            s += "/" + ar[i];
+                            s += "/" + parts[i];
                         }
                     }
                 }
@@ -195,11 +195,11 @@ namespace LANVONEX
                     {
                         if (string.IsNullOrEmpty(s) == false) s += ",";
                         s += 新字段名;
-                        if (ar.Length > 1)
+                        if (parts.Length > 1)
                         {
-                            for (int i = 1; i < ar.Length; i++)
+                            for (int i = 1; i < parts.Length; i++)
                             {
-                                s += "/" + ar[i];
+                                s += "/" + parts[i];
                             }
                         }
                     }
@@ -217,15 +217,15 @@ namespace LANVONEX
         public static void 删除字段(ref string 对接字符串, string 新字段名)
         {
             if (string.IsNullOrEmpty(对接字符串)) return;
-            string[] fals = 对接字符串.Split(',');
+            string[] fields = 对接字符串.Split(',');
             string s = string.Empty;
-            foreach (string f in fals)
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2 && ar[0].ToLower().Trim() != 新字段名.ToLower().Trim())
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2 && parts[0].ToLower().Trim() != 新字段名.ToLower().Trim())
                 {
                     if (string.IsNullOrEmpty(s) == false) s += ",";
-                    s += f;
+                    s += field;
                 }
             }
             对接字符串 = s;
@@ -283,13 +283,13 @@ namespace LANVONEX
         {
             if (string.IsNullOrEmpty(对接字符串) || string.IsNullOrEmpty(处理规则字符串)) return;
 
-            string[] fals = 处理规则字符串.Split(',');
-            foreach (string f in fals)
+            string[] fields = 处理规则字符串.Split(',');
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2)
                 {
-                    修改字段名称(ref 对接字符串, ar[0], ar[1]);
+                    修改字段名称(ref 对接字符串, parts[0], parts[1]);
                 }
             }
 
@@ -302,28 +302,28 @@ namespace LANVONEX
         /// <returns></returns>
         public static DataRow 对接字符串生成DataRow(string 对接字符串)
         {
-            DataRow nr = null;
-            if (string.IsNullOrEmpty(对接字符串)) return nr;
-            string[] fals = 对接字符串.Split(',');
+            DataRow row = null;
+            if (string.IsNullOrEmpty(对接字符串)) return row;
+            string[] fields = 对接字符串.Split(',');
 
-            foreach (string f in fals)
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false)
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false)
                 {
-                    if (nr == null)
+                    if (row == null)
                     {
-                        DataTable t = new DataTable();
-                        nr = t.NewRow();
+                        DataTable table = new DataTable();
+                        row = table.NewRow();
                     }
-                    if (nr.Table.Columns.Contains(ar[0]) == false)
+                    if (row.Table.Columns.Contains(parts[0]) == false)
                     {
-                        nr.Table.Columns.Add(ar[0], typeof(System.String));
+                        row.Table.Columns.Add(parts[0], typeof(System.String));
                     }
-                    nr[ar[0]] = ar[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
+                    row[parts[0]] = parts[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
                 }
             }
-            return nr;
+            return row;
         }
 
         /// <summary>
@@ -756,8 +756,8 @@ namespace LANVONEX
             cmd.Parameters.Clear(); // ********************************************清空参数！
 
 
-            string rs = string.Empty;                 // INSERT后续
-            string rss = string.Empty;                 // VALUES后续
+            string columnList = string.Empty;                 // INSERT后续
+            string valueList = string.Empty;                 // VALUES后续
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -892,16 +892,16 @@ namespace LANVONEX
 
                 if (string.IsNullOrEmpty(更新条件))
                 {
-                    if (string.IsNullOrEmpty(rs) == false) rs += ",";
-                    rs += 设定值;
+                    if (string.IsNullOrEmpty(columnList) == false) columnList += ",";
+                    columnList += 设定值;
 
-                    if (string.IsNullOrEmpty(rss) == false) rss += ",";
-                    rss += outData;
+                    if (string.IsNullOrEmpty(valueList) == false) valueList += ",";
+                    valueList += outData;
                 }
                 else
                 {
-                    if (string.IsNullOrEmpty(rss) == false) rss += ",";
-                    rss = rss + 设定值 + " = " + outData;
+                    if (string.IsNullOrEmpty(valueList) == false) valueList += ",";
+                    valueList = valueList + 设定值 + " = " + outData;
                 }
 
 
@@ -912,12 +912,12 @@ namespace LANVONEX
             {
                 if (string.IsNullOrEmpty(更新条件))
                 {
-                    backContent = "INSERT INTO " + 数据表名称 + " (" + rs + ") VALUES (" + rss + ");";
+                    backContent = "INSERT INTO " + 数据表名称 + " (" + columnList + ") VALUES (" + valueList + ");";
                 }
                 else
                 {
                     backContent = "UPDATE " + 数据表名称 + " SET ";
-                    backContent += rss;
+                    backContent += valueList;
                     backContent += " WHERE ";
                     backContent += 更新条件;
 
@@ -944,10 +944,10 @@ namespace LANVONEX
         {
             if (string.IsNullOrEmpty(对接字符串)) return -1;
 
-            string[] fals = 对接字符串.Split(',');
-            for (int i = 0; i < fals.Length; i++)
+            string[] fields = 对接字符串.Split(',');
+            for (int i = 0; i < fields.Length; i++)
             {
-                if (fals[i].Split('/')[0].ToLower().Trim() == 字段名.ToLower().Trim())
+                if (fields[i].Split('/')[0].ToLower().Trim() == 字段名.ToLower().Trim())
                 {
                     return i;
                 }
@@ -994,10 +994,10 @@ namespace LANVONEX
             string[] arr2 = s2.Split(',');
             foreach (string arr in arr2)
             {
-                string[] ar = arr.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2)
+                string[] parts = arr.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2)
                 {
-                    for (int i = 1; i < ar.Length; i++) 添加或修改字段的值(ref s1, ar[0], i, ar[i]);
+                    for (int i = 1; i < parts.Length; i++) 添加或修改字段的值(ref s1, parts[0], i, parts[i]);
                 }
             }
             return s1;
@@ -1019,15 +1019,15 @@ namespace LANVONEX
                 return string.Empty;
             }
 
-            string[] fals = 对接字符串.Split(',');
-            foreach (string f in fals)
+            string[] fields = 对接字符串.Split(',');
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 深度 + 1)
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 深度 + 1)
                 {
-                    if (ar[0].ToLower().Trim() == 字段名.ToLower().Trim())
+                    if (parts[0].ToLower().Trim() == 字段名.ToLower().Trim())
                     {
-                        return ar[深度].Replace("【斜杠】", "/").Replace("【逗号】", ",");
+                        return parts[深度].Replace("【斜杠】", "/").Replace("【逗号】", ",");
                     }
                 }
 
@@ -1044,13 +1044,13 @@ namespace LANVONEX
         public static string 读取字段值(string 对接字符串, string 字段名)
         {
             if (string.IsNullOrEmpty(对接字符串)) return string.Empty;
-            string[] fals = 对接字符串.Split(',');
-            foreach (string f in fals)
+            string[] fields = 对接字符串.Split(',');
+            foreach (string field in fields)
             {
-                string[] ar = f.Split('/');
-                if (string.IsNullOrEmpty(ar[0]) == false && ar.Length >= 2 && ar[0].ToLower().Trim() == 字段名.ToLower().Trim())
+                string[] parts = field.Split('/');
+                if (string.IsNullOrEmpty(parts[0]) == false && parts.Length >= 2 && parts[0].ToLower().Trim() == 字段名.ToLower().Trim())
                 {
-                    return ar[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
+                    return parts[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
                 }
             }
 
@@ -1065,9 +1065,9 @@ namespace LANVONEX
         public static int 获得字段数量(string 对接字符串)
         {
             if (string.IsNullOrEmpty(对接字符串)) return 0;
-            string[] fals = 对接字符串.Split(',');
-            if (fals == null) return 0;
-            return fals.Length;
+            string[] fields = 对接字符串.Split(',');
+            if (fields == null) return 0;
+            return fields.Length;
         }
 
         /// <summary>
@@ -1079,10 +1079,10 @@ namespace LANVONEX
         public static string 读取字段名(string 对接字符串, int index)
         {
             if (string.IsNullOrEmpty(对接字符串)) return string.Empty;
-            string[] fals = 对接字符串.Split(',');
-            if (fals.Length <= index) return string.Empty;
+            string[] fields = 对接字符串.Split(',');
+            if (fields.Length <= index) return string.Empty;
 
-            return fals[index].Split('/')[0];
+            return fields[index].Split('/')[0];
         }
 
         /// <summary>
@@ -1095,12 +1095,12 @@ namespace LANVONEX
         public static string 读取字段值(string 对接字符串, int 深度, int index)
         {
             if (string.IsNullOrEmpty(对接字符串)) return string.Empty;
-            string[] fals = 对接字符串.Split(',');
-            if (fals.Length <= index) return string.Empty;
-            string[] f = fals[index].Split('/');
-            if (string.IsNullOrEmpty(f[0])) return string.Empty;
-            if (f.Length <= 深度) return string.Empty;
-            return f[深度].Replace("【斜杠】", "/").Replace("【逗号】", ",");
+            string[] fields = 对接字符串.Split(',');
+            if (fields.Length <= index) return string.Empty;
+            string[] parts = fields[index].Split('/');
+            if (string.IsNullOrEmpty(parts[0])) return string.Empty;
+            if (parts.Length <= 深度) return string.Empty;
+            return parts[深度].Replace("【斜杠】", "/").Replace("【逗号】", ",");
         }
 
         /// <summary>
@@ -1112,12 +1112,12 @@ namespace LANVONEX
         public static string 读取字段值(string 对接字符串, int index)
         {
             if (string.IsNullOrEmpty(对接字符串)) return string.Empty;
-            string[] fals = 对接字符串.Split(',');
-            if (fals.Length <= index) return string.Empty;
-            string[] f = fals[index].Split('/');
-            if (string.IsNullOrEmpty(f[0])) return string.Empty;
-            if (f.Length < 2) return string.Empty;
-            return f[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
+            string[] fields = 对接字符串.Split(',');
+            if (fields.Length <= index) return string.Empty;
+            string[] parts = fields[index].Split('/');
+            if (string.IsNullOrEmpty(parts[0])) return string.Empty;
+            if (parts.Length < 2) return string.Empty;
+            return parts[1].Replace("【斜杠】", "/").Replace("【逗号】", ",");
         }
 
         /// <summary>
