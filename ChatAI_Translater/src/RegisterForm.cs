@@ -31,10 +31,10 @@ namespace ChatAI_Translater
             string json = string.Empty;
             try
             {
-                using (HttpClient _httpClient = new HttpClient())
+                using (HttpClient client = new HttpClient())
                 {
                     string url = IP + ':' + Port + '/' + APIName;
-                    HttpResponseMessage response = await _httpClient.GetAsync(url);
+                    HttpResponseMessage response = await client.GetAsync(url);
                     json = await response.Content.ReadAsStringAsync();
                 }
             }
@@ -55,10 +55,10 @@ namespace ChatAI_Translater
                 for (int i = 0; i < parameters.Length; i++)
                     list.Add(parameters[i]);
                 StringContent content = new StringContent(LANVONEX.工.WebConvert.ListToJson(list), Encoding.UTF8, "application/json");
-                using (HttpClient _httpClient = new HttpClient())
+                using (HttpClient client = new HttpClient())
                 {
                     string url = IP + ':' + Port + '/' + APIName;
-                    HttpResponseMessage response = await _httpClient.PostAsync(url, content);
+                    HttpResponseMessage response = await client.PostAsync(url, content);
                     json = await response.Content.ReadAsStringAsync();
                 }
             }
@@ -74,10 +74,10 @@ namespace ChatAI_Translater
         {
             try
             {
-                System.ComponentModel.BackgroundWorker bk = new BackgroundWorker();
-                bk.DoWork += Login_DoWork;
-                bk.RunWorkerCompleted += Login_RunWorkerCompleted;
-                bk.RunWorkerAsync(new string[] { UserName, Password, Password2, Mail, Phone });
+                System.ComponentModel.BackgroundWorker worker = new BackgroundWorker();
+                worker.DoWork += Register_DoWork;
+                worker.RunWorkerCompleted += Register_RunWorkerCompleted;
+                worker.RunWorkerAsync(new string[] { UserName, Password, Password2, Mail, Phone });
                 this.Enabled = false;
             }
             catch (Exception ex)
@@ -87,24 +87,24 @@ namespace ChatAI_Translater
             }
         }
 
-        private async void Login_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private async void Register_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
             {
-                string ing = LANVONEX.工.转.ToString(e.Result);
-                if (string.IsNullOrEmpty(ing))
+                string message = LANVONEX.工.转.ToString(e.Result);
+                if (string.IsNullOrEmpty(message))
                 {
-                    string _result = await HandlePostApi("Register", new string[] { UserName, LANVONEX.工应.WebAPI.getMd5(Password), Mail, Phone });
-                    if (_result.Contains("成功"))
+                    string reply = await HandlePostApi("Register", new string[] { UserName, LANVONEX.工应.WebAPI.getMd5(Password), Mail, Phone });
+                    if (reply.Contains("成功"))
                     {
                         MessageBox.Show("注册成功");
                         this.DialogResult = DialogResult.OK;
                         return;
                     }
-                    else ing = _result;
+                    else message = reply;
                 }
 
-                MessageBox.Show(ing);
+                MessageBox.Show(message);
             }
             catch (Exception ex)
             {
@@ -114,35 +114,35 @@ namespace ChatAI_Translater
             this.Enabled = true;
         }
         
-        private void Login_DoWork(object sender, DoWorkEventArgs e)
+        private void Register_DoWork(object sender, DoWorkEventArgs e)
         {
             try
             {
                 // The text boxes are read on the UI thread, when the worker starts.
                 var fields = (string[])e.Argument;
-                string UserName = fields[0], Password = fields[1], Password2 = fields[2], Mail = fields[3], Phone = fields[4];
-                if (string.IsNullOrEmpty(UserName))
+                string userName = fields[0], password = fields[1], password2 = fields[2], mail = fields[3], phone = fields[4];
+                if (string.IsNullOrEmpty(userName))
                 {
                     e.Result = "请填写用户名";
                     return;
                 }
-                if (string.IsNullOrEmpty(Password))
+                if (string.IsNullOrEmpty(password))
                 {
                     e.Result = "请填写密码";
                     return;
                 }
 
-                if (Password != Password2)
+                if (password != password2)
                 {
                     e.Result = "两次输入的密码不一致";
                     return;
                 }
-                if (string.IsNullOrEmpty(Mail))
+                if (string.IsNullOrEmpty(mail))
                 {
                     e.Result = "请填写邮箱地址";
                     return;
                 }
-                if (string.IsNullOrEmpty(Phone))
+                if (string.IsNullOrEmpty(phone))
                 {
                     e.Result = "请填写手机/QQ号码";
                     return;
