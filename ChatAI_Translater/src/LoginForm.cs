@@ -506,14 +506,13 @@ namespace ChatAI_Translater
             string result = string.Empty;
             try
             {
-                using (HttpClient _httpClient = new HttpClient())
+                using (HttpClient client = new HttpClient())
                 {
                     string strUrl = this.Address + "/" + APIName;
                     // The body is returned whatever the status code. Only thrown exceptions turn
                     // into the failure text.
-                    HttpResponseMessage response = await _httpClient.GetAsync(strUrl);
-                    string html = await response.Content.ReadAsStringAsync();
-                    result = html;
+                    HttpResponseMessage response = await client.GetAsync(strUrl);
+                    result = await response.Content.ReadAsStringAsync();
                 }
             }
             catch (Exception ez)
@@ -531,20 +530,19 @@ namespace ChatAI_Translater
             string result = string.Empty;
             try
             {
-                List<string> pas = new List<string>();
+                List<string> values = new List<string>();
                 // A null parameters array throws here, and the catch turns that into the failure
                 // text.
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    pas.Add(parameters[i]);
+                    values.Add(parameters[i]);
                 }
-                var content = new StringContent(LANVONEX.工.WebConvert.ListToJson(pas), Encoding.UTF8, "application/json");
-                using (HttpClient _httpClient = new HttpClient())
+                var content = new StringContent(LANVONEX.工.WebConvert.ListToJson(values), Encoding.UTF8, "application/json");
+                using (HttpClient client = new HttpClient())
                 {
                     string strUrl = this.Address + "/" + APIName;
-                    HttpResponseMessage response = await _httpClient.PostAsync(strUrl, content);
-                    string html = await response.Content.ReadAsStringAsync();
-                    result = html;
+                    HttpResponseMessage response = await client.PostAsync(strUrl, content);
+                    result = await response.Content.ReadAsStringAsync();
                 }
             }
             catch (Exception ez)
@@ -691,20 +689,20 @@ namespace ChatAI_Translater
             using (HttpClient client = new HttpClient())
             {
                 client.DefaultRequestHeaders.Add("Accept", "application/json");
-                // 2. 序列化请求数据为 JSON
+                // 序列化请求数据为 JSON
                 string jsonData = JsonConvert.SerializeObject(request);
                 StringContent content = new StringContent(jsonData, Encoding.UTF8, "application/json");
 
-                // 4. 发送 POST 请求
+                // 发送 POST 请求
                 HttpResponseMessage response = await client.PostAsync(this.Address + url, content);
 
-                // 5. 检查响应是否成功
+                // 检查响应是否成功
                 response.EnsureSuccessStatusCode();  // 如果响应状态不是 2xx，会抛出异常
 
-                // 6. 读取响应内容
+                // 读取响应内容
                 string responseContent = await response.Content.ReadAsStringAsync();
 
-                // 7. 反序列化 JSON 响应
+                // 反序列化 JSON 响应
                 var result = JsonConvert
                     .DeserializeObject<Response<LoginResponse>>(responseContent);
 
