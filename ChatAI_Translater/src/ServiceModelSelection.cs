@@ -21,7 +21,7 @@ namespace ChatAI_Translater
                 {
                     // 将数据加载到服务列表中
                     lvwService.Items.Clear();
-                    ListViewItem? FirstService = null;
+                    ListViewItem? cachedServiceItem = null;
                     foreach (KeyValuePair<string, string> kv in value)
                     {
                         ServiceInfo service = new ServiceInfo(kv.Key); //服务
@@ -50,19 +50,19 @@ namespace ChatAI_Translater
                             // after the list is filled.
                             if (item.Text == CacheService)
                             {
-                                FirstService = item;
+                                cachedServiceItem = item;
                             }
                             lvwService.Items.Add(item);
                         }
                     }
 
                     // 匹配并选中服务
-                    if (FirstService != null)
+                    if (cachedServiceItem != null)
                     {
                         // Selecting here raises lvwService_SelectedIndexChanged, which fills the
-                        // model list. Before Load, DepressWarning is still true, so no warning box
+                        // model list. Before Load, SuppressPrompts is still true, so no warning box
                         // appears and the dialog does not close.
-                        lvwService.SelectedIndices.Add(lvwService.Items.IndexOf(FirstService));
+                        lvwService.SelectedIndices.Add(lvwService.Items.IndexOf(cachedServiceItem));
                     }
                 }
             }
@@ -129,7 +129,7 @@ namespace ChatAI_Translater
         /// <summary>
         /// 抑制第一次自动连接时的风险提示
         /// </summary>
-        private bool DepressWarning = true;
+        private bool SuppressPrompts = true;
 
         /// <summary>
         /// 构造函数
@@ -159,7 +159,7 @@ namespace ChatAI_Translater
                     {
                         // Warnings show only after Load, so preselection from a cached value stays
                         // silent.
-                        if (service != null && !string.IsNullOrEmpty(service.Warning) && !DepressWarning)
+                        if (service != null && !string.IsNullOrEmpty(service.Warning) && !SuppressPrompts)
                         {
                             _ = MessageBox.Show(service.Warning, "提醒", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
@@ -171,7 +171,7 @@ namespace ChatAI_Translater
                     string modelString = serviceItemTag.ModelString;
                     if (!string.IsNullOrEmpty(modelString))
                     {
-                        ListViewItem? DefaultItem = null; // 缓存模型
+                        ListViewItem? cachedModelItem = null; // 缓存模型
                         List<ModelInfo> models = ModelInfo.GetModelInfoList(modelString);
                         foreach (ModelInfo model in models)
                         {
@@ -189,22 +189,22 @@ namespace ChatAI_Translater
                                 });
                                 if (item.Text == CacheModel)
                                 {
-                                    DefaultItem = item;
+                                    cachedModelItem = item;
                                 }
                                 lvwModel.Items.Add(item);
                             }
                         }
                         // 自动匹配
-                        bool warning = DepressWarning;
+                        bool wasSuppressed = SuppressPrompts;
                         // Programmatic model selection must not close the dialog through
                         // lvwModel_SelectedIndexChanged. Suppression is forced here and the saved
                         // value is restored after the selection.
-                        DepressWarning = true;
+                        SuppressPrompts = true;
                         try
                         {
-                            if (DefaultItem != null)
+                            if (cachedModelItem != null)
                             {
-                                lvwModel.SelectedIndices.Add(lvwModel.Items.IndexOf(DefaultItem));
+                                lvwModel.SelectedIndices.Add(lvwModel.Items.IndexOf(cachedModelItem));
                                 // Focus is requested later from a worker thread, then marshalled
                                 // back to the UI thread by Invoke.
                                 Task.Run(() =>
@@ -220,7 +220,7 @@ namespace ChatAI_Translater
                         catch
                         {
                         }
-                        DepressWarning = warning;
+                        SuppressPrompts = wasSuppressed;
                     }
                 }
             }
@@ -240,7 +240,7 @@ namespace ChatAI_Translater
                     CacheModel = modelInfo.Name;
                     // Only a selection made after Load sets DialogResult, which closes a dialog
                     // shown with ShowDialog.
-                    if (!DepressWarning)
+                    if (!SuppressPrompts)
                     {
                         DialogResult = DialogResult.OK;
                     }
@@ -252,7 +252,7 @@ namespace ChatAI_Translater
         {
             // Warnings and auto-close start only once the form has loaded. Values set before the
             // form is shown do not trigger them.
-            DepressWarning = false;
+            SuppressPrompts = false;
         }
     }
 }
