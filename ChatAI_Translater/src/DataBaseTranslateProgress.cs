@@ -638,7 +638,7 @@ namespace ChatAI_Translater
             // The history file name is relative, so it lands in the current working directory. The
             // write holds the TranslateRecords and translated locks and is started before the SQL
             // export dialog.
-            FunnelHelper.RunAsync(() => { return Task.Run(() => { try { lock (TranslateRecords) { lock (translated) { TranslateRecords.WriteXml("TranslatedData.xml"); } } } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在保存历史数据");
+            FunnelHelper.Run(() => { return Task.Run(() => { try { lock (TranslateRecords) { lock (translated) { TranslateRecords.WriteXml("TranslatedData.xml"); } } } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在保存历史数据");
             SaveRecords();
             base.OnClosing(e);
         }
@@ -649,7 +649,7 @@ namespace ChatAI_Translater
             // TableToTranslate is replaced by a copy so the worker never uses the caller's table.
             // A missing or unreadable history file is ignored, and a table not present in history
             // is added empty before PrepareTable keys it.
-            FunnelHelper.RunAsync(() => { return Task.Run(() => { try { TableToTranslate = TableToTranslate?.Copy(); translated.TableName = TableToTranslate?.TableName; try { TranslateRecords.ReadXml("TranslatedData.xml"); } catch { }; if (!TranslateRecords.Tables.Contains(translated.TableName)) { TranslateRecords.Tables.Add(translated); } translated = TranslateRecords.Tables[translated.TableName]; PrepareTable(); } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在读取历史数据");
+            FunnelHelper.Run(() => { return Task.Run(() => { try { TableToTranslate = TableToTranslate?.Copy(); translated.TableName = TableToTranslate?.TableName; try { TranslateRecords.ReadXml("TranslatedData.xml"); } catch { }; if (!TranslateRecords.Tables.Contains(translated.TableName)) { TranslateRecords.Tables.Add(translated); } translated = TranslateRecords.Tables[translated.TableName]; PrepareTable(); } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在读取历史数据");
             if (TableToTranslate == null)
             {
                 return;

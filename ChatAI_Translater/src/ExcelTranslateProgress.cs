@@ -475,7 +475,7 @@ namespace ChatAI_Translater
         private void TranslateProgress_Load(object sender, EventArgs e)
         {
             gb_Cooldown.Visible = ShowCooldown;
-            FunnelAnimation.FunnelHelper.RunAsync(() =>
+            FunnelAnimation.FunnelHelper.Run(() =>
             {
                 return Task.Run(() =>
                 {

@@ -183,7 +183,7 @@ namespace ChatAI_Translater
         bool FetchServices()
         {
             string error = null;
-            FunnelHelper.RunAsync(async () =>
+            FunnelHelper.Run(async () =>
             {
                 try
                 {
@@ -259,7 +259,7 @@ namespace ChatAI_Translater
             }
             AskResult answer = null;
             string error = null;
-            FunnelHelper.RunAsync(async () =>
+            FunnelHelper.Run(async () =>
             {
                 try
                 {

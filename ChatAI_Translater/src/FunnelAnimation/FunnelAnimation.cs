@@ -28,18 +28,17 @@ namespace FunnelAnimation
                 if (form != null)
                     form.Close();
             }
-            return;
         }
         /// <summary>
         /// Blocks until the work finishes, since ShowDialog returns only when the form closes.
         /// </summary>
-        public static void RunAsync(Func<Task> action, string Title = "正在处理中，请稍侯……")
+        public static void Run(Func<Task> action, string title = "正在处理中，请稍侯……")
         {
             using (FunnelForm form = new FunnelForm())
             {
                 FunnelHelper.action = action;
                 form.Load += DoAction;
-                form.Text = Title;
+                form.Text = title;
                 currentForm = form;
                 form.ShowDialog();
             }
