@@ -16,7 +16,6 @@ namespace ChatAI_Translater
         private Panel pnl_Save;
         private Button btn_Save;
         private GroupBox gb_ServerType;
-        private ComboBox comboBox1;
 
         public DataBaseConnection()
         {
