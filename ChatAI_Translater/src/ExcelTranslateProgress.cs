@@ -14,7 +14,7 @@ namespace ChatAI_Translater
         /// Static, so shared by every instance of this form; set on a failed answer and reset by
         /// the constructor.
         /// </summary>
-        static bool Terminal = false;
+        static bool Terminated = false;
         /// <summary>
         /// Written as the result for cells with an empty source or no matching answer.
         /// </summary>
@@ -36,16 +36,16 @@ namespace ChatAI_Translater
         private List<string> Rests = new List<string>();
 
         #region 显示信息
-        private int _cri;
+        private int _currentRowIndex;
         /// <summary>
         /// Set from the worker thread; while IsAutoFollowing it also moves the viewed row.
         /// </summary>
         protected int CurrentRowIndex
         {
-            get => _cri;
+            get => _currentRowIndex;
             set
             {
-                _cri = value;
+                _currentRowIndex = value;
                 if (IsAutoFollowing)
                 {
                     RowIndex = value;
@@ -53,13 +53,13 @@ namespace ChatAI_Translater
             }
         }
 
-        private int _cci;
+        private int _currentColIndex;
         protected int CurrentColIndex
         {
-            get => _cci;
+            get => _currentColIndex;
             set
             {
-                _cci = value;
+                _currentColIndex = value;
                 if (IsAutoFollowing)
                 {
                     ColIndex = value;
@@ -68,31 +68,31 @@ namespace ChatAI_Translater
         }
 
 
-        private int _ri = -1;
+        private int _rowIndex = -1;
         protected int RowIndex
         {
-            get => _ri;
+            get => _rowIndex;
             set
             {
                 // Out-of-range values are ignored, so stepping before row 0 or past the last row
                 // leaves the view where it is. The label is 1-based: index 0 shows 1.
                 if (value >= 0 && TableToTranslate.Rows.Count > value)
                 {
-                    _ri = value;
+                    _rowIndex = value;
                     // Invoke because the worker reaches this setter through CurrentRowIndex.
-                    lab_RowNo.Invoke(() => { lab_RowNo.Text = (_ri + 1).ToString(); });
+                    lab_RowNo.Invoke(() => { lab_RowNo.Text = (_rowIndex + 1).ToString(); });
                 }
             }
         }
 
         private bool IsAutoFollowing = true;
 
-        private int _ci = -1;
+        private int _colIndex = -1;
         protected int ColIndex
         {
             get
             {
-                return _ci;
+                return _colIndex;
             }
             set
             {
@@ -102,8 +102,8 @@ namespace ChatAI_Translater
                 {
                     if (value >= 0 && TableToTranslate.Columns.Count > value)
                     {
-                        _ci = value;
-                        lab_ColName.Invoke(() => { lab_ColName.Text = TableToTranslate.Columns[_ci].ColumnName.ToString(); });
+                        _colIndex = value;
+                        lab_ColName.Invoke(() => { lab_ColName.Text = TableToTranslate.Columns[_colIndex].ColumnName; });
                         txt_Source.Invoke(() => { txt_Source.Text = LANVONEX.工.转.ToString(TableToTranslate.Rows[RowIndex][value]); });
                         txt_Translated.Invoke(() =>
                         {
@@ -159,7 +159,7 @@ namespace ChatAI_Translater
         {
             InitializeComponent();
             bg = new BackgroundWorker();
-            Terminal = false;
+            Terminated = false;
             dbType = "MySQL";
         }
 
@@ -232,51 +232,51 @@ namespace ChatAI_Translater
                 // sharing a key, only the first is kept.
                 foreach (System.Data.DataRow row in translated.Rows)
                 {
-                    bool isOk = false;
+                    bool dropRow = false;
                     string filter = String.Empty;
                     foreach (var key in keyFields)
                     {
                         var value = LANVONEX.工.转.ToString(row[key]);
                         if (string.IsNullOrEmpty(value))
                         {
-                            isOk = true;
+                            dropRow = true;
                             break;//key是空的就跳过这一条
                         }
-                        string temFilter = $" {key} = '{value}' ";
-                        if (!string.IsNullOrEmpty(filter) && !string.IsNullOrEmpty(temFilter))
+                        string keyFilter = $" {key} = '{value}' ";
+                        if (!string.IsNullOrEmpty(filter) && !string.IsNullOrEmpty(keyFilter))
                         {
                             filter += " and ";
                         }
-                        filter += temFilter;
+                        filter += keyFilter;
                     }
-                    if (!isOk)
+                    if (!dropRow)
                     {
                         foreach (var item in translateColumns)
                         {
                             string toColumn = item.Value.ToColumn;
                             if (LANVONEX.工.转.ToString(row[toColumn + "_translated"]) == "翻译被终止")
                             {
-                                isOk = true;
+                                dropRow = true;
                                 break;//这个值无效
                             }
                             if (LANVONEX.工.转.ToString(row[toColumn + "_translated"]) == "服务器访问 异常。翻译失败")
                             {
-                                isOk = true;
+                                dropRow = true;
                                 break;//这个值无效
                             }
                             if (string.IsNullOrEmpty(LANVONEX.工.转.ToString(row[toColumn + "_translated"])))
                             {
-                                isOk = true;
+                                dropRow = true;
                                 break;//这个值无效
                             }
                         }
                     }
-                    if (isOk)
+                    if (dropRow)
                     {
                         continue;
                     }
-                    var v = tClone.Select(filter);
-                    if (v.Length == 0)
+                    var matches = tClone.Select(filter);
+                    if (matches.Length == 0)
                     {
                         DataRow dr = tClone.NewRow();
                         LANVONEX.工应.数据.安全复制行(row, ref dr);
@@ -361,7 +361,7 @@ namespace ChatAI_Translater
         /// </summary>
         public System.Data.DataRow NewTranslatingRow(DataRow dr)
         {
-            System.Data.DataRow day = null;
+            System.Data.DataRow record = null;
             if (translated != null)
             {
                 lock (translated)
@@ -373,17 +373,17 @@ namespace ChatAI_Translater
                     }
                     // Added under the lock, as the UI thread writes the table while the worker
                     // runs.
-                    day = translated.NewRow();
-                    day[KeyColumnName] = dr.Table.Rows.IndexOf(dr);
-                    day.SetData("SourceRow", dr);
-                    translated.Rows.Add(day);
+                    record = translated.NewRow();
+                    record[KeyColumnName] = dr.Table.Rows.IndexOf(dr);
+                    record.SetData("SourceRow", dr);
+                    translated.Rows.Add(record);
                 }
             }
             else
             {
                 throw new Exception("没有锚定列或者翻译记录读取异常");
             }
-            return day;
+            return record;
         }
 
 
@@ -419,7 +419,7 @@ namespace ChatAI_Translater
         }
 
 
-        private void InitialProgressbar(BackgroundWorker bg)
+        private void InitializeProgressBar(BackgroundWorker bg)
         {
             bg.ReportProgress(0, (Action)(() =>
             {
@@ -436,7 +436,7 @@ namespace ChatAI_Translater
             }));
 
         }
-        private void ResetProgressbar(BackgroundWorker bg)
+        private void ResetProgressBar(BackgroundWorker bg)
         {
             bg.ReportProgress(0, (Action)(() =>
             {
@@ -517,7 +517,7 @@ namespace ChatAI_Translater
 
             this.bg.DoWork += Bg_DoWork;
             this.bg.RunWorkerCompleted += this.Bg_RunWorkerCompleted;
-            this.bg.ProgressChanged += this.Bg_ProgressChangedBg_ProgressChanged;
+            this.bg.ProgressChanged += this.Bg_ProgressChanged;
             this.bg.WorkerReportsProgress = true;
             this.bg.WorkerSupportsCancellation = true;
             this.bg.RunWorkerAsync();
@@ -527,7 +527,7 @@ namespace ChatAI_Translater
         {
             try
             {
-                InitialProgressbar(bg);
+                InitializeProgressBar(bg);
                 Func<string, bool> ExitEvent = (string errorMsg) => { try { LANVONEX.Logger.Instance.Log("BG_DoWork:Complex Exception."); LANVONEX.Logger.Instance.Log("BG_DoWork:ExitEvent" + errorMsg); } catch (Exception) { } return true; };
                 var messages = new List<Models.DTO.PromptMessage>();
                 var requests = new List<List<Models.DTO.PromptMessage>>();
@@ -566,13 +566,13 @@ namespace ChatAI_Translater
                                 // counts it.
                                 if (trow != null && LANVONEX.工.转.ToInt(trow["rework"]) == 0)
                                 {
-                                    foreach (var oggroup in translateColumns)
+                                    foreach (var column in translateColumns)
                                     {
                                         if (bg.CancellationPending)
                                         {
                                             if (ExitEvent("终止执行")) { return; }
                                         }
-                                        bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, trow));
+                                        bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, trow));
                                     }
                                     continue;
                                 }
@@ -581,9 +581,9 @@ namespace ChatAI_Translater
                                     // Runs on the worker thread; the setters marshal label and
                                     // text updates with Invoke.
                                     CurrentRowIndex = TableToTranslate.Rows.IndexOf(row);
-                                    foreach (var oggroup in translateColumns)
+                                    foreach (var column in translateColumns)
                                     {
-                                        if (Terminal) { break; }
+                                        if (Terminated) { break; }
                                         k++;
                                         if (bg.CancellationPending)
                                         {
@@ -592,29 +592,29 @@ namespace ChatAI_Translater
                                                 // On cancel the current cell is counted before
                                                 // returning; messages still gathering for a round
                                                 // are not sent.
-                                                bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row));
+                                                bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, row));
                                                 return;
                                             }
                                         }
 
                                         // A mapped column missing from the source sheet counts as
                                         // done without a request.
-                                        if (!TableToTranslate.Columns.Contains(oggroup.Key)) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row)); continue; }
-                                        CurrentColIndex = TableToTranslate.Columns.IndexOf(oggroup.Key);
+                                        if (!TableToTranslate.Columns.Contains(column.Key)) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, row)); continue; }
+                                        CurrentColIndex = TableToTranslate.Columns.IndexOf(column.Key);
                                         // Ordinal of the target column in translated; the progress
                                         // handler writes the result through this index.
-                                        int colHandle = translated.Columns.IndexOf(oggroup.Value.ToColumn + "_translated");
+                                        int colHandle = translated.Columns.IndexOf(column.Value.ToColumn + "_translated");
 
-                                        var msg = LANVONEX.工.转.ToString(row[oggroup.Key]);
+                                        var msg = LANVONEX.工.转.ToString(row[column.Key]);
                                         var msgtype = TranslateType;
-                                        bool has = false;
+                                        bool hasChinese = false;
                                         try
                                         {
                                             // Looks for at least one ideograph in U+4E00 to
-                                            // U+9FA5; if the regex throws, has stays false.
+                                            // U+9FA5; if the regex throws, hasChinese stays false.
                                             // c2f skips cells without one, f2c skips cells
                                             // with one.
-                                            has = System.Text.RegularExpressions.Regex.IsMatch(msg, @"[\u4e00-\u9fa5]");
+                                            hasChinese = System.Text.RegularExpressions.Regex.IsMatch(msg, @"[\u4e00-\u9fa5]");
                                         }
                                         catch (Exception ex) { try { LANVONEX.Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch (Exception e2) { } }
                                         switch (msgtype)
@@ -625,12 +625,12 @@ namespace ChatAI_Translater
                                                     // next column, skipping the report at the end of the
                                                     // loop, so the progress step has to be reported
                                                     // first.
-                                                    if (!has) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row)); continue; }
+                                                    if (!hasChinese) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, row)); continue; }
                                                     break;
                                                 }
                                             case TranslateType.f2c:
                                                 {
-                                                    if (has) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row)); continue; }
+                                                    if (hasChinese) { bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, row)); continue; }
                                                     break;
                                                 }
                                             // f2f and any type not listed send every cell without
@@ -647,7 +647,7 @@ namespace ChatAI_Translater
                                         {
                                             ColHandle = colHandle,
                                             SourceMessage = msg,
-                                            Limit = oggroup.Value.Limit,
+                                            Limit = column.Value.Limit,
                                             SourceRow = row,
                                             TargetRow = NewTranslatingRow(row),
                                         };
@@ -663,8 +663,7 @@ namespace ChatAI_Translater
                                             requests.Add(messages);
                                             if (requests.Count >= SessionsCount || k == messagecount)
                                             {
-                                                var taskss = new List<Task>();
-                                                var rk = 0;
+                                                var tasks = new List<Task>();
                                                 bg.ReportProgress(0, (Action)(() =>
                                                 {
                                                     try
@@ -739,11 +738,11 @@ namespace ChatAI_Translater
                                                                     ErrorEvent(newRequests, "询问时遇到问题，无法继续");
                                                                     System.Windows.Forms.MessageBox.Show("服务器访问 异常。翻译失败。");
 
-                                                                    // Terminal is static and checked at the top of each
+                                                                    // Terminated is static and checked at the top of each
                                                                     // column loop, so once it is set no further cell is
                                                                     // queued in this run; rows already recorded as done
                                                                     // still report their progress.
-                                                                    Terminal = true;
+                                                                    Terminated = true;
                                                                     return;//如果还要重试的话就会白白消耗费用
                                                                 }
                                                                 else
@@ -759,8 +758,6 @@ namespace ChatAI_Translater
                                                                         var translatedMessages = answer.Data;
                                                                         if (translatedMessages != null)
                                                                         {
-                                                                            int newRowCount = 1;
-
                                                                             foreach (var item in newRequests)
                                                                             {
                                                                                 errorMessages.Add(item);
@@ -784,16 +781,15 @@ namespace ChatAI_Translater
                                                                                 // Only the first answer with a matching ID is used.
                                                                                 // An empty result still counts as done and is
                                                                                 // written to the record as an empty string.
-                                                                                string message_cache = translatedMessages.Where(r => r.任务ID == item.MissionID).First().翻译结果;
-                                                                                if (!string.IsNullOrEmpty(message_cache))
+                                                                                string translation = translatedMessages.Where(r => r.任务ID == item.MissionID).First().翻译结果;
+                                                                                if (!string.IsNullOrEmpty(translation))
                                                                                 {
                                                                                     //完成了工作的就去除
                                                                                     errorMessages.Remove(item);
                                                                                 }
-                                                                                item.TranslatedMessage = message_cache;
+                                                                                item.TranslatedMessage = translation;
                                                                                 item.Done = true;
                                                                                 successfulMessages.Add(new Models.DTO.PromptMessage(item));
-                                                                                newRowCount++;
                                                                             }
                                                                         }
                                                                         bg.ReportProgress(1, successfulMessages);
@@ -803,10 +799,9 @@ namespace ChatAI_Translater
                                                                     }
                                                                     try { LANVONEX.Logger.Instance.Log("Queue translated successfully"); } catch (Exception ex1) { }
                                                                 }
-                                                                return;
                                                             });
                                                         }))(request);
-                                                        taskss.Add(t);
+                                                        tasks.Add(t);
                                                     }
                                                     catch (Exception ex ) {
                                                         // Reached when translateEvent throws before
@@ -830,12 +825,11 @@ namespace ChatAI_Translater
 
                                                         }));
                                                     }
-                                                    rk++;
                                                 }
                                                 // Blocks the worker until every group of the round
                                                 // has answered, so at most SessionsCount requests
                                                 // are in flight and rounds never overlap.
-                                                Task.WaitAll(taskss.ToArray());
+                                                Task.WaitAll(tasks.ToArray());
                                                 requests.Clear();
                                                 // Fresh list for the next group; the previous one
                                                 // belonged to the round just sent.
@@ -863,11 +857,11 @@ namespace ChatAI_Translater
                                         {
                                             closeGroup();
                                         }
-                                        bg.ReportProgress(1, new KeyValuePair<string, DataRow>(oggroup.Key, row));
+                                        bg.ReportProgress(1, new KeyValuePair<string, DataRow>(column.Key, row));
                                     }
                                 }
                             }
-                            if (!Terminal && (messages.Count > 0 || requests.Count > 0))
+                            if (!Terminated && (messages.Count > 0 || requests.Count > 0))
                             {
                                 k = messagecount;
                                 closeGroup();
@@ -878,7 +872,7 @@ namespace ChatAI_Translater
                 do
                 {
                 } while (WorkingSessions > 0);
-                ResetProgressbar(bg);
+                ResetProgressBar(bg);
 
             }
             catch (Exception ex)
@@ -906,11 +900,11 @@ namespace ChatAI_Translater
         /// raises this event through the context that started it, so controls are touched directly
         /// here.
         /// </summary>
-        private void Bg_ProgressChangedBg_ProgressChanged(object? sender, ProgressChangedEventArgs e)
+        private void Bg_ProgressChanged(object? sender, ProgressChangedEventArgs e)
         {
             try
             {
-                if (e.UserState != null && e.UserState is List<Models.DTO.PromptMessage> e_pmlist)
+                if (e.UserState != null && e.UserState is List<Models.DTO.PromptMessage>)
                 {
                     switch (e.ProgressPercentage)
                     {
@@ -982,7 +976,6 @@ namespace ChatAI_Translater
             {
                 IsDone = true;
                 base.DialogResult = DialogResult.OK;
-                return;
             }
             catch (Exception) { }
 
@@ -1131,7 +1124,7 @@ namespace ChatAI_Translater
             {
                 if (translateColumns != null && TableToTranslate != null)
                 {
-                    bool isFirstCol = false; ;
+                    bool isFirstCol = false;
                     while (ci >= 0 && !translateColumns.ContainsKey(LANVONEX.工.转.ToString(TableToTranslate.Columns[ci])))
                     {
                         ci--;
