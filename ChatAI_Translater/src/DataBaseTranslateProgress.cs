@@ -59,7 +59,7 @@ namespace ChatAI_Translater
         /// </summary>
         static List<Tuple<DataRow, string, string>> MessagesOnPrompt = new List<Tuple<DataRow, string, string>>();
 
-        static bool Terminal = false;
+        static bool Terminated = false;
 
         public int ServiceIndex { get; set; }
 
@@ -108,24 +108,24 @@ namespace ChatAI_Translater
         /// <summary>
         /// -1 means nothing is selected yet.
         /// </summary>
-        int _ri = -1, _cri = -1, _cci = -1;
+        int _rowIndex = -1, _currentRowIndex = -1, _currentColIndex = -1;
         bool IsAutoFollowing = true;
-        int _ci = -1;
+        int _colIndex = -1;
 
         //当前编辑的行号
         protected int RowIndex
         {
-            get { return _ri; }
+            get { return _rowIndex; }
             set
             {
                 // Out-of-range values are ignored, so stepping past the first or last row leaves
                 // the selection where it is.
                 if (value >= 0 && TableToTranslate.Rows.Count > value)
                 {
-                    _ri = value;
+                    _rowIndex = value;
                     // Invoke is needed because the worker thread sets this through
                     // CurrentRowIndex.
-                    lab_RowNo.Invoke(() => { lab_RowNo.Text = (_ri + 1).ToString(); });
+                    lab_RowNo.Invoke(() => { lab_RowNo.Text = (_rowIndex + 1).ToString(); });
                 }
             }
         }
@@ -133,10 +133,10 @@ namespace ChatAI_Translater
         //工作线程中发现并正在翻译的行号
         protected int CurrentRowIndex
         {
-            get { return _cri; }
+            get { return _currentRowIndex; }
             set
             {
-                _cri = value;
+                _currentRowIndex = value;
                 // The view follows the worker only while IsAutoFollowing is set.
                 if (IsAutoFollowing) { RowIndex = value; }
             }
@@ -145,10 +145,10 @@ namespace ChatAI_Translater
         //工作线程中发现并正在翻译的列号
         protected int CurrentColIndex
         {
-            get { return _cci; }
+            get { return _currentColIndex; }
             set
             {
-                _cci = value;
+                _currentColIndex = value;
                 if (IsAutoFollowing) { ColIndex = value; }
             }
         }
@@ -156,13 +156,13 @@ namespace ChatAI_Translater
         //当前编辑的列号
         protected int ColIndex
         {
-            get { return _ci; }
+            get { return _colIndex; }
             set
             {
                 if (TableToTranslate != null && value >= 0 && TableToTranslate.Columns.Count > value)
                 {
-                    _ci = value;
-                    lab_ColName.Invoke(() => { lab_ColName.Text = TableToTranslate.Columns[_ci].ColumnName.ToString(); });
+                    _colIndex = value;
+                    lab_ColName.Invoke(() => { lab_ColName.Text = TableToTranslate.Columns[_colIndex].ColumnName; });
                     txt_Source.Invoke(() => { txt_Source.Text = 工.转.ToString(TableToTranslate.Rows[RowIndex][value]); });
 
                     txt_Translated.Invoke(() =>
@@ -207,7 +207,7 @@ namespace ChatAI_Translater
         {
             InitializeComponent();
             bg = new System.ComponentModel.BackgroundWorker();
-            Terminal = false;
+            Terminated = false;
         }
 
         /// <summary>
@@ -251,26 +251,26 @@ namespace ChatAI_Translater
             }
 
             //将锚定列设置为翻译记录的主键
-            DataTable ats = translated.Clone();
+            DataTable keyedRecords = translated.Clone();
 
             try
             {
-                ats.TableName = translated.TableName;
+                keyedRecords.TableName = translated.TableName;
                 DataColumn[] keyColumns = new DataColumn[whereColumns.Count];
                 for (int i = 0; i < whereColumns.Count; i++)
                 {
-                    keyColumns[i] = ats.Columns[whereColumns[i]];
+                    keyColumns[i] = keyedRecords.Columns[whereColumns[i]];
                 }
                 // The primary key is what lets Rows.Find in ReadTranslated and NewTranslatingRow
                 // look rows up by anchor values. The key order follows whereColumns.
-                ats.PrimaryKey = keyColumns;
-                foreach (DataRow newRow in translated.Rows)
+                keyedRecords.PrimaryKey = keyColumns;
+                foreach (DataRow row in translated.Rows)
                 {
                     bool defect = false;//检测是否有空值
                     string filter = string.Empty;
                     foreach (var cell in whereColumns)
                     {
-                        string newCell = 工.转.ToString(newRow[cell]);
+                        string newCell = 工.转.ToString(row[cell]);
                         if (string.IsNullOrEmpty(newCell))
                         {
                             defect = true;
@@ -278,29 +278,29 @@ namespace ChatAI_Translater
                         }
                         // Builds a Select filter over the anchor columns, for example " id = '5'
                         // and  lang = 'en' ".
-                        string newline = $" {cell} = '{newCell}' ";
-                        if (!string.IsNullOrEmpty(filter) && !string.IsNullOrEmpty(newline))
+                        string keyFilter = $" {cell} = '{newCell}' ";
+                        if (!string.IsNullOrEmpty(filter) && !string.IsNullOrEmpty(keyFilter))
                         {
                             filter += " and ";
                         }
-                        filter += newline;
+                        filter += keyFilter;
                     }
                     if (defect == false)
                     {
                         foreach (var item in translateColumns)
                         {
-                            var newValue = item.Value.ToColumn;
-                            if (工.转.ToString(newRow[newValue + "_translated"]) == "翻译被终止")
+                            var toColumn = item.Value.ToColumn;
+                            if (工.转.ToString(row[toColumn + "_translated"]) == "翻译被终止")
                             {
                                 defect = true;
                                 break;
                             }
-                            if (工.转.ToString(newRow[newValue + "_translated"]) == "服务器访问 异常。翻译失败")
+                            if (工.转.ToString(row[toColumn + "_translated"]) == "服务器访问 异常。翻译失败")
                             {
                                 defect = true;
                                 break;
                             }
-                            if (string.IsNullOrEmpty(工.转.ToString(newRow[newValue + "_translated"])))
+                            if (string.IsNullOrEmpty(工.转.ToString(row[toColumn + "_translated"])))
                             {
                                 defect = true;
                                 break;
@@ -311,12 +311,12 @@ namespace ChatAI_Translater
                     {
                         // Only the first row for an anchor combination is copied. Adding a second
                         // row with the same key would break the primary key.
-                        var check = ats.Select(filter);
-                        if (check.Length == 0)
+                        var matches = keyedRecords.Select(filter);
+                        if (matches.Length == 0)
                         {
-                            var newRoute = ats.NewRow();
-                            工应.数据.安全复制行(newRow, ref newRoute);
-                            ats.Rows.Add(newRoute);
+                            var copy = keyedRecords.NewRow();
+                            工应.数据.安全复制行(row, ref copy);
+                            keyedRecords.Rows.Add(copy);
                         }
                     }
                 }
@@ -332,8 +332,8 @@ namespace ChatAI_Translater
                 {
                 }
             }
-            //UI线程直接操作这个ATs
-            translated = ats;
+            //UI线程直接操作这个keyedRecords
+            translated = keyedRecords;
             // The DataSet holds one table per name, so the loaded table is removed before the
             // keyed copy takes its place.
             TranslateRecords.Tables.Remove(translated.TableName);
@@ -495,12 +495,12 @@ namespace ChatAI_Translater
                         StringBuilder subQuery = new StringBuilder();
                         foreach (var item in translateColumns)
                         {
-                            var handleKey = item.Value.ToColumn;
+                            var toColumn = item.Value.ToColumn;
                             // NOWORK, the two failure markers, empty text and the columns listed
                             // in the row's skips are left out of the SET list.
-                            if (!工.转.ToString(row["skips"]).Split(',').Contains(item.Key) && 工.转.ToString(row[handleKey + "_translated"]) != NOWORK && 工.转.ToString(row[handleKey + "_translated"]) != "翻译被终止" && 工.转.ToString(row[handleKey + "_translated"]) != "服务器访问 异常。翻译失败" && !string.IsNullOrEmpty(工.转.ToString(row[handleKey + "_translated"])))
+                            if (!工.转.ToString(row["skips"]).Split(',').Contains(item.Key) && 工.转.ToString(row[toColumn + "_translated"]) != NOWORK && 工.转.ToString(row[toColumn + "_translated"]) != "翻译被终止" && 工.转.ToString(row[toColumn + "_translated"]) != "服务器访问 异常。翻译失败" && !string.IsNullOrEmpty(工.转.ToString(row[toColumn + "_translated"])))
                             {
-                                subQuery.AppendFormat("{0} = '{1}',", handleKey, EscapeSqlValue(工.转.ToString(row[handleKey + "_translated"])));
+                                subQuery.AppendFormat("{0} = '{1}',", toColumn, EscapeSqlValue(工.转.ToString(row[toColumn + "_translated"])));
                             }
                         }
                         if (subQuery.Length > 0)
@@ -556,8 +556,7 @@ namespace ChatAI_Translater
                         OverwritePrompt = true,
                         CreatePrompt = true,
                     };
-                    DialogResult result = sfd.ShowDialog();
-                    if (result != DialogResult.OK)
+                    if (sfd.ShowDialog() != DialogResult.OK)
                     {
                         return;
                     }
@@ -567,13 +566,12 @@ namespace ChatAI_Translater
                         File.Delete(PathFileName);
                     }
 
-                    using (FileStream sw = new FileStream(PathFileName, FileMode.Create))
+                    using (FileStream stream = new FileStream(PathFileName, FileMode.Create))
                     {
                         // Encoding.GetBytes adds no byte order mark, so the script is UTF-8
                         // without BOM.
-                        var encoding = Encoding.UTF8;
-                        byte[] buffer = encoding.GetBytes(sqlQueries);
-                        sw.Write(buffer, 0, buffer.Length);
+                        byte[] buffer = Encoding.UTF8.GetBytes(sqlQueries);
+                        stream.Write(buffer, 0, buffer.Length);
                     }
                 }
             }
@@ -589,7 +587,7 @@ namespace ChatAI_Translater
             }
         }
 
-        private void InitialProgressbar(System.ComponentModel.BackgroundWorker bg)
+        private void InitializeProgressBar(System.ComponentModel.BackgroundWorker bg)
         {
             bg.ReportProgress(0, new Action(() =>
             {
@@ -605,7 +603,7 @@ namespace ChatAI_Translater
                 catch { }
             }));
         }
-        private void ResetProgressbar(System.ComponentModel.BackgroundWorker bg)
+        private void ResetProgressBar(System.ComponentModel.BackgroundWorker bg)
         {
             bg.ReportProgress(0, new Action(() =>
             {
@@ -649,7 +647,7 @@ namespace ChatAI_Translater
             // TableToTranslate is replaced by a copy so the worker never uses the caller's table.
             // A missing or unreadable history file is ignored, and a table not present in history
             // is added empty before PrepareTable keys it.
-            FunnelHelper.Run(() => { return Task.Run(() => { try { TableToTranslate = TableToTranslate?.Copy(); translated.TableName = TableToTranslate?.TableName; try { TranslateRecords.ReadXml("TranslatedData.xml"); } catch { }; if (!TranslateRecords.Tables.Contains(translated.TableName)) { TranslateRecords.Tables.Add(translated); } translated = TranslateRecords.Tables[translated.TableName]; PrepareTable(); } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在读取历史数据");
+            FunnelHelper.Run(() => { return Task.Run(() => { try { TableToTranslate = TableToTranslate?.Copy(); translated.TableName = TableToTranslate?.TableName; try { TranslateRecords.ReadXml("TranslatedData.xml"); } catch { } if (!TranslateRecords.Tables.Contains(translated.TableName)) { TranslateRecords.Tables.Add(translated); } translated = TranslateRecords.Tables[translated.TableName]; PrepareTable(); } catch (Exception ex) { try { Logger.Instance.Log(ex.Message + ":" + ex.StackTrace); } catch { } } }); }, "正在读取历史数据");
             if (TableToTranslate == null)
             {
                 return;
@@ -667,7 +665,7 @@ namespace ChatAI_Translater
             // 初始化BackgroundWorker
             bg.DoWork += Bg_DoWork;
             bg.RunWorkerCompleted += Bg_RunWorkerCompleted;
-            bg.ProgressChanged += Bg_ProgressChangedBg_ProgressChanged;
+            bg.ProgressChanged += Bg_ProgressChanged;
             bg.WorkerReportsProgress = true;
             bg.WorkerSupportsCancellation = true;
             // 启动BackgroundWorker进行翻译操作
@@ -684,7 +682,7 @@ namespace ChatAI_Translater
         {
             try
             {
-                InitialProgressbar(bg);
+                InitializeProgressBar(bg);
 
                 // Always returns true, so each caller checking it returns right after logging.
                 Func<string, bool> ExitEvent = new Func<string, bool>((string errorMsg) =>
@@ -694,7 +692,7 @@ namespace ChatAI_Translater
                     return true;
                 });
 
-                var bathPoints = new List<PromptMessage>();
+                var batch = new List<PromptMessage>();
                 var sessions = new List<List<PromptMessage>>();
                 if (TableToTranslate != null && translateColumns != null && translateEvent != null)
                 {
@@ -742,9 +740,9 @@ namespace ChatAI_Translater
 
                         foreach (var item in translateColumns)
                         {
-                            // Terminal only breaks this inner loop. Later rows are still visited,
+                            // Terminated only breaks this inner loop. Later rows are still visited,
                             // but no more prompts are queued once it is set.
-                            if (Terminal == true)
+                            if (Terminated == true)
                             {
                                 //这个循环里的循环全部自动结束趋于后面的保存
                                 break;
@@ -771,12 +769,12 @@ namespace ChatAI_Translater
                             CurrentColIndex = TableToTranslate.Columns.IndexOf(item.Key);
                             int colHandle = translated.Columns.IndexOf(item.Value.ToColumn + "_translated");
                             string newMessageToTranslate = 工.转.ToString(sourceRow[item.Key]);
-                            bool has = false;
+                            bool hasChinese = false;
                             try
                             {
                                 // One character in this CJK range is enough for the text to count
                                 // as Chinese. f2c then skips the text and c2f keeps it.
-                                has = System.Text.RegularExpressions.Regex.IsMatch(newMessageToTranslate, "[\u4e00-\u9fa5]");//检测是否有中文
+                                hasChinese = System.Text.RegularExpressions.Regex.IsMatch(newMessageToTranslate, "[\u4e00-\u9fa5]");//检测是否有中文
                             }
                             catch (Exception ex)
                             {
@@ -785,7 +783,7 @@ namespace ChatAI_Translater
                             switch (TranslateType)
                             {
                                 case TranslateType.f2c:
-                                    if (has == true)
+                                    if (hasChinese == true)
                                     {
                                         bg.ReportProgress(1, new KeyValuePair<string, DataRow>(item.Key, sourceRow));
                                         continue;
@@ -794,7 +792,7 @@ namespace ChatAI_Translater
                                 case TranslateType.f2f:
                                     break;
                                 case TranslateType.c2f:
-                                    if (has == false)
+                                    if (hasChinese == false)
                                     {
                                         bg.ReportProgress(1, new KeyValuePair<string, DataRow>(item.Key, sourceRow));
                                         continue;
@@ -811,7 +809,7 @@ namespace ChatAI_Translater
                             prompt.SourceRow = sourceRow;
                             prompt.TargetRow = NewTranslatingRow(sourceRow);
 
-                            bathPoints.Add(prompt);
+                            batch.Add(prompt);
                             // A batch closes when it holds GroupCountInOneSession prompts, or when
                             // countTrans reaches count (rows × translated columns). Closed batches
                             // wait in sessions until there are SessionsCount of them, so with the
@@ -819,7 +817,7 @@ namespace ChatAI_Translater
                             // requests.
                             closeBatch = () =>
                             {
-                                sessions.Add(bathPoints);
+                                sessions.Add(batch);
                                 // All queued sessions start together and Task.WaitAll blocks the
                                 // worker until every one finishes. Only then is the next batch
                                 // built, so at most SessionsCount requests are in flight.
@@ -865,9 +863,9 @@ namespace ChatAI_Translater
                                                 string newMessageToTranslate = "";
                                                 BlazorSystem.Shared.Communication.AskResult<ResponseMission[]>? answer = null;
                                                 List<RequestMission> requestList = new List<RequestMission>();
-                                                int rand = 0;
+                                                int invalidOffset = 0;
                                                 // Mission IDs are 1-based and consecutive over
-                                                // non-empty texts only; rand counts the skipped
+                                                // non-empty texts only; invalidOffset counts the skipped
                                                 // ones. For example, sources "a", "", "b" get IDs 1,
                                                 // none, 2, and the answers are matched back by these
                                                 // IDs.
@@ -876,10 +874,10 @@ namespace ChatAI_Translater
                                                     var prMessage = newRequests[i];
                                                     if (string.IsNullOrEmpty(prMessage.SourceMessage))
                                                     {
-                                                        rand--;
+                                                        invalidOffset--;
                                                         continue;
                                                     }
-                                                    prMessage.MissionID = i + rand + 1;
+                                                    prMessage.MissionID = i + invalidOffset + 1;
                                                     var mission = new RequestMission()
                                                     {
                                                         任务ID = prMessage.MissionID,
@@ -905,10 +903,10 @@ namespace ChatAI_Translater
 
                                                         MessageBox.Show("服务器访问 异常。翻译失败。");
 
-                                                        // Terminal is static, so a failed answer stops
+                                                        // Terminated is static, so a failed answer stops
                                                         // queuing in every open instance until the
                                                         // constructor resets it.
-                                                        Terminal = true;
+                                                        Terminated = true;
                                                         return;
                                                     }
 
@@ -935,20 +933,20 @@ namespace ChatAI_Translater
                                                                 // first match is used. A prompt with empty source or
                                                                 // no answer is marked NOWORK but is not added to
                                                                 // donelist, so its row is not written.
-                                                                var lns = answer.Data.Where(r => { return r.任务ID == item.MissionID; });
-                                                                if (string.IsNullOrEmpty(item.SourceMessage) || !lns.Any())
+                                                                var answers = answer.Data.Where(r => { return r.任务ID == item.MissionID; });
+                                                                if (string.IsNullOrEmpty(item.SourceMessage) || !answers.Any())
                                                                 {
                                                                     item.TranslatedMessage = NOWORK;
                                                                     item.Done = true;
                                                                     didNotFinished.Remove(item);
                                                                     continue;
                                                                 }
-                                                                string newOnewMessageToTranslate = lns.First().翻译结果;
-                                                                if (!string.IsNullOrEmpty(newOnewMessageToTranslate))
+                                                                string translation = answers.First().翻译结果;
+                                                                if (!string.IsNullOrEmpty(translation))
                                                                 {
                                                                     didNotFinished.Remove(item);
                                                                 }
-                                                                item.TranslatedMessage = newOnewMessageToTranslate;
+                                                                item.TranslatedMessage = translation;
                                                                 item.Done = true;
                                                                 donelist.Add(new PromptMessage(item));
                                                             }
@@ -984,9 +982,9 @@ namespace ChatAI_Translater
                                     }
                                     Task.WaitAll(tasks.ToArray());
                                     sessions.Clear();
-                                    // bathPoints is replaced rather than cleared because the old
+                                    // batch is replaced rather than cleared because the old
                                     // list object still sits inside sessions.
-                                    bathPoints = new List<PromptMessage>();
+                                    batch = new List<PromptMessage>();
                                     bg.ReportProgress(0, new Action(() =>
                                     {
                                         try
@@ -999,10 +997,10 @@ namespace ChatAI_Translater
                                 else
                                 {
                                     //构建下一个点
-                                    bathPoints = new List<PromptMessage>();
+                                    batch = new List<PromptMessage>();
                                 }
                             };
-                            if (bathPoints.Count >= GroupCountInOneSession || countTrans == count)
+                            if (batch.Count >= GroupCountInOneSession || countTrans == count)
                             {
                                 closeBatch();
                             }
@@ -1013,7 +1011,7 @@ namespace ChatAI_Translater
                     }
                     // Prompts still queued when the rows run out (the last cells were skipped or
                     // already done) go out as a last round.
-                    if (!Terminal && (bathPoints.Count > 0 || sessions.Count > 0))
+                    if (!Terminated && (batch.Count > 0 || sessions.Count > 0))
                     {
                         countTrans = count;
                         closeBatch();
@@ -1024,7 +1022,7 @@ namespace ChatAI_Translater
                 {
                     continue;
                 }
-                ResetProgressbar(bg);
+                ResetProgressBar(bg);
             }
             catch (Exception ex)
             {
@@ -1044,7 +1042,7 @@ namespace ChatAI_Translater
         /// touches the progress bars. Any exception here is swallowed, so a failing UI action never
         /// stops the worker.
         /// </summary>
-        private void Bg_ProgressChangedBg_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void Bg_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             try
             {
@@ -1226,20 +1224,20 @@ namespace ChatAI_Translater
                     var currentTranslate = ReadTranslated(nowRow);
                     if (currentTranslate != null)
                     {
-                        string newColumn = TableToTranslate.Columns[ColIndex].ColumnName;
+                        string currentCol = TableToTranslate.Columns[ColIndex].ColumnName;
                         // skips holds column names joined by commas; a name is appended only when
                         // not already listed.
                         string cols = LANVONEX.工.转.ToString(currentTranslate["skips"]);
                         if (chk_Skip.Checked == false)
                         {
-                            var newlist = cols.Split(',').Where(x => { return x.Trim() != newColumn; }).ToArray();
+                            var newlist = cols.Split(',').Where(x => { return x.Trim() != currentCol; }).ToArray();
                             cols = String.Join(",", newlist);
                         }
                         else
                         {
-                            if (!cols.Split(',').Contains(newColumn))
+                            if (!cols.Split(',').Contains(currentCol))
                             {
-                                cols += ("," + newColumn);
+                                cols += ("," + currentCol);
                             }
                         }
                         lock (translated) { currentTranslate["skips"] = cols; }
