@@ -32,7 +32,7 @@ namespace BlazorSystem.Server.Components
             try
             {
                 AIServiceSupplier? newservice = (AIServiceSupplier?)Activator.CreateInstance(typeof(T));
-                string AIName = newservice?.AIServicesSupplierName?.ToString() ?? "";
+                string AIName = newservice?.AIServicesSupplierName ?? "";
                 registeredAIServiceSuppliers.Add(AIName, newservice);
             }
             catch (Exception ex)
@@ -49,7 +49,7 @@ namespace BlazorSystem.Server.Components
         {
             try
             {
-                string AIName = newservice.AIName?.ToString() ?? "";
+                string AIName = newservice.AIName ?? "";
                 string ServiceName = newservice.ServiceName;
                 registeredAIServices.Add(ServiceName, newservice);
                 if (DataSource == null)
@@ -63,11 +63,11 @@ namespace BlazorSystem.Server.Components
                     newservice.ToDataRow(row);
                     DataSource.Rows.Add(row);
                 }
-                var createService = registeredAIServiceSuppliers.Where(supplier => supplier.Key == AIName);
-                if (createService.Any())
+                var matchingSuppliers = registeredAIServiceSuppliers.Where(supplier => supplier.Key == AIName);
+                if (matchingSuppliers.Any())
                 {
-                    var supplierType = createService.First().Value;
-                    AIServiceConnectionItem item = new AIServiceConnectionItem(newservice, () => this, supplierType.GetType());
+                    var supplier = matchingSuppliers.First().Value;
+                    AIServiceConnectionItem item = new AIServiceConnectionItem(newservice, () => this, supplier.GetType());
                     registeredAIServiceItems.Add(ServiceName, item);
                     if (!string.IsNullOrEmpty(item.AIServicesName))
                     {
@@ -94,16 +94,15 @@ namespace BlazorSystem.Server.Components
             try
             {
                 registeredAIServiceItems.Clear();
-                foreach (var AIService in registeredAIServices)
+                foreach (var entry in registeredAIServices)
                 {
-                    var newservice = AIService.Value;
-                    string AIName = newservice.AIName?.ToString() ?? "";
-                    string ServiceName = newservice.ServiceName?.ToString();
-                    var createService = registeredAIServiceSuppliers.Where(supplier => supplier.Key == AIName);
-                    if (createService.Any())
+                    var newservice = entry.Value;
+                    string AIName = newservice.AIName ?? "";
+                    var matchingSuppliers = registeredAIServiceSuppliers.Where(supplier => supplier.Key == AIName);
+                    if (matchingSuppliers.Any())
                     {
-                        var supplierType = createService.First().Value;
-                        AIServiceConnectionItem item = new AIServiceConnectionItem(newservice, () => this, supplierType.GetType());
+                        var supplier = matchingSuppliers.First().Value;
+                        AIServiceConnectionItem item = new AIServiceConnectionItem(newservice, () => this, supplier.GetType());
                         registeredAIServiceItems.Add(newservice.ServiceName, item);
                     }
 
@@ -186,15 +185,15 @@ namespace BlazorSystem.Server.Components
             {
                 var item = registeredAIServiceItems[serviceName];
 
-                Task<AskResult>? TaskCalculatePrice = item?.Ask(UserName, UserSettings, data);
-                if (TaskCalculatePrice == null)
+                Task<AskResult>? askTask = item?.Ask(UserName, UserSettings, data);
+                if (askTask == null)
                 {
-                    TaskCalculatePrice = Task.Factory.StartNew(() =>
+                    askTask = Task.Factory.StartNew(() =>
                     {
                         return new AskResult("服务未初始化", false, new Dictionary<string, string>());
                     });
                 }
-                return TaskCalculatePrice;
+                return askTask;
             }
 
             return Task.Factory.StartNew(() =>
@@ -208,15 +207,15 @@ namespace BlazorSystem.Server.Components
             if (registeredAIServiceItems.ContainsKey(serviceName))
             {
                 var item = registeredAIServiceItems[serviceName];
-                Task<AskResult>? TaskCalculatePrice = item?.Draw(UserName, UserSettings, data);
-                if (TaskCalculatePrice == null)
+                Task<AskResult>? drawTask = item?.Draw(UserName, UserSettings, data);
+                if (drawTask == null)
                 {
-                    TaskCalculatePrice = Task.Factory.StartNew(() =>
+                    drawTask = Task.Factory.StartNew(() =>
                     {
                         return new AskResult("服务未初始化", false, new Dictionary<string, string>());
                     });
                 }
-                return TaskCalculatePrice;
+                return drawTask;
             }
 
             return Task.Factory.StartNew(() =>
