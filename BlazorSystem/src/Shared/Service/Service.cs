@@ -35,10 +35,10 @@ namespace BlazorSystem.Shared.Service
         {
             if (LANVONEX.工.源头接口一致吗(typeof(T), typeof(ManageableFunction)))
             {
-                var aobj = Activator.CreateInstance<T>() as ManageableFunction;
-                if(aobj != null&&!functions.ContainsKey(aobj.FunctionName))
+                var function = Activator.CreateInstance<T>() as ManageableFunction;
+                if(function != null&&!functions.ContainsKey(function.FunctionName))
                 {
-                    functions.Add(aobj.FunctionName,aobj);
+                    functions.Add(function.FunctionName,function);
                 }
             }
         }
@@ -57,17 +57,17 @@ namespace BlazorSystem.Shared.Service
         {
             // Removing before adding ensures each handler is attached once, even if StartFunction
             // runs again on the same function.
-            foreach(var key in readfunctions.Keys)
+            foreach(var key in readChecks.Keys)
             {
                 function.ReadCheck -= key;
                 function.ReadCheck += key;
             }
-            foreach (var key in writefunctions.Keys)
+            foreach (var key in writeChecks.Keys)
             {
                 function.WriteCheck -= key;
                 function.WriteCheck += key;
             }
-            foreach (var key in otherfunctions.Keys)
+            foreach (var key in otherChecks.Keys)
             {
                 function.OtherCheck -= key;
                 function.OtherCheck += key;
@@ -96,11 +96,11 @@ namespace BlazorSystem.Shared.Service
         {
             add
             {
-                if (!readfunctions.ContainsKey(value)) readfunctions.Add(value, true);
+                if (!readChecks.ContainsKey(value)) readChecks.Add(value, true);
             }
             remove
             {
-                if (readfunctions.ContainsKey(value)) readfunctions.Remove(value);
+                if (readChecks.ContainsKey(value)) readChecks.Remove(value);
             }
         }
 
@@ -108,11 +108,11 @@ namespace BlazorSystem.Shared.Service
         {
             add
             {
-                if (!writefunctions.ContainsKey(value)) writefunctions.Add(value, true);
+                if (!writeChecks.ContainsKey(value)) writeChecks.Add(value, true);
             }
             remove
             {
-                if (writefunctions.ContainsKey(value)) writefunctions.Remove(value);
+                if (writeChecks.ContainsKey(value)) writeChecks.Remove(value);
             }
         }
 
@@ -121,16 +121,16 @@ namespace BlazorSystem.Shared.Service
         {
             add
             {
-                if (!otherfunctions.ContainsKey(value)) otherfunctions.Add(value, true);
+                if (!otherChecks.ContainsKey(value)) otherChecks.Add(value, true);
             }
             remove
             {
-                if (otherfunctions.ContainsKey(value)) otherfunctions.Remove(value);
+                if (otherChecks.ContainsKey(value)) otherChecks.Remove(value);
             }
         }
-        private Dictionary<FunctionCheckEvent, bool> readfunctions = new Dictionary<FunctionCheckEvent, bool>();
-        private Dictionary<FunctionCheckEvent, bool> writefunctions = new Dictionary<FunctionCheckEvent, bool>();
-        private Dictionary<FunctionOtherCheckEvent, bool> otherfunctions = new Dictionary<FunctionOtherCheckEvent, bool>();
+        private Dictionary<FunctionCheckEvent, bool> readChecks = new Dictionary<FunctionCheckEvent, bool>();
+        private Dictionary<FunctionCheckEvent, bool> writeChecks = new Dictionary<FunctionCheckEvent, bool>();
+        private Dictionary<FunctionOtherCheckEvent, bool> otherChecks = new Dictionary<FunctionOtherCheckEvent, bool>();
     }
 
     public class ServiceMgr
@@ -149,10 +149,10 @@ namespace BlazorSystem.Shared.Service
         {
             if (LANVONEX.工.源头接口一致吗(typeof(T), typeof(Service)))
             {
-                var aobj = Activator.CreateInstance<T>() as Service;
-                if (aobj != null && !servicesList.ContainsKey(typeof(T)))
+                var service = Activator.CreateInstance<T>() as Service;
+                if (service != null && !servicesList.ContainsKey(typeof(T)))
                 {
-                    servicesList.Add(typeof(T), aobj);
+                    servicesList.Add(typeof(T), service);
                 }
             }
         }
@@ -162,9 +162,8 @@ namespace BlazorSystem.Shared.Service
         /// </summary>
         public T? GetService<T>() where T : class
         {
-            var sT = servicesList.Where(t => LANVONEX.工.源头接口一致吗(t.Key ,typeof(T)) || 
-                                            LANVONEX.工.源头接口一致吗(t.Key, typeof(T)));
-            if (sT.Any())return sT.First().Value as T;
+            var matches = servicesList.Where(t => LANVONEX.工.源头接口一致吗(t.Key ,typeof(T)));
+            if (matches.Any())return matches.First().Value as T;
             else return null;
         }
 
