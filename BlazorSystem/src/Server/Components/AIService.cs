@@ -16,7 +16,7 @@ namespace BlazorSystem.Server.Components
     /// </summary>
     public class AIServiceSupplier
     {
-        private DataRow sRow;
+        private DataRow sourceRow;
         public string AIServiceName { get; private set; } = "";
         public Dictionary<string, string> Parameters = new Dictionary<string, string>();
         public AIServiceSupplier()
@@ -26,14 +26,14 @@ namespace BlazorSystem.Server.Components
         }
         public DataRow SourceRow
         {
-            get { return sRow; }
+            get { return sourceRow; }
             set {
-                sRow = value;
-                if (sRow != null)
+                sourceRow = value;
+                if (sourceRow != null)
                 {
                     // All spaces are removed before splitting, so no setting value can contain a
                     // space.
-                    string []args = 工.转.ToString(sRow["AIString"]).Replace(" ", "").Split(';');
+                    string []args = 工.转.ToString(sourceRow["AIString"]).Replace(" ", "").Split(';');
                     // AccessAddress is reset on each assignment, but ModelList and Key keep their
                     // previous values when the new row omits them.
                     AccessAddress = "";
@@ -43,22 +43,22 @@ namespace BlazorSystem.Server.Components
                         {
                             // All the text after the first '=' is the value. For example,
                             // "key=ab==" stores "ab==".
-                            var xs = arg.Trim('\r').Trim('\n').Split(new[] { '=' }, 2);
-                            if (xs.Length > 1)
+                            var nameValue = arg.Trim('\r').Trim('\n').Split(new[] { '=' }, 2);
+                            if (nameValue.Length > 1)
                             {
                                 // Keys are lower-cased, and a repeated key overwrites the earlier
                                 // value.
-                                Parameters[xs[0].ToLower()]=xs[1];
-                                switch (xs[0].ToLower())
+                                Parameters[nameValue[0].ToLower()]=nameValue[1];
+                                switch (nameValue[0].ToLower())
                                 {
-                                    case "accessaddress": AccessAddress = xs[1]; break;
-                                    case "modellist": ModelList = xs[1]; break;
-                                    case "key": Key = xs[1]; break;
+                                    case "accessaddress": AccessAddress = nameValue[1]; break;
+                                    case "modellist": ModelList = nameValue[1]; break;
+                                    case "key": Key = nameValue[1]; break;
                                 }
                             }
                         }
                     }
-                    AIServiceName=sRow["ServiceName"]?.ToString() ?? "";
+                    AIServiceName=sourceRow["ServiceName"]?.ToString() ?? "";
                 }
             }
         }
@@ -73,15 +73,15 @@ namespace BlazorSystem.Server.Components
         /// Returns false when GetMgr is unset or no function matches AIServiceName, so a missing
         /// setup counts as no right.
         /// </summary>
-        protected bool CheckAIFunction(string username,string Type)
+        protected bool CheckAIFunction(string username,string typeName)
         {
             if (GetMgr != null)
             {
                 var mgr=GetMgr();
-                var AIFun = mgr.GetAIFunction(this.AIServiceName ?? "");
-                if (AIFun != null)
+                var function = mgr.GetAIFunction(this.AIServiceName ?? "");
+                if (function != null)
                 {
-                    return AIFun.CheckOther(username,Type);
+                    return function.CheckOther(username,typeName);
                 }
 
             }
@@ -108,24 +108,24 @@ namespace BlazorSystem.Server.Components
                     string appendstring = "";
                     try
                     {
-                        foreach (var l in ModelList.Split(','))
+                        foreach (var entry in ModelList.Split(','))
                         {
-                            string subvalue = "";
-                            string subsvalue = "";
-                            decimal subdvalue = 0;
+                            string modelName = "";
+                            string description = "";
+                            decimal price = 0;
                             try
                             {
-                                if (!string.IsNullOrEmpty(l))
+                                if (!string.IsNullOrEmpty(entry))
                                 {
-                                    var ms = l.Split('/');
-                                    if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
-                                    if (ms.Length > 1) subsvalue = ms[1].Trim('\r').Trim('\n');
+                                    var fields = entry.Split('/');
+                                    if (fields.Length > 0) modelName = fields[0].Trim('\r').Trim('\n');
+                                    if (fields.Length > 1) description = fields[1].Trim('\r').Trim('\n');
                                 }
                             }
                             catch { }
                             // This value is never empty, because even an empty entry becomes
                             // "//0". As a result, every entry after the first gets a comma.
-                            var totalvalue = $"{subvalue}/{subsvalue}/{subdvalue}";
+                            var totalvalue = $"{modelName}/{description}/{price}";
                             if (!string.IsNullOrEmpty(appendstring))
                             {
                                 if (!string.IsNullOrEmpty(totalvalue))
@@ -150,27 +150,27 @@ namespace BlazorSystem.Server.Components
         /// </summary>
         public decimal GetPriceRate(string modelName)
         {
-            decimal PriceRate = 0;
+            decimal priceRate = 0;
             try
             {
-                foreach (var l in ModelList.Split(','))
+                foreach (var entry in ModelList.Split(','))
                 {
-                    string subvalue = "";
+                    string name = "";
                     try
                     {
-                        if (!string.IsNullOrEmpty(l))
+                        if (!string.IsNullOrEmpty(entry))
                         {
-                            var ms = l.Split('/');
-                            if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
-                            if (subvalue != modelName) continue;
-                            if (ms.Length > 2) PriceRate = 工.转.ToDecimal(ms[2]);
+                            var fields = entry.Split('/');
+                            if (fields.Length > 0) name = fields[0].Trim('\r').Trim('\n');
+                            if (name != modelName) continue;
+                            if (fields.Length > 2) priceRate = 工.转.ToDecimal(fields[2]);
                         }
                     }
                     catch { }
                 }
             }
             catch { }
-            return PriceRate;
+            return priceRate;
         }
         /// <summary>
         /// Returns the first non-empty model name, or "" when the list holds none.
@@ -180,22 +180,22 @@ namespace BlazorSystem.Server.Components
             string retString = "";
             try
             {
-                foreach (var l in ModelList.Split(','))
+                foreach (var entry in ModelList.Split(','))
                 {
-                    string subvalue = "";
+                    string modelName = "";
                     try
                     {
-                        if (!string.IsNullOrEmpty(l))
+                        if (!string.IsNullOrEmpty(entry))
                         {
-                            var ms = l.Split('/');
-                            if (ms.Length > 0) subvalue = ms[0].Trim('\r').Trim('\n');
-                            if (string.IsNullOrEmpty(subvalue))
+                            var fields = entry.Split('/');
+                            if (fields.Length > 0) modelName = fields[0].Trim('\r').Trim('\n');
+                            if (string.IsNullOrEmpty(modelName))
                             {
                                 continue;
                             }
                             else
                             {
-                                retString = subvalue;
+                                retString = modelName;
                                 break;
                             }
                         }
@@ -210,54 +210,54 @@ namespace BlazorSystem.Server.Components
 
     public class AIServiceConnectionItem
     {
-        AIService ServiceInfo;
-        AIServiceSupplier? ServiceDetail;
+        AIService service;
+        AIServiceSupplier? supplier;
         /// <summary>
-        /// T must derive from AIServiceSupplier and have a parameterless constructor, or this
+        /// supplierType must derive from AIServiceSupplier and have a parameterless constructor, or this
         /// throws.
         /// </summary>
-        public AIServiceConnectionItem(AIService serviceInfo,Func<AIServiceConnection> getMgr, Type T)
+        public AIServiceConnectionItem(AIService serviceInfo,Func<AIServiceConnection> getMgr, Type supplierType)
         {
-            ServiceInfo = serviceInfo;
-            if (!工.源头一致吗(T, typeof(AIServiceSupplier)))
+            service = serviceInfo;
+            if (!工.源头一致吗(supplierType, typeof(AIServiceSupplier)))
             {
-                throw new Exception("类型T:" + T.ToString() + "并非派生自AIServiceSupplier");
+                throw new Exception("类型T:" + supplierType.ToString() + "并非派生自AIServiceSupplier");
             }
-            var o=Activator.CreateInstance(T);
-            if (o == null)
+            var instance=Activator.CreateInstance(supplierType);
+            if (instance == null)
             {
-                throw new Exception("类型T:" + T.ToString() + "无法实例化");
+                throw new Exception("类型T:" + supplierType.ToString() + "无法实例化");
             }
-            ServiceDetail = (AIServiceSupplier)o;
+            supplier = (AIServiceSupplier)instance;
             // SourceRow is assigned before GetMgr. It parses settings only and never calls the
             // manager.
-            ServiceDetail.SourceRow = ServiceInfo.ToDataRow();
-            ServiceDetail.GetMgr = getMgr;
+            supplier.SourceRow = service.ToDataRow();
+            supplier.GetMgr = getMgr;
         }
 
-        public string AIServicesName { get { return ServiceInfo.ServiceName; } }
-        public string ModelString { get { return ServiceDetail.ModelString; } }
+        public string AIServicesName { get { return service.ServiceName; } }
+        public string ModelString { get { return supplier.ModelString; } }
         public Task<BlazorSystem.Shared.Communication.AskResult> Ask(string UserName, Dictionary<string, string> UserSettings, List<string> data)
         {
-            return ServiceDetail.Ask(UserName, UserSettings, data);
+            return supplier.Ask(UserName, UserSettings, data);
         }
         public Task<BlazorSystem.Shared.Communication.AskResult> Draw(string UserName, Dictionary<string, string> UserSettings, List<string> data)
         {
-            return ServiceDetail.Draw(UserName, UserSettings, data);
+            return supplier.Draw(UserName, UserSettings, data);
         }
         public Task<string> GetModelList(string username)
         {
-            return ServiceDetail.GetModelList(username);
+            return supplier.GetModelList(username);
         }
         public decimal GetPriceRate(string modelName)
         {
-            return ServiceDetail.GetPriceRate(modelName);
+            return supplier.GetPriceRate(modelName);
         }
         public string GetFirstModel()
         {
-           return ServiceDetail.GetFirstModel();
+           return supplier.GetFirstModel();
         }
-        public bool IsDefaultAI { get {  return ServiceInfo.DefaultPromptAI; } }
+        public bool IsDefaultAI { get {  return service.DefaultPromptAI; } }
     }
 
 
@@ -357,34 +357,34 @@ namespace BlazorSystem.Server.Components
         public static List<AskPrompt> FetchChatMessage(this List<string> data,bool AskForImage=false)
         {
             var result = new List<AskPrompt>();
-            var AByte = data[0];
+            var payload = data[0];
             if (!AskForImage)
             {
-                if (AByte == "<Type240306/>")
+                if (payload == "<Type240306/>")
                 {
                     if (data.Count > 1)
                     {
-                        AByte = data[1];
-                        result = JsonConvert.DeserializeObject<List<AskPrompt>>(AByte) ?? new List<AskPrompt>();
+                        payload = data[1];
+                        result = JsonConvert.DeserializeObject<List<AskPrompt>>(payload) ?? new List<AskPrompt>();
                     }
                 }
                 else
                 {
-                    AByte = HttpUtility.UrlDecode(AByte);
-                    var jsons1 = 工.WebConvert.JsonToList(AByte);
-                    List<Dictionary<string, string>> jsons = new List<Dictionary<string, string>>();
-                    foreach (var json in jsons1)
+                    payload = HttpUtility.UrlDecode(payload);
+                    var encodedItems = 工.WebConvert.JsonToList(payload);
+                    List<Dictionary<string, string>> items = new List<Dictionary<string, string>>();
+                    foreach (var json in encodedItems)
                     {
                         var src = HttpUtility.UrlDecode(json);
-                        jsons.Add(工.WebConvert.JsonToDictionary(src));
+                        items.Add(工.WebConvert.JsonToDictionary(src));
                     }
-                    for (int i = 0; i < jsons.Count; i++)
+                    for (int i = 0; i < items.Count; i++)
                     {
-                        var di = jsons[i];
+                        var item = items[i];
                         // Each item must contain both "role" and "prompt" keys, or the indexer
                         // throws.
-                        string role = 工.转.ToString(di["role"]);
-                        string prompt = 工.转.ToString(di["prompt"]);
+                        string role = 工.转.ToString(item["role"]);
+                        string prompt = 工.转.ToString(item["prompt"]);
                         result.Add(new AskPrompt() { Role = role, Prompt = prompt });
                     }
                 }
@@ -393,8 +393,8 @@ namespace BlazorSystem.Server.Components
             {
                 if (data.Count > 1)
                 {
-                    AByte = data[1];
-                    result = JsonConvert.DeserializeObject<List<AskPrompt>>(AByte) ?? new List<AskPrompt>();
+                    payload = data[1];
+                    result = JsonConvert.DeserializeObject<List<AskPrompt>>(payload) ?? new List<AskPrompt>();
                 }
             }
             return result;
