@@ -374,8 +374,8 @@ namespace BlazorSystem.Server.Components
                             else
                             {
                                 UserName = LANVONEX.工.转.ToString(set[0]["UserName"]);
-                                string Guid = MakeNewAuthGUID(Station, UserName, UserGUID);//刷新凭证
-                                ret = "结果+登录成功+" + Guid + "+" + UserName;
+                                string expireTime = MakeNewAuthGUID(Station, UserName, UserGUID);//刷新凭证
+                                ret = "结果+登录成功+" + expireTime + "+" + UserName;
                             }
                         }
                     }
@@ -473,7 +473,7 @@ namespace BlazorSystem.Server.Components
                     else
                     {
                         filter = " UserName = '" + EscapeFilterValue(UserName) + "'";
-                        string setstr = UserName + "修改了设置";
+                        string changeLog = UserName + "修改了设置";
                         if (LoginDataTable == null) throw new Exception("未找到用户表");
                         lock (LoginDataTable)
                         {
@@ -491,21 +491,21 @@ namespace BlazorSystem.Server.Components
                                             {
                                                 if (Settings.ContainsKey(column.ColumnName))
                                                 {
-                                                    string orivalue = LANVONEX.工.转.ToString(sets[0][column]);
-                                                    string newvalue = Settings[column.ColumnName];
-                                                    if (orivalue != newvalue)
+                                                    string oldValue = LANVONEX.工.转.ToString(sets[0][column]);
+                                                    string newValue = Settings[column.ColumnName];
+                                                    if (oldValue != newValue)
                                                     {
-                                                        sets[0][column] = newvalue;
-                                                        string translatesting = column.ColumnName;
+                                                        sets[0][column] = newValue;
+                                                        string settingLabel = column.ColumnName;
                                                         if (TranslateSetting != null)
                                                         {
-                                                            translatesting = TranslateSetting(column.ColumnName);
+                                                            settingLabel = TranslateSetting(column.ColumnName);
                                                         }
-                                                        if (!string.IsNullOrEmpty(setstr))
+                                                        if (!string.IsNullOrEmpty(changeLog))
                                                         {
-                                                            setstr += ",";
+                                                            changeLog += ",";
                                                         }
-                                                        setstr += $"{translatesting}从{orivalue}改为{newvalue}";
+                                                        changeLog += $"{settingLabel}从{oldValue}改为{newValue}";
                                                     }
                                                 }
                                             }
@@ -517,7 +517,7 @@ namespace BlazorSystem.Server.Components
                                 LoginDataTable?.AcceptChanges();
                             }
                         }
-                        return setstr;
+                        return changeLog;
                     }
                 }
             }
@@ -722,10 +722,8 @@ namespace BlazorSystem.Server.Components
                     while (true)
                     {
                         DataRow[] sets = table.Select(filter);
-                        if (sets == null || sets is null || sets.Length < 10) break;
-                        DataRow[]? rows = sets;
-                        DataRow oldestrow = rows[0];
-                        table.Rows.Remove(oldestrow);
+                        if (sets == null || sets.Length < 10) break;
+                        table.Rows.Remove(sets[0]);
                     }
                 }
                 catch (Exception ex)
@@ -736,17 +734,17 @@ namespace BlazorSystem.Server.Components
                 {
                     filter = " UserName = '" + EscapeFilterValue(UserName) + "' ";
                     DataRow[] set = table.Select(filter);
-                    if (set != null && set is not null && set.Length >= 0)
+                    if (set != null)
                     {
                         var grouped = set.GroupBy(r => new { Station = r["Station"].ToString() });
                         if (grouped.Where(g => g.Key.Station == Station).Any() && grouped.Count() > 3)
                         {
                             do
                             {
-                                var lastoneg = grouped.LastOrDefault();
-                                if (lastoneg != null && lastoneg.Key.Station != Station)
+                                var lastStationGroup = grouped.LastOrDefault();
+                                if (lastStationGroup != null && lastStationGroup.Key.Station != Station)
                                 {
-                                    foreach (DataRow row in lastoneg)
+                                    foreach (DataRow row in lastStationGroup)
                                     {
                                         table.Rows.Remove(row);
                                     }
@@ -759,10 +757,10 @@ namespace BlazorSystem.Server.Components
                         {
                             do
                             {
-                                var lastoneg = grouped.LastOrDefault();
-                                if (lastoneg != null)
+                                var lastStationGroup = grouped.LastOrDefault();
+                                if (lastStationGroup != null)
                                 {
-                                    foreach (DataRow row in lastoneg)
+                                    foreach (DataRow row in lastStationGroup)
                                     {
                                         table.Rows.Remove(row);
                                     }
@@ -856,11 +854,11 @@ namespace BlazorSystem.Server.Components
                             else
                             {
                                 UserName = LANVONEX.工.转.ToString(set[0]["UserName"]);
-                                string[] Guid = MakeNewAuthGUID(Station, UserName, UserGUID).Split('|');//刷新凭证
+                                string[] expireParts = MakeNewAuthGUID(Station, UserName, UserGUID).Split('|');//刷新凭证
                                 LoginResponse res = new LoginResponse
                                 {
                                     UserName = UserName,
-                                    ExpireTime = LANVONEX.工.ToDateTime(Guid[0]),
+                                    ExpireTime = LANVONEX.工.ToDateTime(expireParts[0]),
                                     Token = UserGUID
                                 };
                                 response.Ok(res);
