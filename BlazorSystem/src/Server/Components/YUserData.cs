@@ -84,12 +84,12 @@ namespace BlazorSystem.Server.Components
                     var userGroups = from row in LoginUserClass.AsEnumerable()
                                      group row by row.Field<string>("UserName") into userGroup
                                      select new { UserName = userGroup.Key, Users = userGroup.ToList() };
-                    foreach (var row in userGroups)
+                    foreach (var user in userGroups)
                     {
-                        PrivilegeUser privilegeUser = new PrivilegeUser(row.UserName, GetFunctionList(),
+                        PrivilegeUser privilegeUser = new PrivilegeUser(user.UserName, GetFunctionList(),
                             pay, RecordConsumption, RemoveClass);
 
-                        foreach (DataRow userRow in row.Users)
+                        foreach (DataRow userRow in user.Users)
                         {
                             string ClassType = LANVONEX.工.转.ToString(userRow["ClassType"]);
                             string ExecutionString = LANVONEX.工.转.ToString(userRow["ExecutionString"]);
@@ -106,11 +106,11 @@ namespace BlazorSystem.Server.Components
             }
         }
 
-        public void Put(object Communication)
+        public void Put(object value)
         {
-            if (Communication is YUserDataParameters YUser)
+            if (value is YUserDataParameters parameters)
             {
-                ParameterInstance = YUser;
+                ParameterInstance = parameters;
             }
         }
         YUserDataParameters? ParameterInstance { get; set; }
@@ -182,7 +182,6 @@ namespace BlazorSystem.Server.Components
         protected DataTable? ServiceConsumption => DataSets?.Tables["ServiceConsumption"];
         public string RecordConsumption(string Station, string UserName, string ServiceName, string ModelName, AskResult askResult)
         {
-            string ReturnString = string.Empty;
             try
             {
                 decimal priceRate = 0;
@@ -221,12 +220,12 @@ namespace BlazorSystem.Server.Components
                 }
                 catch { }
             }
-            return ReturnString;
+            return string.Empty;
         }
 
         public DataTable GetConsumptionReport(string UserName)
         {
-            DataTable ConsumptTable = new DataTable();
+            DataTable consumptionTable = new DataTable();
 
             try
             {
@@ -234,21 +233,20 @@ namespace BlazorSystem.Server.Components
                 {
 
                     string sql = $"Select * from ServiceConsumption where UserName = '{SqlText(UserName)}' Order by UsingDate Desc";
-                    ConsumptTable = sqlInstance.SqlConnect.Fill(sql);
+                    consumptionTable = sqlInstance.SqlConnect.Fill(sql);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
             }
-            return ConsumptTable;
+            return consumptionTable;
         }
 
 
         protected DataTable? ActionLog => DataSets?.Tables["ActionLog"];
         public string LogAction(string Station, string UserName, string ActionName, string ActionBrief, List<string> Tags)
         {
-            string ReturnString = string.Empty;
             try
             {
                 if (ActionLog != null)
@@ -285,26 +283,26 @@ namespace BlazorSystem.Server.Components
                 }
                 catch { }
             }
-            return ReturnString;
+            return string.Empty;
         }
 
         public DataTable GetLogActionReport(string UserName)
         {
-            DataTable ConsumptTable = new DataTable();
+            DataTable actionLogTable = new DataTable();
             try
             {
                 if (sqlInstance != null && sqlInstance.SqlConnect != null)
                 {
 
                     string sql = $"Select * from ActionLog where UserName = '{SqlText(UserName)}' Order by ActionDate Desc";
-                    ConsumptTable = sqlInstance.SqlConnect.Fill(sql);
+                    actionLogTable = sqlInstance.SqlConnect.Fill(sql);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
             }
-            return ConsumptTable;
+            return actionLogTable;
         }
 
         protected DataTable? LoginUserClass => DataSets?.Tables["LoginUserClass"];
@@ -433,10 +431,10 @@ AddUserClass(userName, ClassName);
             {
                 if (LoginUserClass != null)
                 {
-                    Dictionary<string, ClassInfo> Classes = new Dictionary<string, ClassInfo>();
+                    Dictionary<string, ClassInfo> classes = new Dictionary<string, ClassInfo>();
                     if(GetClasses!=null)
                     {
-                        Classes = GetClasses();
+                        classes = GetClasses();
                     }
                     var rows = LoginUserClass.Select("UserName='" + SqlText(userName) + "'");
                     foreach (DataRow row in rows)
@@ -444,10 +442,10 @@ AddUserClass(userName, ClassName);
                         try
                         {
                             var ClassType = LANVONEX.工.转.ToString(row["ClassType"]);
-                            var cls = Classes.Where(item => item.Key == ClassType);
-                            if (cls.Any())
+                            var matchingClasses = classes.Where(item => item.Key == ClassType);
+                            if (matchingClasses.Any())
                             {
-                                accountClasses.Add(new AccountClass(cls.First().Value));
+                                accountClasses.Add(new AccountClass(matchingClasses.First().Value));
                             }
                         }
                         catch (Exception ex)
@@ -466,7 +464,7 @@ AddUserClass(userName, ClassName);
 
         public bool Available(string UserName, string Function)
         {
-            var privilegeUsers = this.privilegeUsers.Where(f => f.UserName == UserName || f.UserName == UserName);
+            var privilegeUsers = this.privilegeUsers.Where(f => f.UserName == UserName);
             return privilegeUsers.Any() && privilegeUsers.First().HasPrivilage(Function);
         }
     }
