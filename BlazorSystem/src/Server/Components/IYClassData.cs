@@ -28,7 +28,7 @@ namespace BlazorSystem.Server.Components
         /// <summary>
         /// 检查Key是否可以消费，返回职务名称
         /// </summary>
-        string ConsumptKey_n_GetClass(string Key, string UserName);
+        string ConsumeKeyAndGetClass(string Key, string UserName);
         #endregion Key相关
 
         #region 方法 

@@ -98,8 +98,7 @@ namespace BlazorSystem.Server.Components
             {
                 fullfunctionTable = GetFullFunctionTable();
             }
-            var detail = new YClassDataDetail(row, UserClass, ClassFunctions, ClassKeys, fullfunctionTable);
-            return detail;
+            return new YClassDataDetail(row, UserClass, ClassFunctions, ClassKeys, fullfunctionTable);
         }
 
         /// <summary>
@@ -150,7 +149,7 @@ namespace BlazorSystem.Server.Components
                                 // yields "", the indexer row[""] throws and the lambda's outer
                                 // catch stops the copy.
                                 var innerid = instance?.DB_InnerID(to.TableName) ?? "";
-                                foreach (DataRow row_from in from.Rows)
+                                foreach (DataRow sourceRow in from.Rows)
                                 {
                                     DataRow row = to.NewRow();
 
@@ -159,7 +158,7 @@ namespace BlazorSystem.Server.Components
                                         // A column mismatch between the detail copy and the target
                                         // only logs; the row is still added with whatever values
                                         // were set.
-                                        row.ItemArray = row_from.ItemArray.ToArray();
+                                        row.ItemArray = sourceRow.ItemArray.ToArray();
                                     }
                                     catch (Exception ex)
                                     {
@@ -197,7 +196,7 @@ namespace BlazorSystem.Server.Components
         /// </summary>
         public Dictionary<string, Shared.Models.ClassInfo> FetchClasses()
         {
-            var classFunctions = new Dictionary<string, Shared.Models.ClassInfo>();
+            var classes = new Dictionary<string, Shared.Models.ClassInfo>();
             try
             {
                 if (ClassFunctions != null && UserClass != null)
@@ -214,34 +213,34 @@ namespace BlazorSystem.Server.Components
                             {
                                 // Only the first matching group row supplies description and plan
                                 // flags.
-                                var urow = UserClass.Select($"ClassName='{ClassName.Replace("'", "''")}'");
-                                if (urow != null && urow.Length > 0)
+                                var classRows = UserClass.Select($"ClassName='{ClassName.Replace("'", "''")}'");
+                                if (classRows != null && classRows.Length > 0)
                                 {
-                                    ClassDescription = 工.转.ToString(urow[0]["ClassDescription"]);
-                                    PayPlan = 工.转.ToBool(urow[0]["PayPlan"]);
-                                    DefPlan = 工.转.ToBool(urow[0]["DefPlan"]);
+                                    ClassDescription = 工.转.ToString(classRows[0]["ClassDescription"]);
+                                    PayPlan = 工.转.ToBool(classRows[0]["PayPlan"]);
+                                    DefPlan = 工.转.ToBool(classRows[0]["DefPlan"]);
                                 }
                             }
 
 
-                            string functionName_i = 工.转.ToString(row["FunctionName"]);
-                            bool allow_i = 工.转.ToBool(row["Allow"]);
+                            string functionName = 工.转.ToString(row["FunctionName"]);
+                            bool allow = 工.转.ToBool(row["Allow"]);
 
-                            if (!classFunctions.ContainsKey(ClassName))
+                            if (!classes.ContainsKey(ClassName))
                             {
-                                classFunctions.Add(ClassName, new Shared.Models.ClassInfo());
-                                classFunctions[ClassName].ClassName = ClassName;
-                                classFunctions[ClassName].ClassDescription = ClassDescription;
-                                classFunctions[ClassName].PayPlan = PayPlan;
-                                classFunctions[ClassName].DefPlan = DefPlan;
+                                classes.Add(ClassName, new Shared.Models.ClassInfo());
+                                classes[ClassName].ClassName = ClassName;
+                                classes[ClassName].ClassDescription = ClassDescription;
+                                classes[ClassName].PayPlan = PayPlan;
+                                classes[ClassName].DefPlan = DefPlan;
                             }
                             // If a class lists the same function twice, the first row's Allow
                             // wins.
-                            if (!classFunctions[ClassName].Functions.ContainsKey(functionName_i))
+                            if (!classes[ClassName].Functions.ContainsKey(functionName))
                             {
-                                classFunctions[ClassName].Functions.Add(functionName_i, new Shared.Models.FunctionInfo());
-                                classFunctions[ClassName].Functions[functionName_i].FunctionName = functionName_i;
-                                classFunctions[ClassName].Functions[functionName_i].Allow = allow_i;
+                                classes[ClassName].Functions.Add(functionName, new Shared.Models.FunctionInfo());
+                                classes[ClassName].Functions[functionName].FunctionName = functionName;
+                                classes[ClassName].Functions[functionName].Allow = allow;
                             }
                         }
                         catch (Exception ex)
@@ -255,7 +254,7 @@ namespace BlazorSystem.Server.Components
             {
                 Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
             }
-            return classFunctions;
+            return classes;
         }
 
 
@@ -265,23 +264,23 @@ namespace BlazorSystem.Server.Components
         /// with the user and time. Returns "" when no key matches or on error, so a key works once
         /// only.
         /// </summary>
-        public string ConsumptKey_n_GetClass(string Key, string UserName)
+        public string ConsumeKeyAndGetClass(string Key, string UserName)
         {
             string ClassName = "";
             try
             {
                 // Doubling single quotes keeps the key from breaking the Select filter string.
                 var safeKey = Key?.Replace("'", "''");
-                var row = ClassKeys?.Select($"KeyName='{safeKey}' and ISNULL(KeyUser,'') = ''");
-                if (row != null && row.Length > 0)
+                var keyRows = ClassKeys?.Select($"KeyName='{safeKey}' and ISNULL(KeyUser,'') = ''");
+                if (keyRows != null && keyRows.Length > 0)
                 {
-                    ClassName = row[0]["ClassName"]?.ToString() ?? "";
-                    row[0].BeginEdit();
-                    row[0]["KeyUser"] = UserName;
-                    row[0]["KeyUsedTime"] = DateTime.Now;
+                    ClassName = keyRows[0]["ClassName"]?.ToString() ?? "";
+                    keyRows[0].BeginEdit();
+                    keyRows[0]["KeyUser"] = UserName;
+                    keyRows[0]["KeyUsedTime"] = DateTime.Now;
                     // Committing straight away marks the row unchanged, so the redemption shows no
                     // pending change.
-                    row[0].AcceptChanges();
+                    keyRows[0].AcceptChanges();
                 }
             }
             catch (Exception ex)
@@ -324,22 +323,22 @@ namespace BlazorSystem.Server.Components
         /// </summary>
         public UserClass? GetUserClass(string ClassName)
         {
-            UserClass? uc = null;
+            UserClass? userClass = null;
 
             try
             {
-                var UserClasrow = GetClassRow(ClassName);
+                var classRow = GetClassRow(ClassName);
                 var ClassFunctionTable = GetClassFunctionTable();
 
-                if (UserClasrow != null && ClassFunctionTable != null)
+                if (classRow != null && ClassFunctionTable != null)
                 {
-                    uc = new UserClass(UserClasrow, ClassFunctionTable);
+                    userClass = new UserClass(classRow, ClassFunctionTable);
                 }
             }
             catch (Exception)
             {
             }
-            return uc;
+            return userClass;
         }
 
 
@@ -351,24 +350,24 @@ namespace BlazorSystem.Server.Components
 
         public DataRow? GetClassRow(string ClassName)
         {
-            DataRow? dr = null;
+            DataRow? classRow = null;
 
             try
             {
-                var tDr = UserClass.Select($"ClassName = '{ClassName?.Replace("'", "''")}'");
+                var matchingRows = UserClass.Select($"ClassName = '{ClassName?.Replace("'", "''")}'");
 
-                if (tDr != null && tDr.Length > 0)
+                if (matchingRows != null && matchingRows.Length > 0)
                 {
                     // Gives back a standalone row, so edits to it do not reach the UserClass
                     // table.
-                    dr = 工.数据.安全复制DataRow为独行DataRow(tDr[0]);
+                    classRow = 工.数据.安全复制DataRow为独行DataRow(matchingRows[0]);
                 }
             }
             catch (Exception)
             {
             }
 
-            return dr;
+            return classRow;
         }
 
 

@@ -398,7 +398,7 @@ AddUserClass(userName, ClassName);
             string ClassName = "";
             try
             {
-                ClassName = YClassData.instance?.ConsumptKey_n_GetClass(Key, userName) ?? "";
+                ClassName = YClassData.instance?.ConsumeKeyAndGetClass(Key, userName) ?? "";
             }
             catch (Exception ex)
             {

@@ -22,7 +22,7 @@ namespace BlazorSystem.Server.Stores
         public YClassDataDetail GetDetail(System.Data.DataRow row) => service.GetDetail(row);
         public void SetDetail(YClassDataDetail detail) => service.SetDetail(detail);
         public Dictionary<string, ClassInfo> FetchClasses() => service.FetchClasses();
-        public string ConsumptKey_n_GetClass(string Key, string UserName) => service.ConsumptKey_n_GetClass(Key, UserName);
+        public string ConsumeKeyAndGetClass(string Key, string UserName) => service.ConsumeKeyAndGetClass(Key, UserName);
         public HashSet<ClassFunctions> GetFunctions(string ClassName) => service.GetFunctions(ClassName);
     }
 }
