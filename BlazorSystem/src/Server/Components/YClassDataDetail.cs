@@ -77,31 +77,30 @@ namespace BlazorSystem.Server.Components
             // default Allow.
             if (fullfunctionTable != null && ClassFunctions != null)
             {
-                foreach (DataRow rowi in fullfunctionTable.Rows)
+                foreach (DataRow functionRow in fullfunctionTable.Rows)
                 {
                     {
-                        DataRow row_func = rowi;
                         var rows = ClassFunctions.AsEnumerable().Where(datarow =>
                         {
                             return 工.转.ToString(datarow["ClassName"]) == 工.转.ToString(coreRow["ClassName"]) &&
-                                    工.转.ToString(datarow["FunctionName"]) == 工.转.ToString(row_func["FunctionName"])
+                                    工.转.ToString(datarow["FunctionName"]) == 工.转.ToString(functionRow["FunctionName"])
                         ;
                         }).ToArray();
                         if (rows.Length == 0)
                         {
-                            var ndr = ClassFunctions.NewRow();
-                            ndr["ClassName"] = 工.转.ToString(coreRow["ClassName"]);
-                            ndr["FunctionName"] = rowi["FunctionName"];
-                            ndr["Allow"] = 工.转.ToBool(rowi["Allow"]);
-                            ClassFunctions.Rows.Add(ndr);
-                            ndr.AcceptChanges();
+                            var newFunctionRow = ClassFunctions.NewRow();
+                            newFunctionRow["ClassName"] = 工.转.ToString(coreRow["ClassName"]);
+                            newFunctionRow["FunctionName"] = functionRow["FunctionName"];
+                            newFunctionRow["Allow"] = 工.转.ToBool(functionRow["Allow"]);
+                            ClassFunctions.Rows.Add(newFunctionRow);
+                            newFunctionRow.AcceptChanges();
                         }
                         else
                         {
-                            foreach (var row_exist in rows)
+                            foreach (var existingRow in rows)
                             {
                                 // Existing rows keep their value, only turned into a bool.
-                                row_exist["Allow"] = 工.转.ToBool(row_exist["Allow"]);
+                                existingRow["Allow"] = 工.转.ToBool(existingRow["Allow"]);
                             }
                         }
                     }
