@@ -12,8 +12,8 @@ namespace BlazorSystem.Shared.Models
 		public string InstanceGUID { get; private set; }
 		private string UserName;
 		public delegate void RecordConsumptionEvent(string UserName, string ClassName,string ExecutionString);
-		private event RecordConsumptionEvent RecordConsumptioin;
-		public UserClassName(string UserName, UserClass UserClassData, RecordConsumptionEvent recordConsumptioin, string instanceGUID)
+		private event RecordConsumptionEvent RecordConsumption;
+		public UserClassName(string UserName, UserClass UserClassData, RecordConsumptionEvent recordConsumption, string instanceGUID)
 		{
 			this.UserName = UserName;
 			this.userClassData = UserClassData;
@@ -21,7 +21,7 @@ namespace BlazorSystem.Shared.Models
 			// A parse failure is not checked here, so an unparsable limit string leaves the
 			// default, empty limit set.
 			limitation.Parse(userClassData.LimitString);
-			RecordConsumptioin += recordConsumptioin;
+			RecordConsumption += recordConsumption;
 			InstanceGUID = instanceGUID;
 		}
 		public FunctionLimit limitation { get; set; }
@@ -37,9 +37,9 @@ namespace BlazorSystem.Shared.Models
 		public void Consumpt(AskResult value)
 		{
 			limitation.Consumpt(value);
-			if (RecordConsumptioin != null)
+			if (RecordConsumption != null)
 			{
-				RecordConsumptioin(UserName, userClassData.ClassName, limitation.ExecutionString);
+				RecordConsumption(UserName, userClassData.ClassName, limitation.ExecutionString);
 			}
 		}
 		public string GetUserName()
