@@ -121,17 +121,17 @@ public class PlanTests
         user.AddClass(Plan("OldPlan", Points(1000), true, "chat", "draw", "paint"), "g1");
         user.AddClass(Plan("NewPlan", Points(10), true, "chat", "-read"), "g2");
 
-        Assert.True(user.HasPrivilage("draw"));
-        Assert.False(user.HasPrivilage("read"));
-        Assert.False(user.HasPrivilage("paint"));
+        Assert.True(user.HasPrivilege("draw"));
+        Assert.False(user.HasPrivilege("read"));
+        Assert.False(user.HasPrivilege("paint"));
 
         user.Consumpt("chat", Spent(10));
         Assert.Equal(new[] { "NewPlan:g2" }, removed);
-        Assert.True(user.HasPrivilage("chat"));
+        Assert.True(user.HasPrivilege("chat"));
 
         user.Consumpt("chat", Spent(1000));
         Assert.Equal(new[] { "NewPlan:g2", "OldPlan:g1" }, removed);
-        Assert.False(user.HasPrivilage("chat"));
+        Assert.False(user.HasPrivilege("chat"));
     }
 
     [Theory]
@@ -147,6 +147,6 @@ public class PlanTests
         user.Consumpt("chat", Spent(10));
         Assert.Equal(payPlan ? new string[0] : new[] { "ann:10" }, paid);
         Assert.Equal(payPlan, removed.Any());
-        Assert.Equal(!payPlan, user.HasPrivilage("chat"));
+        Assert.Equal(!payPlan, user.HasPrivilege("chat"));
     }
 }

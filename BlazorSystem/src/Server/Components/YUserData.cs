@@ -465,7 +465,7 @@ AddUserClass(userName, ClassName);
         public bool Available(string UserName, string Function)
         {
             var privilegeUsers = this.privilegeUsers.Where(f => f.UserName == UserName);
-            return privilegeUsers.Any() && privilegeUsers.First().HasPrivilage(Function);
+            return privilegeUsers.Any() && privilegeUsers.First().HasPrivilege(Function);
         }
     }
     public class YUserDataParameters

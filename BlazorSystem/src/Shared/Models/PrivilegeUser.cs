@@ -84,7 +84,7 @@ namespace BlazorSystem.Shared.Models
 		{
 			if(RemoveClassEvent != null )
 			{
-				var result = RemoveClassEvent(UserName,ClassName, ClassInstanceGUID);
+				RemoveClassEvent(UserName,ClassName, ClassInstanceGUID);
 			}
 		}
 		/// <summary>
@@ -110,12 +110,12 @@ namespace BlazorSystem.Shared.Models
 		}
 		private UserFunction GetUserFunction(string FunctionName)
 		{
-			var lst = from f in functions where f.FunctionName == FunctionName select f;
-			if (lst.Any())
-				return lst.First();
+			var matches = from f in functions where f.FunctionName == FunctionName select f;
+			if (matches.Any())
+				return matches.First();
 			return null;
 		}
-		public bool HasPrivilage(string FunctionName) => GetUserFunction(FunctionName)?.AllowUse == true;
+		public bool HasPrivilege(string FunctionName) => GetUserFunction(FunctionName)?.AllowUse == true;
 
 		/// <summary>
 		/// After charging, every expired plan is reported to the remove event and dropped, so later
@@ -124,8 +124,8 @@ namespace BlazorSystem.Shared.Models
 		public void Consumpt(string FunctionName, AskResult askResult)
 		{
 			GetUserFunction(FunctionName)?.Consumpt(askResult);
-			var ToDel = (from c in classes where c.Expired == true select c).ToList();
-			foreach (var item in ToDel)
+			var expiredClasses = (from c in classes where c.Expired == true select c).ToList();
+			foreach (var item in expiredClasses)
 			{
 				RemoveClass(UserName, item.userClassData.ClassName, item.InstanceGUID);
 				classes.Remove(item);
