@@ -69,9 +69,7 @@ namespace BlazorSystem.Shared.Models
 		{
 			try
 			{
-				var value = 0;
-				value += LANVONEX.工.转.ToInt(Answer.OtherInfo["Total"]);
-				Consumpted += value;
+				Consumpted += LANVONEX.工.转.ToInt(Answer.OtherInfo["Total"]);
 			}
 			catch { }
 		}
@@ -86,9 +84,9 @@ namespace BlazorSystem.Shared.Models
 		public override void Merge(FunctionLimitTemplate t)
 		{
 			base.Merge(t);
-			if (t is FunctionConsumptionLimit ftl)
+			if (t is FunctionConsumptionLimit other)
 			{
-				PlanedConsumption += ftl.PlanedConsumption;
+				PlanedConsumption += other.PlanedConsumption;
 			}
 		}
 	}

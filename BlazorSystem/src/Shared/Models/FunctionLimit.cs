@@ -51,12 +51,12 @@ namespace BlazorSystem.Shared.Models
 		{
 			get
 			{
-				var Expired = false;
+				var expired = false;
 				foreach (var item in functionLimits)
 				{
-					Expired |= item.Expired;
+					expired |= item.Expired;
 				}
-				return Expired;
+				return expired;
 			}
 		}
 		/// <summary>
@@ -99,16 +99,16 @@ namespace BlazorSystem.Shared.Models
 			try
 			{
 				functionLimits = new HashSet<FunctionLimitTemplate>();
-				var ss = ExecutionString.Split('/');
-				foreach (var s in ss)
+				var segments = ExecutionString.Split('/');
+				foreach (var segment in segments)
 				{
-					foreach (var t in functionLimitTemplates)
+					foreach (var templateType in functionLimitTemplates)
 					{
-						var obj = Activator.CreateInstance(t) as FunctionLimitTemplate;
+						var template = Activator.CreateInstance(templateType) as FunctionLimitTemplate;
 						// A template refuses JSON with members it lacks, so a segment is taken by its own template.
-						if (obj != null && obj.Parse(s))
+						if (template != null && template.Parse(segment))
 						{
-							functionLimits.Add(obj);
+							functionLimits.Add(template);
 						};
 					}
 				}

@@ -32,8 +32,7 @@ namespace BlazorSystem.Shared.Models
                     {
                         if (baseIsEnable)
                         {
-                            var lastdisabletime = DateTime.Now;
-                            LastDisableTime = lastdisabletime;
+                            LastDisableTime = DateTime.Now;
                         }
                         break;
                     }

@@ -123,7 +123,7 @@ namespace BlazorSystem.Shared.Models
 		public override void Merge(FunctionLimitTemplate t)
 		{
 			base.Merge(t);
-			if (t is FunctionTimeLimit ftl)
+			if (t is FunctionTimeLimit other)
 			{
 				var now = DateTime.Now;
 				var start = PlannedEndTime + Consumpted - TimeSpan.FromDays(PlanedDays);
@@ -132,7 +132,7 @@ namespace BlazorSystem.Shared.Models
 					Consumpted = TimeSpan.FromDays(PlanedDays);
 				}else if(IsEnable)
 					Consumpted += now - start;
-				PlanedDays += ftl.PlanedDays;
+				PlanedDays += other.PlanedDays;
 				LastDisableTime = now;
 				PlannedEndTime = now + TimeSpan.FromDays(PlanedDays) - Consumpted;
 			}
