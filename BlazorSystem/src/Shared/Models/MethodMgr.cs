@@ -21,15 +21,15 @@ namespace BlazorSystem.Shared.Models
 		}
 		public List<AnswerMethod> GetMethods(bool FullCopy = false)
 		{
-			var lst = new List<AnswerMethod>();
+			var methods = new List<AnswerMethod>();
 			for (var i = 0; i < _methods.Values.Count; i++)/*用了索引，防止异步时内容被修改*/
 			{
 				var item = _methods.Values.ElementAt(i);
-				var Ameth = new AnswerMethod(item, FullCopy);
-				Ameth.Index = i;
-				lst.Add(Ameth);
+				var answerMethod = new AnswerMethod(item, FullCopy);
+				answerMethod.Index = i;
+				methods.Add(answerMethod);
 			}
-			return lst;
+			return methods;
 		}
 	}
 }
