@@ -48,13 +48,13 @@ namespace BlazorSystem.Shared.Data
             {
                 var SQLSTRING = $"SELECT * FROM {Tables.Split(',')[0]} ";
 
-                var uds = sqlInstance.SqlConnect?.Fill(SQLSTRING) ?? new();
+                var table = sqlInstance.SqlConnect?.Fill(SQLSTRING) ?? new();
                 // The sorted view is copied into a new table because sorting the view does not
                 // reorder the rows themselves.
-                uds.DefaultView.Sort = "Sequence ASC";
+                table.DefaultView.Sort = "Sequence ASC";
                 // The result is a HashSet, so callers must sort by Sequence again if they need
                 // order.
-                lines = HeadLine.fromDataTable(uds.DefaultView.ToTable().Copy());
+                lines = HeadLine.fromDataTable(table.DefaultView.ToTable().Copy());
             }
 
             return lines;
@@ -74,8 +74,6 @@ namespace BlazorSystem.Shared.Data
         /// </summary>
         public int PutHeadLine(string Content, int Sequence, DateTime ExpireTime)
         {
-            var id = -1;
-
             if (sqlInstance != null && sqlInstance.SqlConnect != null)
             {
                 // ExpireTime is inlined in the yyyy-MM-dd HH:mm:ss form, whatever the culture, as
@@ -98,7 +96,7 @@ namespace BlazorSystem.Shared.Data
                 {
                 }
             }
-            return id;
+            return -1;
         }
 
         public void ChangeHeadLine(int HeadLineID, string Content, int Sequence, DateTime ExpireTime)
@@ -188,14 +186,14 @@ namespace BlazorSystem.Shared.Data
 
         public static HashSet<HeadLine> fromDataTable(DataTable dt)
         {
-            var service = new HashSet<HeadLine>();
+            var lines = new HashSet<HeadLine>();
             if (dt != null)
                 foreach (DataRow row in dt.Rows)
                 {
                     var line = new HeadLine(row);
-                    service.Add(line);
+                    lines.Add(line);
                 }
-            return service;
+            return lines;
         }
     }
 }
