@@ -193,7 +193,7 @@ namespace BlazorSystem.Shared.Data
                             $"left join ({SubQueryString}) p " +
                             $"on r.ReplyID = p.{sqlInstance.DB_InnerID("PostBook")} " +
                                 $"where r.ParentID = @ID ";
-                    System.Data.DataTable? Match = null;
+                    System.Data.DataTable? table = null;
                     using (var dbCmd = sqlInstance.SqlConnect.GetCommand())
                     {
                         if (dbCmd != null)
@@ -202,14 +202,14 @@ namespace BlazorSystem.Shared.Data
                             dbCmd.Parameters.Clear();
                             if (string.IsNullOrEmpty(ID)) AddParameter(dbCmd, "PosterEmail", PosterEmail);
                             else AddParameter(dbCmd, "ID", ID);
-                            Match = new System.Data.DataTable();
+                            table = new System.Data.DataTable();
                             using (var reader = dbCmd.ExecuteReader())
-                                Match.Load(reader);
+                                table.Load(reader);
                         }
                     }
-                    if (Match != null && Match.Rows.Count > 0)
+                    if (table != null && table.Rows.Count > 0)
                     {
-                        foreach (System.Data.DataRow dataRow in Match.Rows)
+                        foreach (System.Data.DataRow dataRow in table.Rows)
                         {
                             result.Add(new BlazorSystem.Shared.Models.PostBook(dataRow));
                         }
