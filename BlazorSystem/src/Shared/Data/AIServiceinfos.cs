@@ -204,9 +204,9 @@ namespace BlazorSystem.Shared.Data
         /// </summary>
         public int PostAIService(string ServiceName, string AIName, string AIString, string Description, bool PoliticalSafe, string Warnning, bool DefaultPromptAI)
         {
-            if (sqlInstance != null && sqlInstance is IAIServiceinfos iai)
+            if (sqlInstance != null && sqlInstance is IAIServiceinfos store)
             {
-                return iai.PostAIService(ServiceName, AIName, AIString, Description, PoliticalSafe, Warnning, DefaultPromptAI);
+                return store.PostAIService(ServiceName, AIName, AIString, Description, PoliticalSafe, Warnning, DefaultPromptAI);
             }
             return -1;
         }
