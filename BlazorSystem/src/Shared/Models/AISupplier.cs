@@ -20,12 +20,12 @@ namespace BlazorSystem.Shared.Models
             {
                 if (!string.IsNullOrEmpty(modelstr))
                 {
-                    var ms=modelstr.Split('/');
-                    if(ms.Length>0)name = ms[0].Trim('\r').Trim('\n').Trim('\r');
-                    if (ms.Length > 1) description = ms[1].Trim('\r').Trim('\n').Trim('\r');
-                    if (ms.Length > 2) pricerate = 工.转.ToDecimal(ms[2]);
-                    if (ms.Length > 3) IsPainter = 工.转.ToBool(ms[3]);
-                    if (ms.Length > 4) IsViewer = 工.转.ToBool(ms[4]);
+                    var fields=modelstr.Split('/');
+                    if(fields.Length>0)name = fields[0].Trim('\r').Trim('\n').Trim('\r');
+                    if (fields.Length > 1) description = fields[1].Trim('\r').Trim('\n').Trim('\r');
+                    if (fields.Length > 2) pricerate = 工.转.ToDecimal(fields[2]);
+                    if (fields.Length > 3) IsPainter = 工.转.ToBool(fields[3]);
+                    if (fields.Length > 4) IsViewer = 工.转.ToBool(fields[4]);
                 }
             }
             catch { }
@@ -67,8 +67,7 @@ namespace BlazorSystem.Shared.Models
             {
                 foreach (var str in fullmodelstring.Split(','))
                 {
-                    var oinfo = new ModelInfo(str);
-                    result.Add(oinfo);
+                    result.Add(new ModelInfo(str));
                 }
             }
             catch { }
@@ -130,15 +129,14 @@ namespace BlazorSystem.Shared.Models
         /// <summary>
         /// Splits on ',', so any comma inside an entry's XML breaks it apart.
         /// </summary>
-        static public List<ServiceInfo> GetServiceInfoList(string fullmodelstring)
+        static public List<ServiceInfo> GetServiceInfoList(string servicesString)
         {
             List<ServiceInfo> result = new List<ServiceInfo>();
             try
             {
-                foreach (var str in fullmodelstring.Split(','))
+                foreach (var str in servicesString.Split(','))
                 {
-                    var oinfo = new ServiceInfo(str);
-                    result.Add(oinfo);
+                    result.Add(new ServiceInfo(str));
                 }
             }
             catch { }
