@@ -63,7 +63,7 @@ public class ClientServerTests
 
     static void InTempDir(Action<string> test)
     {
-        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+        var dir = Temp.Dir();
         try { test(dir); }
         finally { Directory.Delete(dir, true); }
     }

@@ -13,7 +13,7 @@ public class ClientSheetTests
     [Fact]
     public void SheetsAreReadAndWrittenThroughNpoi()
     {
-        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+        var dir = Temp.Dir();
         try
         {
             var book = new XSSFWorkbook();
