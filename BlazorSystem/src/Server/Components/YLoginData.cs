@@ -408,14 +408,15 @@ namespace BlazorSystem.Server.Components
                     try
                     {
                         // The token table is locked as MakeNewAuthGUID locks it while a sign-in changes it.
-                        lock (DataSets.Tables[Tables.Split(',')[1]])
+                        var table = DataSets.Tables[Tables.Split(',')[1]];
+                        lock (table)
                         {
-                            set = DataSets.Tables[Tables.Split(',')[1]].Select(filter);
+                            set = table.Select(filter);
                             if (set != null && set.Length > 0)
                             {
                                 foreach (var item in set)
                                 {
-                                    DataSets.Tables[Tables.Split(',')[1]].Rows.Remove(item);
+                                    table.Rows.Remove(item);
                                 }
                             }
                         }
